@@ -252,7 +252,7 @@ namespace ZennoZa
         {
             // Warning modal for results that need acknowledging, while ShowErrorMessage gives a
             // toast that closes after 3 seconds.
-            Modal.open(new Modal.Config(this, "错误提示", message)
+            AntdUI.Modal.open(new AntdUI.Modal.Config(this, "错误提示", message)
             {
                 Icon = TType.Warn,
                 Padding = new Size(24, 20)

@@ -16,6 +16,9 @@ using System.Windows.Forms;
 using ZennoZa.Utils;
 using ZennoZa.Models;
 using System.Globalization;
+using Label = System.Windows.Forms.Label;
+using Panel = System.Windows.Forms.Panel;
+using Message = System.Windows.Forms.Message;
 
 namespace ZennoZa.Views
 {
