@@ -37,8 +37,11 @@ namespace AntdUI
             base.WndProc(ref m);
             if (m.Msg == 0x000F && TextLength == 0 && !string.IsNullOrEmpty(placeholderText)) // WM_PAINT
                 using (var g = CreateGraphics())
+                {
+                    using (var b = new SolidBrush(BackColor)) g.FillRectangle(b, ClientRectangle);
                     TextRenderer.DrawText(g, placeholderText, Font, ClientRectangle, Color.FromArgb(191, 191, 191), BackColor,
                         TextFormatFlags.Left | TextFormatFlags.Top | TextFormatFlags.WordBreak | TextFormatFlags.TextBoxControl);
+                }
         }
     }
 
