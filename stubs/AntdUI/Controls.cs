@@ -108,7 +108,7 @@ namespace AntdUI
         {
             if (autoSizeMode == TAutoSize.None) return;
             var size = TextRenderer.MeasureText(Text ?? "", Font);
-            Size = new Size(autoSizeMode == TAutoSize.Height ? Width : size.Width + 2, autoSizeMode == TAutoSize.Width ? Height : size.Height);
+            Size = new Size(size.Width + 2, size.Height);
         }
 
         protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); Fit(); Invalidate(); }

@@ -86,7 +86,7 @@ namespace AntdUI
         public static void error(Form form, string title, string text, Font font = null, int autoClose = 6) => Toast.Show(form, TType.Error, title, text, font, autoClose, true);
     }
 
-    /// <summary>A small borderless window owned by a form that closes itself after autoClose seconds (0: stays until clicked).</summary>
+    /// <summary>A small borderless window owned by a form that closes itself after autoClose seconds.</summary>
     class Toast : Form
     {
         readonly TType type;
@@ -106,7 +106,6 @@ namespace AntdUI
             int width = title == null ? TextRenderer.MeasureText(text ?? "", Font).Width + Font.Height + 48 : 360;
             int height = title == null ? Font.Height + 24 : Font.Height * 2 + TextRenderer.MeasureText(text ?? "", Font, new Size(width - Font.Height - 44, 0), TextFormatFlags.WordBreak).Height + 32;
             ClientSize = new Size(Math.Min(width, 600), height);
-            Click += (s, e) => Close();
         }
 
         protected override bool ShowWithoutActivation => true;

@@ -152,13 +152,13 @@ namespace AntdUI
         }
 
         static ContentAlignment Align(Column column) =>
-            column.Align == ColumnAlign.Center ? ContentAlignment.MiddleCenter : column.Align == ColumnAlign.Right ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
+            column.Align == ColumnAlign.Center ? ContentAlignment.MiddleCenter : ContentAlignment.MiddleLeft;
 
         void DrawLinks(Graphics g, CellLink[] links, object record, RectangleF cell, ColumnAlign align)
         {
             var sizes = links.Select(l => g.MeasureString(l.Text, Font).Width + 24).ToArray();
             float total = sizes.Sum() + 8 * (links.Length - 1), h = Font.Height + 8;
-            float x = align == ColumnAlign.Center ? cell.X + (cell.Width - total) / 2 : align == ColumnAlign.Right ? cell.Right - total : cell.X;
+            float x = align == ColumnAlign.Center ? cell.X + (cell.Width - total) / 2 : cell.X;
             for (int i = 0; i < links.Length; x += sizes[i] + 8, i++)
             {
                 var rect = new RectangleF(x, cell.Y + (cell.Height - h) / 2, sizes[i], h);
