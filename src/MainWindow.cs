@@ -1142,7 +1142,7 @@ namespace ZennoZa
                                 statusLabel.Text = $"准备开始加密导出，当前企业名称：{_signCertificate.FriendlyName}...";
                                 progressForm.Controls.Add(statusLabel);
 
-                                ZennoZa.Utils.EncryptExportLib.ResultInfo parseResult = null;
+                                ZennoZa.Utils.ResultInfo parseResult = null;
                                 Exception exception = null;
 
                                 Task exportTask = Task.Run(() =>

@@ -32,15 +32,6 @@ namespace ZennoZa.Utils
 {
 	public class EncryptExportLib
 	{
-		/// <summary>
-		/// Outcome returned to callers instead of an exception: result is the success flag and
-		/// message the text that was logged or should be shown.
-		/// </summary>
-		public class ResultInfo
-		{
-			public string message { get; set; }
-			public bool result { get; set; }
-		}
 		public static int gYdzsjmbz = 0;
 		/// <summary>
 		/// Scratch folder below the application directory where the bin and .etnd files are built;
