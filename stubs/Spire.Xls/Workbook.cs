@@ -2,7 +2,8 @@
  * Stand-in for Spire.Xls (Excel to PDF), with only what the program calls: Workbook.LoadFromFile
  * reads the cell text of an .xlsx (a zip of XML: workbook, its relations, shared strings and
  * sheets), SaveToFile(path, FileFormat.PDF) writes a valid PDF with a page per sheet and a line
- * per row, the cells of a row separated by spaces, in the standard Chinese font STSong-Light.
+ * per row (the page grows to hold them), the cells of a row separated by spaces, in the standard
+ * Chinese font STSong-Light.
  */
 using System;
 using System.Collections.Generic;
@@ -76,7 +77,11 @@ namespace Spire.Xls
             var kids = new List<string>();
             foreach (List<string> rows in sheets.Count > 0 ? sheets : new List<List<string>> { new List<string>() })
             {
-                var text = new StringBuilder("BT /F1 10 Tf 14 TL 36 806 Td\n");
+                // A4, grown to hold every row and the longest line (10 pt, half width for ASCII),
+                // up to the 14400-unit page limit of PDF viewers.
+                int width = Math.Min(14400, Math.Max(595, 72 + rows.Select(r => r.Sum(ch => ch < 128 ? 5 : 10)).DefaultIfEmpty(0).Max()));
+                int height = Math.Min(14400, Math.Max(842, 72 + rows.Count * 14));
+                var text = new StringBuilder($"BT /F1 10 Tf 14 TL 36 {height - 36} Td\n");
                 foreach (string row in rows)
                 {
                     byte[] ucs2 = Encoding.BigEndianUnicode.GetBytes(row.Where(ch => !char.IsSurrogate(ch)).ToArray());
@@ -84,7 +89,7 @@ namespace Spire.Xls
                 }
                 text.Append("ET");
                 objects.Add($"<< /Length {text.Length} >>\nstream\n{text}\nendstream");
-                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {objects.Count} 0 R >>");
+                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {width} {height}] /Resources << /Font << /F1 3 0 R >> >> /Contents {objects.Count} 0 R >>");
                 kids.Add($"{objects.Count} 0 R");
             }
             objects[1] = $"<< /Type /Pages /Kids [{string.Join(" ", kids)}] /Count {kids.Count} >>";
