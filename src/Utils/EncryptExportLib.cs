@@ -8,8 +8,6 @@
  * Each probe logs and falls back to a default instead of throwing, so one failed probe does not
  * stop the work list being written.
  */
-using CefSharp.DevTools.Page;
-using CefSharp.DevTools.Security;
 using ZennoZa.Models;
 using Microsoft.Win32;
 using System;
@@ -812,12 +810,8 @@ namespace ZennoZa.Utils
 						//删除临时etnd
 						if (Directory.Exists(gProjectTempPath))
 						{
-							// Reuses the opening listing when it had entries; the folder is listed
-							// again only when that listing was null or empty.
-							if(tempFiles == null || tempFiles.Length < 1)
-							{
-								tempFiles = Directory.GetFiles(gProjectTempPath);
-							}
+							// Listed again: the opening listing holds only files already deleted.
+							tempFiles = Directory.GetFiles(gProjectTempPath);
 							if (tempFiles.Length != 0)
 							{
 								foreach (var file in tempFiles) // 使用 foreach 遍历每个文件
