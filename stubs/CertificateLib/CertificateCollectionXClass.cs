@@ -32,7 +32,7 @@ namespace CertificateLib
             foreach (string file in Directory.GetFiles(dir, "*.pfx").OrderBy(f => f, StringComparer.Ordinal))
             {
                 X509Certificate2 cert;
-                try { cert = new X509Certificate2(file, "", X509KeyStorageFlags.Exportable); }
+                try { cert = new X509Certificate2(file, ""); }
                 catch (Exception) { continue; }
                 var usage = cert.Extensions.OfType<X509KeyUsageExtension>().FirstOrDefault();
                 if (usage != null && (usage.KeyUsages & wanted) != 0)
