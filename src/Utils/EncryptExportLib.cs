@@ -8,8 +8,6 @@
  * Each probe logs and falls back to a default instead of throwing, so one failed probe does not
  * stop the work list being written.
  */
-using CefSharp.DevTools.Page;
-using CefSharp.DevTools.Security;
 using ZennoZa.Models;
 using Microsoft.Win32;
 using System;
@@ -32,15 +30,6 @@ namespace ZennoZa.Utils
 {
 	public class EncryptExportLib
 	{
-		/// <summary>
-		/// Outcome returned to callers instead of an exception: result is the success flag and
-		/// message the text that was logged or should be shown.
-		/// </summary>
-		public class ResultInfo
-		{
-			public string message { get; set; }
-			public bool result { get; set; }
-		}
 		public static int gYdzsjmbz = 0;
 		/// <summary>
 		/// Scratch folder below the application directory where the bin and .etnd files are built;
@@ -821,12 +810,8 @@ namespace ZennoZa.Utils
 						//删除临时etnd
 						if (Directory.Exists(gProjectTempPath))
 						{
-							// Reuses the opening listing when it had entries; the folder is listed
-							// again only when that listing was null or empty.
-							if(tempFiles == null || tempFiles.Length < 1)
-							{
-								tempFiles = Directory.GetFiles(gProjectTempPath);
-							}
+							// Listed again: the opening listing holds only files already deleted.
+							tempFiles = Directory.GetFiles(gProjectTempPath);
 							if (tempFiles.Length != 0)
 							{
 								foreach (var file in tempFiles) // 使用 foreach 遍历每个文件
