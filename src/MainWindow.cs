@@ -857,7 +857,7 @@ namespace ZennoZa
             GlobalSettings.ClearAllSettings();
             try
             {
-                _workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work");
+                _workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user");
                 // 确保文件存在且可访问
                 File.SetAttributes(selectedFilePath, FileAttributes.Normal);
 

@@ -15,7 +15,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using ZennoZa.Utils;
 
-using ZennoZa.Controls;
 using AntdUI;
 
 using Label = AntdUI.Label;
@@ -82,8 +81,8 @@ namespace ZennoZa
         private const string GC_LIST_XML_ID = "98";
 
         private readonly ThemeHelper _themeHelper;
-        private AntList<FileList> _fileList;
-        private FileList _selectedFile = null;
+        private AntList<FileListItem> _fileList;
+        private FileListItem _selectedFile = null;
         /// <summary>
         /// _formTitle is static, so every instance shares the title of the most recently
         /// constructed UploadForm.

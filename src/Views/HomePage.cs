@@ -41,8 +41,8 @@ namespace ZennoZa.Views
         private static MainWindow _mainWindow;
 
         // UI组件引用优化
-        private AntdUI.AntList<FileList> _fileList;
-        private FileList _currentFileList;
+        private AntdUI.AntList<FileListItem> _fileList;
+        private FileListItem _currentFileList;
 
         // 常量定义
         private const int PanelCornerRadius = 10;
