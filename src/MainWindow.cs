@@ -540,7 +540,7 @@ namespace ZennoZa
                     try
                     {
                         // 获取应用程序的安装路径
-                        DirectoryInfo exeInfo = new DirectoryInfo(Assembly.GetExecutingAssembly().Location);
+                        System.IO.DirectoryInfo exeInfo = new System.IO.DirectoryInfo(Assembly.GetExecutingAssembly().Location);
                         string exePath = exeInfo.Parent.FullName + "\\iWebNet2.exe";
 
                         // 如果相对路径不存在，则尝试直接使用iWebNet2.exe
