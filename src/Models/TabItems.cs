@@ -20,8 +20,8 @@ namespace ZennoZa.Models
 
         public static readonly List<CustomTabPage> QDTabPageItems = new List<CustomTabPage>
         {
-            new CustomTabPage { Name = "tb_QDPdf", Text = "PDF", Tag = "QDPdf", FontSize = 9F },
-            new CustomTabPage { Name = "tb_QDExcel", Text = "Excel", Tag = "QDExcel", FontSize = 9F }
+            new CustomTabPage { Name = "tb_QDPdf", Text = "PDF", Tag = "QDPdf", FontSize = 8F },
+            new CustomTabPage { Name = "tb_QDExcel", Text = "Excel", Tag = "QDExcel", FontSize = 8F }
         };
     }
 }
