@@ -653,7 +653,7 @@ namespace ZennoZa.Views
                 }
                 // Uses the static zbFilepath that loadPdfPreview set just before scheduling this
                 // method.
-                var pdfPreview = new PdfPreview(window, zbFilepath)
+                var pdfPreview = new PdfPreview(window, zbFilepath, 0, true)
                 {
                     Width = pdfPreviewWidth,
                     Height = pdfPreviewHeight
