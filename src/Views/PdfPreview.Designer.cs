@@ -22,7 +22,6 @@ namespace ZennoZa.Views
             base.OnParentChanged(e);
             if (this.Parent == null && !_isResourcesCleaned)
             {
-                _isResourcesCleaned = true;
                 CleanupBrowserResources();
             }
         }
@@ -64,7 +63,6 @@ namespace ZennoZa.Views
         {
             if (!_isResourcesCleaned)
             {
-                _isResourcesCleaned = true;
                 CleanupBrowserResources();
             }
         }
