@@ -540,7 +540,7 @@ namespace ZennoZa
                     try
                     {
                         // 获取应用程序的安装路径
-                        DirectoryInfo exeInfo = new DirectoryInfo(Assembly.GetExecutingAssembly().Location);
+                        System.IO.DirectoryInfo exeInfo = new System.IO.DirectoryInfo(Assembly.GetExecutingAssembly().Location);
                         string exePath = exeInfo.Parent.FullName + "\\iWebNet2.exe";
 
                         // 如果相对路径不存在，则尝试直接使用iWebNet2.exe
@@ -857,7 +857,7 @@ namespace ZennoZa
             GlobalSettings.ClearAllSettings();
             try
             {
-                _workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work");
+                _workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user");
                 // 确保文件存在且可访问
                 File.SetAttributes(selectedFilePath, FileAttributes.Normal);
 
