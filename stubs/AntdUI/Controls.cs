@@ -20,6 +20,20 @@ namespace AntdUI
         int radius = 6;
         float borderWidth;
         string backExtend;
+        bool sizedZero;
+
+        /// <summary>Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then.</summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (Width <= 0 || Height <= 0) sizedZero = true;
+            else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
+            {
+                sizedZero = false;
+                RecreateHandle();
+            }
+        }
+
         public Color Back { get => back; set { back = value; Invalidate(); } }
         public int Radius { get => radius; set { radius = value; Invalidate(); } }
         /// <summary>Shadow size (kept; the stand-in draws no shadow).</summary>

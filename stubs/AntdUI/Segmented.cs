@@ -34,7 +34,7 @@ namespace AntdUI
         public SegmentedItem Item { get; }
     }
 
-    /// <summary>A row of equally wide items; clicking an enabled item raises ItemClick with it.</summary>
+    /// <summary>A row of items; clicking an enabled item raises ItemClick with it.</summary>
     public class Segmented : Control
     {
         public Segmented()
@@ -56,7 +56,17 @@ namespace AntdUI
         public float ItemGap { get; set; }
         public event EventHandler<SegmentedItemEventArgs> ItemClick;
 
-        RectangleF ItemRect(int i) => new RectangleF((float)Width * i / Items.Count, 0, (float)Width / Items.Count, Height);
+        /// <summary>Each item is as wide as its text plus a margin of one line height on both sides.</summary>
+        RectangleF ItemRect(int i)
+        {
+            float x = 0, w = 0;
+            for (int k = 0; k <= i; k++)
+            {
+                x += w;
+                w = TextRenderer.MeasureText(Items[k].Text ?? "", Font).Width + 2 * Font.Height;
+            }
+            return new RectangleF(x, 0, w, Height);
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {
