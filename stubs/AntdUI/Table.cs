@@ -75,7 +75,7 @@ namespace AntdUI
         public ColumnsMode AutoSizeColumnsMode { get; set; }
         public bool EmptyHeader { get; set; }
         /// <summary>Padding inside each cell.</summary>
-        public int Gap { get; set; } = 12;
+        public int Gap { get; set; } = 8;
         public Size Gaps { get; set; }
         public bool MultipleRows { get; set; }
         public event EventHandler<TableButtonEventArgs> CellButtonClick;
@@ -91,20 +91,29 @@ namespace AntdUI
             return column.Render != null ? column.Render(value, record, row) : value;
         }
 
-        float[] Widths()
+        /// <summary>Set widths as given; the others fit their content, and what is left goes to the text columns not Fixed.</summary>
+        float[] Widths(Graphics g, Font head, List<object[]> rows)
         {
             var widths = new float[columns.Count];
-            float used = 0;
+            var auto = new List<int>();
             for (int i = 0; i < columns.Count; i++)
             {
                 string w = columns[i].Width;
-                if (string.IsNullOrEmpty(w)) continue;
-                widths[i] = w.EndsWith("%") ? ClientSize.Width * float.Parse(w.TrimEnd('%')) / 100F : float.Parse(w);
-                used += widths[i];
+                if (!string.IsNullOrEmpty(w))
+                {
+                    widths[i] = w.EndsWith("%") ? ClientSize.Width * float.Parse(w.TrimEnd('%')) / 100F : float.Parse(w);
+                    continue;
+                }
+                widths[i] = g.MeasureString(columns[i].Title, head).Width;
+                foreach (var cells in rows)
+                    widths[i] = Math.Max(widths[i], cells[i] is IEnumerable<CellLink> links
+                        ? links.Sum(l => g.MeasureString(l.Text, Font).Width + 32)
+                        : g.MeasureString(Convert.ToString(cells[i]), Font).Width);
+                widths[i] += 2 * Gap + 1;
+                if (!columns[i].Fixed && !rows.Any(cells => cells[i] is IEnumerable<CellLink>)) auto.Add(i);
             }
-            int free = widths.Count(x => x == 0);
-            for (int i = 0; i < widths.Length; i++)
-                if (widths[i] == 0) widths[i] = Math.Max(60F, (ClientSize.Width - used) / free);
+            float left = ClientSize.Width - widths.Sum();
+            if (left > 0) foreach (int i in auto) widths[i] += left / auto.Count;
             return widths;
         }
 
@@ -115,20 +124,22 @@ namespace AntdUI
             buttons.Clear();
             if (columns == null || columns.Count == 0) return;
             g.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
-            var widths = Widths();
-            float lineHeight = Font.Height, y = 0, gap = Gap;
+            float lineHeight = Font.Height, y = 0, gap = Gap, total;
+            var records = Records();
+            var rows = records.Select((record, r) => columns.Select(col => Cell(col, record, r)).ToArray()).ToList();
             using (var head = new Font(Font, FontStyle.Bold))
             using (var line = new Pen(Color.FromArgb(240, 240, 240)))
             {
+                var widths = Widths(g, head, rows);
+                total = widths.Sum();
                 float x = 0, headHeight = lineHeight + 2 * gap;
                 using (var b = new SolidBrush(Color.FromArgb(250, 250, 250))) g.FillRectangle(b, 0, 0, widths.Sum(), headHeight);
                 for (int c = 0; c < columns.Count; x += widths[c], c++)
                     Draw.Text(g, columns[c].Title, head, ForeColor, new RectangleF(x + gap, 0, widths[c] - 2 * gap, headHeight), Align(columns[c]));
                 y = headHeight;
-                var records = Records();
                 for (int r = 0; r < records.Count; r++)
                 {
-                    var cells = columns.Select(col => Cell(col, records[r], r)).ToArray();
+                    var cells = rows[r];
                     float rowHeight = lineHeight;
                     for (int c = 0; c < columns.Count; c++)
                         if (columns[c].LineBreak && !(cells[c] is IEnumerable<CellLink>))
@@ -147,7 +158,7 @@ namespace AntdUI
                     g.DrawLine(line, 0, y, widths.Sum(), y);
                 }
             }
-            var size = new Size(0, (int)y + 1);
+            var size = new Size((int)total, (int)y + 1);
             if (AutoScrollMinSize != size) AutoScrollMinSize = size;
         }
 
