@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using Xunit;
@@ -13,28 +12,6 @@ namespace ZennoZa.Tests
     {
         private static readonly string Tmp = Path.Combine(Path.GetTempPath(), "xfd-" + Guid.NewGuid().ToString("N"));
 
-        private static string Zip(string path, params (string name, string text)[] entries)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            if (File.Exists(path)) File.Delete(path);
-            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
-                foreach (var (name, text) in entries)
-                    using (var w = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false))) w.Write(text);
-            return path;
-        }
-
-        private static string FileEntry(string lx, string nrlb, string path) =>
-            $"<FILE><LX>{lx}</LX><NRLB>{nrlb}</NRLB><NRMC>{Path.GetFileName(path)}</NRMC><PATH>{path}</PATH></FILE>";
-
-        /// <summary>A bidding package with a project of two packages, a bidding PDF, one attachment.</summary>
-        private static string BiddingPackage(string id, string ext = ".egp") => Zip(Path.Combine(Tmp, "zb" + ext),
-            ("filelist.xml", "<Root>" + FileEntry("1", "", "project.xml") + FileEntry("0", "", "resources/zb/招标文件.pdf")
-                + FileEntry("", "1", "resources/zb/附件一.docx") + "</Root>"),
-            ("project.xml", $"<?xml version=\"1.0\" encoding=\"utf-8\"?><PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH>"
-                + "<PACKAGES><PACKAGE><ID>1</ID></PACKAGE><PACKAGE><ID>2</ID></PACKAGE></PACKAGES><PRODUCTS><PRODUCT><MC>泵</MC></PRODUCT></PRODUCTS>"
-                + "<VERSION><EXE_VERSION>5.3.0.0</EXE_VERSION></VERSION></PROJECT>"),
-            ("resources/zb/招标文件.pdf", "%PDF-1.4"), ("resources/zb/附件一.docx", "doc"));
-
         private static string ProjectFolder => Path.Combine(SettingsHelper.workDir, GlobalSettings.projectDir);
 
         [Fact]
@@ -44,7 +21,7 @@ namespace ZennoZa.Tests
             Directory.CreateDirectory(Path.Combine(SettingsHelper.workDir, id));
             File.WriteAllText(Path.Combine(SettingsHelper.workDir, id, "stale.txt"), "old copy");
 
-            ResultInfo unpacked = XmlFileDeal.ZBFileZip(BiddingPackage(id));
+            ResultInfo unpacked = XmlFileDeal.ZBFileZip(Samples.BiddingPackage(id, bill: false));
             Assert.True(unpacked.result, unpacked.message);
             Assert.Equal(id, GlobalSettings.projectDir);
             Assert.False(GlobalSettings.isPhaseOne);
@@ -111,9 +88,9 @@ namespace ZennoZa.Tests
             var refusals = new[]
             {
                 XmlFileDeal.ZBFileZip(notZip),
-                XmlFileDeal.ZBFileZip(Zip(Path.Combine(Tmp, "nolist.egp"), ("project.xml", "<PROJECT><ID>X</ID></PROJECT>"))),
-                XmlFileDeal.ZBFileZip(Zip(Path.Combine(Tmp, "noproject.egp"), ("filelist.xml", "<Root>" + FileEntry("0", "", "a.pdf") + "</Root>"), ("a.pdf", "x"))),
-                XmlFileDeal.ZBFileZip(Zip(Path.Combine(Tmp, "noid.egp"), ("filelist.xml", "<Root>" + FileEntry("1", "", "project.xml") + "</Root>"), ("project.xml", "<PROJECT><XMMC>x</XMMC></PROJECT>"))),
+                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "nolist.egp"), ("project.xml", "<PROJECT><ID>X</ID></PROJECT>"))),
+                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "noproject.egp"), ("filelist.xml", "<Root>" + Samples.FileEntry("0", "", "a.pdf") + "</Root>"), ("a.pdf", "x"))),
+                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "noid.egp"), ("filelist.xml", "<Root>" + Samples.FileEntry("1", "", "project.xml") + "</Root>"), ("project.xml", "<PROJECT><XMMC>x</XMMC></PROJECT>"))),
             };
             Assert.All(refusals, r => Assert.False(r.result));
             Assert.All(refusals, r => Assert.False(string.IsNullOrEmpty(r.message)));
@@ -121,27 +98,14 @@ namespace ZennoZa.Tests
             Assert.Null(XmlFileDeal.getProjectInfo());
         }
 
-        private static string Xlsx(string path) => Zip(path,
-            ("xl/workbook.xml", "<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
-                + "<sheets><sheet name=\"汇总\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"明细\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>"),
-            ("xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">"
-                + "<Relationship Id=\"rId1\" Target=\"worksheets/sheet1.xml\"/><Relationship Id=\"rId2\" Target=\"/xl/worksheets/sheet2.xml\"/></Relationships>"),
-            ("xl/sharedStrings.xml", "<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><si><t>工程</t></si><si><r><t>合</t></r><r><t>计</t></r></si></sst>"),
-            ("xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>"
-                + "<row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"inlineStr\"><is><t>Pump</t></is></c></row>"
-                + "<row r=\"2\"><c r=\"A2\" t=\"s\"><v>1</v></c><c r=\"B2\"><v>100.5</v></c></row></sheetData></worksheet>"),
-            ("xl/worksheets/sheet2.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData/></worksheet>"));
-
         private static string Hex(string s) => BitConverter.ToString(Encoding.BigEndianUnicode.GetBytes(s)).Replace("-", "");
 
         [Fact]
         public void GwtbIsUnpackedItsTotalsReadAndItsWorkbookRecordedAsPdf()
         {
-            Assert.True(XmlFileDeal.ZBFileZip(BiddingPackage("P" + Guid.NewGuid().ToString("N"))).result);
+            Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage("P" + Guid.NewGuid().ToString("N"))).result);
             string hzb = "[{\"xh\":\"1\",\"mc\":\"泵\",\"je\":\"100.50\"}]";
-            string xlsx = Xlsx(Path.Combine(Tmp, "gw", "清单.xlsx"));
-            string gwtb = Zip(Path.Combine(Tmp, "gw", "报价.GWTB"), ("data/清单.xml", $"<Root><工程信息及汇总><HZB>{hzb}</HZB></工程信息及汇总></Root>"));
-            using (var zip = ZipFile.Open(gwtb, ZipArchiveMode.Update)) zip.CreateEntryFromFile(xlsx, "清单.xlsx");
+            string gwtb = Samples.Gwtb(Path.Combine(Tmp, "gw", "报价.GWTB"), hzb);
 
             Assert.True(XmlFileDeal.UpOrDeleteFile(gwtb, "98", 1));
             Assert.True(XmlFileDeal.GCListFileZip(XmlFileDeal.getFileFromXML("98").xmlFilePath).result);
@@ -163,9 +127,9 @@ namespace ZennoZa.Tests
             Assert.StartsWith("xref", text.Substring(xref));
 
             // A .GWTB without a workbook cannot be converted.
-            Assert.True(XmlFileDeal.GCListFileZip(Zip(Path.Combine(Tmp, "gw", "空.GWTB"), ("a.xml", "<Root/>"))).result);
+            Assert.True(XmlFileDeal.GCListFileZip(Samples.Zip(Path.Combine(Tmp, "gw", "空.GWTB"), ("a.xml", "<Root/>"))).result);
             Assert.False(XmlFileDeal.ExcelToPDF().result);
-            Assert.False(XmlFileDeal.GCListFileZip(xlsx + ".missing").result);
+            Assert.False(XmlFileDeal.GCListFileZip(gwtb + ".missing").result);
             Directory.Delete(ProjectFolder, true);
         }
 
@@ -174,9 +138,7 @@ namespace ZennoZa.Tests
         {
             string path = Path.Combine(Tmp, "pbbf.xml");
             Directory.CreateDirectory(Tmp);
-            File.WriteAllText(path, "<PBBF><PSBZ><PSBZMC>初步评审</PSBZMC><PSFS>0</PSFS><PSX><PSXMC>资格</PSXMC><PSBZ>合格</PSBZ></PSX></PSBZ>"
-                + "<PSBZ><PSBZMC>详细评审</PSBZMC><PSFS>1</PSFS><PSX><PSXMC>技术方案</PSXMC><PSBZ>方案完整</PSBZ><ZDF>0</ZDF><ZGF>10</ZGF></PSX>"
-                + "<PSX><PSXMC>报价</PSXMC><PSBZ>最低价得满分</PSBZ><ZDF>5</ZDF><ZGF>30</ZGF></PSX></PSBZ></PBBF>");
+            File.WriteAllText(path, Samples.Pbbf);
             var items = XmlFileDeal.GetPBBFItems(path);
             Assert.Equal(new[] { "初步评审", "详细评审" }, items.Select(i => i.Psbzmc));
             Assert.Equal(("0", 1), (items[0].psfs, items[0].PSXItems.Count));
