@@ -9,14 +9,13 @@ namespace ZennoZa.Tests
     /// <summary>The inputs a user would have (DESIGN §4), built in a temp folder.</summary>
     public static class Samples
     {
-        /// <summary>A fresh folder for this test run.</summary>
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "zz-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>Writes a zip at path; an entry's data is a string (UTF-8) or a byte[].</summary>
+        /// <summary>A zip at path; an entry's data is a string (UTF-8) or a byte[].</summary>
         public static string Zip(string path, params (string name, object data)[] entries)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            if (File.Exists(path)) File.Delete(path);
+            File.Delete(path);
             using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
                 foreach (var (name, data) in entries)
                     using (Stream s = zip.CreateEntry(name).Open())
@@ -27,66 +26,61 @@ namespace ZennoZa.Tests
             return path;
         }
 
-        /// <summary>One filelist.xml entry.</summary>
         public static string FileEntry(string lx, string nrlb, string path) =>
             $"<FILE><LX>{lx}</LX><NRLB>{nrlb}</NRLB><NRMC>{Path.GetFileName(path)}</NRMC><PATH>{path}</PATH></FILE>";
 
-        /// <summary>The evaluation method XML (LX 60): a pass/fail review and a scored one of two items.</summary>
+        /// <summary>Evaluation method XML (LX 60): a pass/fail review, a scored one of two items.</summary>
         public const string Pbbf = "<PBBF><PSBZ><PSBZMC>初步评审</PSBZMC><PSFS>0</PSFS><PSX><PSXMC>资格</PSXMC><PSBZ>合格</PSBZ></PSX></PSBZ>"
             + "<PSBZ><PSBZMC>详细评审</PSBZMC><PSFS>1</PSFS><PSX><PSXMC>技术方案</PSXMC><PSBZ>方案完整</PSBZ><ZDF>0</ZDF><ZGF>10</ZGF></PSX>"
             + "<PSX><PSXMC>报价</PSXMC><PSBZ>最低价得满分</PSBZ><ZDF>5</ZDF><ZGF>30</ZGF></PSX></PSBZ></PBBF>";
 
-        /// <summary>The HZB totals of Gwtb, one row per package.</summary>
+        /// <summary>HZB totals, one row per package.</summary>
         public const string Hzb = "[{\"xh\":\"1\",\"mc\":\"泵\",\"je\":\"100.50\"},{\"xh\":\"2\",\"mc\":\"阀\",\"je\":\"20\"}]";
 
         /// <summary>
-        /// A bidding package (.egp, or .zs for prequalification) of project id with two packages,
-        /// ZBBH ZB-7, GYSBH G-9, XMMC 水泵采购, EXE_VERSION exeVersion (5.3.0.0 fits client 5.3.x);
-        /// files: bidding PDF (LX 0), evaluation method (LX 60), one attachment (NRLB 1) and, with
-        /// bill, the bidding's bill of quantities 清单.gwzb and 工程量清单.xlsx (NRLB 2). extra entries
-        /// are added as they are (e.g. a settings.json makes it no initial bidding file).
+        /// Dir/id/招标{ext} (.egp, or .zs: prequalification): project id, ZBBH ZB-7, GYSBH G-9, XMMC 水泵采购,
+        /// two PACKAGEs, EXE_VERSION exeVersion (5.3.0.0 fits client 5.3.x); bidding PDF (LX 0),
+        /// evaluation method (LX 60), 附件一.docx (NRLB 1); with bill, 清单.gwzb and 工程量清单.xlsx
+        /// (NRLB 2). extra entries as given (a settings.json makes it no initial bidding file).
         /// </summary>
         public static string BiddingPackage(string id, string ext = ".egp", bool bill = true, string exeVersion = "5.3.0.0", params (string name, object data)[] extra)
         {
             var files = new (string lx, string nrlb, string path, object data)[]
             {
-                ("1", "", "project.xml", $"<?xml version=\"1.0\" encoding=\"utf-8\"?><PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH><GYSMC>水泵供应商</GYSMC>"
-                    + "<PACKAGES><PACKAGE><ID>1</ID><BMC>一包</BMC></PACKAGE><PACKAGE><ID>2</ID><BMC>二包</BMC></PACKAGE></PACKAGES><PRODUCTS><PRODUCT><MC>泵</MC></PRODUCT></PRODUCTS>"
-                    + $"<VERSION><EXE_VERSION>{exeVersion}</EXE_VERSION><FILE_VERSION>1.0</FILE_VERSION></VERSION></PROJECT>"),
+                ("1", "", "project.xml", $"<?xml version=\"1.0\" encoding=\"utf-8\"?><PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH>"
+                    + "<PACKAGES><PACKAGE><ID>1</ID><BMC>一包</BMC></PACKAGE><PACKAGE><ID>2</ID><BMC>二包</BMC></PACKAGE></PACKAGES>"
+                    + $"<PRODUCTS><PRODUCT><MC>泵</MC></PRODUCT></PRODUCTS><VERSION><EXE_VERSION>{exeVersion}</EXE_VERSION></VERSION></PROJECT>"),
                 ("0", "", "resources/zb/招标文件.pdf", Pdf("Bidding document " + id)),
                 ("60", "", "resources/zb/评标办法.xml", Pbbf),
                 ("", "1", "resources/zb/附件一.docx", "doc"),
-                ("", "2", "resources/zb/清单.gwzb", File.ReadAllBytes(Gwtb(Path.Combine(Dir, "gwzb", id + ".GWTB")))),
-                ("", "2", "resources/zb/工程量清单.xlsx", File.ReadAllBytes(Xlsx(Path.Combine(Dir, "gwzb", id + ".xlsx")))),
-            }.Where(f => bill || f.nrlb != "2").ToArray();
-            return Zip(Path.Combine(Dir, id, "招标" + ext),
-                new[] { ("filelist.xml", (object)("<Root>" + string.Concat(files.Select(f => FileEntry(f.lx, f.nrlb, f.path))) + "</Root>")) }
-                    .Concat(files.Select(f => (f.path, f.data))).Concat(extra).ToArray());
+                ("", "2", "resources/zb/清单.gwzb", File.ReadAllBytes(Gwtb(Path.Combine(Dir, id, "gwzb")))),
+                ("", "2", "resources/zb/工程量清单.xlsx", File.ReadAllBytes(Xlsx(Path.Combine(Dir, id, "zb.xlsx")))),
+            }.Where(f => bill || f.nrlb != "2");
+            return Zip(Path.Combine(Dir, id, "招标" + ext), new[] { ("filelist.xml", (object)$"<Root>{string.Concat(files.Select(f => FileEntry(f.lx, f.nrlb, f.path)))}</Root>") }
+                .Concat(files.Select(f => (f.path, f.data))).Concat(extra).ToArray());
         }
 
         /// <summary>A valid one-page PDF (correct xref) showing the ASCII text line.</summary>
         public static byte[] Pdf(string line = "Sample")
         {
-            string text = line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
-            string content = $"BT /F1 14 Tf 72 770 Td ({text}) Tj ET";
+            string content = $"BT /F1 14 Tf 72 770 Td ({line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")}) Tj ET";
             string[] objects =
             {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
-                $"<< /Length {content.Length} >>\nstream\n{content}\nendstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", $"<< /Length {content.Length} >>\nstream\n{content}\nendstream",
             };
             var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = objects.Select((o, i) => { int at = pdf.Length; pdf.Append($"{i + 1} 0 obj\n{o}\nendobj\n"); return at; }).ToList();
-            int xref = pdf.Length;
-            pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
-            offsets.ForEach(o => pdf.Append($"{o:D10} 00000 n \n"));
-            pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            var xref = new StringBuilder($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+            for (int i = 0; i < objects.Length; i++)
+            {
+                xref.Append($"{pdf.Length:D10} 00000 n \n");
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            pdf.Append($"{xref}trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{pdf.Length}\n%%EOF\n");
             return Encoding.ASCII.GetBytes(pdf.ToString());
         }
 
-        /// <summary>Writes Pdf(line) at path.</summary>
         public static string PdfFile(string path, string line = "Sample")
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -94,22 +88,24 @@ namespace ZennoZa.Tests
             return path;
         }
 
+        private const string Ns = "xmlns=\"http://schemas.openxmlformats.org/";
+
         /// <summary>
-        /// An .xlsx of two sheets: 汇总 with rows "工程 Pump" and "合计 100.5" (shared, rich-text
-        /// shared and inline strings, a number) and an empty 明细 (relation target absolute).
+        /// An .xlsx: sheet 汇总 with rows "工程 Pump", "合计 100.5" (shared, rich shared and inline
+        /// strings, a number) and an empty 明细 (absolute relation target).
         /// </summary>
         public static string Xlsx(string path) => Zip(path,
-            ("xl/workbook.xml", "<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
+            ("xl/workbook.xml", $"<workbook {Ns}spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
                 + "<sheets><sheet name=\"汇总\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"明细\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>"),
-            ("xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">"
+            ("xl/_rels/workbook.xml.rels", $"<Relationships {Ns}package/2006/relationships\">"
                 + "<Relationship Id=\"rId1\" Target=\"worksheets/sheet1.xml\"/><Relationship Id=\"rId2\" Target=\"/xl/worksheets/sheet2.xml\"/></Relationships>"),
-            ("xl/sharedStrings.xml", "<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><si><t>工程</t></si><si><r><t>合</t></r><r><t>计</t></r></si></sst>"),
-            ("xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>"
+            ("xl/sharedStrings.xml", $"<sst {Ns}spreadsheetml/2006/main\"><si><t>工程</t></si><si><r><t>合</t></r><r><t>计</t></r></si></sst>"),
+            ("xl/worksheets/sheet1.xml", $"<worksheet {Ns}spreadsheetml/2006/main\"><sheetData>"
                 + "<row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"inlineStr\"><is><t>Pump</t></is></c></row>"
                 + "<row r=\"2\"><c r=\"A2\" t=\"s\"><v>1</v></c><c r=\"B2\"><v>100.5</v></c></row></sheetData></worksheet>"),
-            ("xl/worksheets/sheet2.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData/></worksheet>"));
+            ("xl/worksheets/sheet2.xml", $"<worksheet {Ns}spreadsheetml/2006/main\"><sheetData/></worksheet>"));
 
-        /// <summary>A .GWTB: 清单.xlsx (Xlsx) and data/清单.xml carrying hzb in 工程信息及汇总/HZB.</summary>
+        /// <summary>A .GWTB: 清单.xlsx (Xlsx) and data/清单.xml with hzb in 工程信息及汇总/HZB.</summary>
         public static string Gwtb(string path, string hzb = Hzb) => Zip(path,
             ("data/清单.xml", $"<Root><工程信息及汇总><HZB>{hzb}</HZB></工程信息及汇总></Root>"),
             ("清单.xlsx", File.ReadAllBytes(Xlsx(path + ".xlsx"))));

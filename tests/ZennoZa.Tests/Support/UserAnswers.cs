@@ -10,60 +10,42 @@ using Xunit;
 namespace ZennoZa.Tests
 {
     /// <summary>
-    /// Answers the modal dialogs of the UI thread it is made on, in order, as a user would: file
-    /// and folder dialogs (mono's CommonDialog+DialogForm), mono's MessageBox form, any other form
-    /// shown with ShowDialog (AntdUI Modal). A Windows Forms timer polls, so it works inside nested
-    /// modal loops. A dialog without a queued answer, or one that does not fit it, is cancelled
-    /// and noted in Errors. Seen holds the texts of every dialog met (title and message).
+    /// Answers the UI thread's modal dialogs in order, as a user would: file and folder dialogs
+    /// (mono's CommonDialog+DialogForm), MessageBox, any form shown by ShowDialog (AntdUI Modal).
+    /// A timer polls, so nested modal loops work. A dialog with no answer queued, or not fitting
+    /// it, is cancelled and noted in Errors. Seen: the texts of each dialog met.
     /// </summary>
     public sealed class UserAnswers : IDisposable
     {
-        private const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
         private readonly Queue<(string what, Func<Form, bool> act)> answers = new Queue<(string, Func<Form, bool>)>();
         private readonly HashSet<Form> busy = new HashSet<Form>();
-        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-        public readonly List<string> Seen = new List<string>();
-        public readonly List<string> Errors = new List<string>();
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+        public readonly List<string> Seen = new List<string>(), Errors = new List<string>();
 
-        public UserAnswers()
-        {
-            timer.Tick += (s, e) => Answer();
-            timer.Start();
-        }
+        public UserAnswers() => timer.Tick += (s, e) => Answer();
 
-        /// <summary>Open/Save dialog: types path as the file name and clicks Open/Save; folder dialog: selects path and clicks OK.</summary>
+        /// <summary>Open/Save: types path as the file name, clicks Open/Save; folder dialog: selects path, clicks OK.</summary>
         public UserAnswers File(string path) => Add("file " + path, f =>
         {
-            if (!(f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) is CommonDialog dialog)) return false;
-            if (dialog is FolderBrowserDialog folder)
-            {
-                folder.SelectedPath = path;
-                return Click(f, "OK");
-            }
-            var name = All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType().Name != "DirComboBox");
-            name.Text = path;
-            return Click(f, "Open") || Click(f, "Save");
+            var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as CommonDialog;
+            if (dialog is FolderBrowserDialog folder) folder.SelectedPath = path;
+            else if (dialog != null) All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType().Name != "DirComboBox").Text = path;
+            return dialog != null && (Click(f, "Open") || Click(f, "Save") || Click(f, "OK"));
         });
 
-        /// <summary>Clicks the dialog's button (any control) whose text is text, e.g. "Yes", "OK", "确定".</summary>
+        /// <summary>Clicks the control whose text is text: "Yes", "OK", "确定"...</summary>
         public UserAnswers Button(string text) => Add("button " + text, f => Click(f, text));
 
-        /// <summary>Closes the dialog with result, as its close box or a button would.</summary>
+        /// <summary>Closes the dialog with result (Cancel: by its Cancel button when it has one).</summary>
         public UserAnswers Close(DialogResult result = DialogResult.Cancel) => Add("close " + result, f =>
-        {
-            if (result == DialogResult.Cancel && Click(f, "Cancel")) return true;
-            f.DialogResult = result;
-            return true;
-        });
+            result == DialogResult.Cancel && Click(f, "Cancel") || (f.DialogResult = result) == result);
 
-        /// <summary>Answers still queued.</summary>
-        public int Pending => answers.Count;
-
-        /// <summary>Asserts that every queued answer was used and every dialog fitted its answer.</summary>
+        /// <summary>Every answer was used, every dialog fitted its answer.</summary>
         public void AssertDone()
         {
             Assert.Empty(Errors);
-            Assert.Equal(0, Pending);
+            Assert.Empty(answers);
         }
 
         private UserAnswers Add(string what, Func<Form, bool> act)
@@ -77,23 +59,21 @@ namespace ZennoZa.Tests
             Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.IsHandleCreated && f.DialogResult == DialogResult.None && !busy.Contains(f));
             if (dialog == null) return;
             busy.Add(dialog);
-            Seen.Add(Describe(dialog));
-            // Acts from the message queue, not in the tick: a click that opens a further dialog
-            // would otherwise hold the timer, which does not tick again while its handler runs.
-            // A dialog still open after its answer (e.g. a file dialog refusing a name) is met again.
+            string seen = Describe(dialog), error = "unexpected: " + seen;
+            Seen.Add(seen);
+            // Acts from the message queue: a click opening a further dialog within the tick would
+            // hold the timer. A dialog still open after its answer (a name refused) is met again.
             dialog.BeginInvoke(new Action(() =>
             {
-                string seen = Seen.Last(), error = "unexpected: " + seen;
                 try
                 {
-                    if (answers.Count == 0) Errors.Add(error);
-                    else
+                    if (answers.Count > 0)
                     {
                         var (what, act) = answers.Dequeue();
                         error = $"{what} does not fit: {seen}";
                         if (act(dialog)) return;
-                        Errors.Add(error);
                     }
+                    Errors.Add(error);
                     if (!Click(dialog, "Cancel")) dialog.DialogResult = DialogResult.Cancel;
                 }
                 catch (Exception ex)
@@ -105,54 +85,31 @@ namespace ZennoZa.Tests
             }));
         }
 
-        /// <summary>
-        /// Title, the form's own text fields (mono's MessageBox keeps its message in one, a toast
-        /// its title and text), the texts of its labels, its AccessibleDescription, its Tag's text
-        /// (a string, or the string properties of a Tag object such as a Modal.Config).
-        /// </summary>
-        public static string Describe(Form f)
-        {
-            var texts = new[] { f.Text }
-                .Concat(f.GetType().GetFields(Field).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)))
-                .Concat(f.GetType().Name == "DialogForm" ? new string[0] : All(f).Where(c => c is Label || c is TextBoxBase).Select(c => c.Text))
-                .Concat(new[] { f.AccessibleDescription, f.Tag as string })
-                .Concat(f.Tag?.GetType().GetProperties().Where(p => p.PropertyType == typeof(string)).Select(p => (string)p.GetValue(f.Tag)) ?? new string[0]);
-            return string.Join(" | ", texts.Where(t => !string.IsNullOrEmpty(t)));
-        }
+        /// <summary>Title, own string fields (MessageBox text, toast text), labels, AccessibleDescription, Tag.</summary>
+        public static string Describe(Form f) => string.Join(" | ", new[] { f.Text, f.AccessibleDescription, f.Tag as string }
+            .Concat(f.GetType().GetFields(Any).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)))
+            .Concat(f.GetType().Name == "DialogForm" ? new string[0] : All(f).OfType<Label>().Select(c => c.Text))
+            .Where(t => !string.IsNullOrEmpty(t)));
 
-        /// <summary>Every control under root.</summary>
-        public static IEnumerable<Control> All(Control root) =>
-            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        public static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
-        /// <summary>Clicks the visible, enabled control under root whose text is text; false when there is none.</summary>
+        /// <summary>Clicks the visible, enabled control under root whose text is text; false when none.</summary>
         public static bool Click(Control root, string text)
         {
             Control c = All(root).FirstOrDefault(x => x.Text == text && x.Visible && x.Enabled);
-            if (c == null) return false;
-            Click(c);
-            return true;
-        }
-
-        /// <summary>Clicks c as the mouse would (PerformClick, or OnClick for a control that is no button).</summary>
-        public static void Click(Control c)
-        {
             if (c is IButtonControl b) b.PerformClick();
-            else typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+            else if (c != null) typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+            return c != null;
         }
 
-        public void Dispose()
-        {
-            timer.Stop();
-            timer.Dispose();
-        }
+        public void Dispose() => timer.Dispose();
 
         private static Control ui;
 
         /// <summary>
-        /// Runs body on the one STA UI thread of the test run (mono's WindowsFormsSynchronizationContext
-        /// posts to a single thread), inside its message loop, so awaits and Task continuations come
-        /// back to it; rethrows body's exception; fails when body does not end within timeoutSeconds.
-        /// Forms left open are disposed after it.
+        /// Runs body in the message loop of the run's one STA UI thread (mono's context posts to one
+        /// thread only), so awaits come back to it; rethrows its exception; fails after
+        /// timeoutSeconds; disposes the forms left open.
         /// </summary>
         public static void RunSta(Action body, int timeoutSeconds = 120)
         {
@@ -164,7 +121,7 @@ namespace ZennoZa.Tests
                     SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     ui = new Control();
                     ui.CreateControl();
-                    // mono keeps the context's target control in a static field, made on whichever thread came first.
+                    // mono's context posts to a static control, made on whichever thread came first.
                     typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, ui);
                     ready.Set();
                     Application.Run();
@@ -179,25 +136,20 @@ namespace ZennoZa.Tests
             {
                 try { body(); }
                 catch (Exception ex) { error = ExceptionDispatchInfo.Capture(ex); }
-                finally
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
-                    done.Set();
-                }
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+                done.Set();
             }));
-            if (!done.Wait(TimeSpan.FromSeconds(timeoutSeconds))) throw new TimeoutException($"UI test body still running after {timeoutSeconds} s");
+            if (!done.Wait(TimeSpan.FromSeconds(timeoutSeconds))) throw new TimeoutException($"UI test running after {timeoutSeconds} s");
             error?.Throw();
         }
 
         /// <summary>Pumps the UI thread's messages until done() holds; fails after timeoutSeconds.</summary>
         public static void PumpUntil(Func<bool> done, int timeoutSeconds = 20)
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(timeoutSeconds);
-            while (!done())
+            for (DateTime end = DateTime.UtcNow.AddSeconds(timeoutSeconds); !done(); Thread.Sleep(10))
             {
-                if (DateTime.UtcNow > end) throw new TimeoutException("condition not met within " + timeoutSeconds + " s");
+                if (DateTime.UtcNow > end) throw new TimeoutException($"condition not met in {timeoutSeconds} s");
                 Application.DoEvents();
-                Thread.Sleep(10);
             }
         }
     }
