@@ -18,37 +18,31 @@ namespace ZennoZa.Tests
             File.Delete(path);
             using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
                 foreach (var (name, data) in entries)
-                    using (Stream s = zip.CreateEntry(name).Open())
-                    {
-                        byte[] bytes = data as byte[] ?? new UTF8Encoding(false).GetBytes((string)data);
-                        s.Write(bytes, 0, bytes.Length);
-                    }
+                    using (Stream s = zip.CreateEntry(name).Open()) new MemoryStream(data as byte[] ?? Encoding.UTF8.GetBytes((string)data)).CopyTo(s);
             return path;
         }
 
         public static string FileEntry(string lx, string nrlb, string path) =>
             $"<FILE><LX>{lx}</LX><NRLB>{nrlb}</NRLB><NRMC>{Path.GetFileName(path)}</NRMC><PATH>{path}</PATH></FILE>";
 
-        /// <summary>Evaluation method XML (LX 60): a pass/fail review, a scored one of two items.</summary>
+        /// <summary>LX 60: a pass/fail review, a scored one of two items.</summary>
         public const string Pbbf = "<PBBF><PSBZ><PSBZMC>初步评审</PSBZMC><PSFS>0</PSFS><PSX><PSXMC>资格</PSXMC><PSBZ>合格</PSBZ></PSX></PSBZ>"
             + "<PSBZ><PSBZMC>详细评审</PSBZMC><PSFS>1</PSFS><PSX><PSXMC>技术方案</PSXMC><PSBZ>方案完整</PSBZ><ZDF>0</ZDF><ZGF>10</ZGF></PSX>"
             + "<PSX><PSXMC>报价</PSXMC><PSBZ>最低价得满分</PSBZ><ZDF>5</ZDF><ZGF>30</ZGF></PSX></PSBZ></PBBF>";
 
-        /// <summary>HZB totals, one row per package.</summary>
         public const string Hzb = "[{\"xh\":\"1\",\"mc\":\"泵\",\"je\":\"100.50\"},{\"xh\":\"2\",\"mc\":\"阀\",\"je\":\"20\"}]";
 
         /// <summary>
-        /// Dir/id/招标{ext} (.egp, or .zs: prequalification): project id, ZBBH ZB-7, GYSBH G-9, XMMC 水泵采购,
-        /// two PACKAGEs, EXE_VERSION exeVersion (5.3.0.0 fits client 5.3.x); bidding PDF (LX 0),
-        /// evaluation method (LX 60), 附件一.docx (NRLB 1); with bill, 清单.gwzb and 工程量清单.xlsx
-        /// (NRLB 2). extra entries as given (a settings.json makes it no initial bidding file).
+        /// Dir/id/招标{ext} (.egp, .zs): project id (ZBBH ZB-7, GYSBH G-9, XMMC 水泵采购, 2 packages,
+        /// exeVersion: 5.3.0.0 fits client 5.3.x), LX 0 PDF, LX 60, NRLB 1 附件一.docx, with bill NRLB 2
+        /// 清单.gwzb and 工程量清单.xlsx; extra entries (a settings.json: not an initial bidding file).
         /// </summary>
         public static string BiddingPackage(string id, string ext = ".egp", bool bill = true, string exeVersion = "5.3.0.0", params (string name, object data)[] extra)
         {
             var files = new (string lx, string nrlb, string path, object data)[]
             {
-                ("1", "", "project.xml", $"<?xml version=\"1.0\" encoding=\"utf-8\"?><PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH>"
-                    + "<PACKAGES><PACKAGE><ID>1</ID><BMC>一包</BMC></PACKAGE><PACKAGE><ID>2</ID><BMC>二包</BMC></PACKAGE></PACKAGES>"
+                ("1", "", "project.xml", $"<PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH>"
+                    + "<PACKAGES><PACKAGE><ID>1</ID></PACKAGE><PACKAGE><ID>2</ID></PACKAGE></PACKAGES>"
                     + $"<PRODUCTS><PRODUCT><MC>泵</MC></PRODUCT></PRODUCTS><VERSION><EXE_VERSION>{exeVersion}</EXE_VERSION></VERSION></PROJECT>"),
                 ("0", "", "resources/zb/招标文件.pdf", Pdf("Bidding document " + id)),
                 ("60", "", "resources/zb/评标办法.xml", Pbbf),
@@ -81,29 +75,19 @@ namespace ZennoZa.Tests
             return Encoding.ASCII.GetBytes(pdf.ToString());
         }
 
-        public static string PdfFile(string path, string line = "Sample")
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, Pdf(line));
-            return path;
-        }
+        private const string Ns = "xmlns=\"http://schemas.openxmlformats.org/", S = Ns + "spreadsheetml/2006/main\"";
 
-        private const string Ns = "xmlns=\"http://schemas.openxmlformats.org/";
-
-        /// <summary>
-        /// An .xlsx: sheet 汇总 with rows "工程 Pump", "合计 100.5" (shared, rich shared and inline
-        /// strings, a number) and an empty 明细 (absolute relation target).
-        /// </summary>
+        /// <summary>.xlsx: sheet 汇总 rows "工程 Pump", "合计 100.5" (shared, rich, inline strings), empty 明细.</summary>
         public static string Xlsx(string path) => Zip(path,
-            ("xl/workbook.xml", $"<workbook {Ns}spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
+            ("xl/workbook.xml", $"<workbook {S} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
                 + "<sheets><sheet name=\"汇总\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"明细\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>"),
             ("xl/_rels/workbook.xml.rels", $"<Relationships {Ns}package/2006/relationships\">"
                 + "<Relationship Id=\"rId1\" Target=\"worksheets/sheet1.xml\"/><Relationship Id=\"rId2\" Target=\"/xl/worksheets/sheet2.xml\"/></Relationships>"),
-            ("xl/sharedStrings.xml", $"<sst {Ns}spreadsheetml/2006/main\"><si><t>工程</t></si><si><r><t>合</t></r><r><t>计</t></r></si></sst>"),
-            ("xl/worksheets/sheet1.xml", $"<worksheet {Ns}spreadsheetml/2006/main\"><sheetData>"
-                + "<row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"inlineStr\"><is><t>Pump</t></is></c></row>"
-                + "<row r=\"2\"><c r=\"A2\" t=\"s\"><v>1</v></c><c r=\"B2\"><v>100.5</v></c></row></sheetData></worksheet>"),
-            ("xl/worksheets/sheet2.xml", $"<worksheet {Ns}spreadsheetml/2006/main\"><sheetData/></worksheet>"));
+            ("xl/sharedStrings.xml", $"<sst {S}><si><t>工程</t></si><si><r><t>合</t></r><r><t>计</t></r></si></sst>"),
+            ("xl/worksheets/sheet1.xml", $"<worksheet {S}><sheetData>"
+                + "<row><c t=\"s\"><v>0</v></c><c t=\"inlineStr\"><is><t>Pump</t></is></c></row>"
+                + "<row><c t=\"s\"><v>1</v></c><c><v>100.5</v></c></row></sheetData></worksheet>"),
+            ("xl/worksheets/sheet2.xml", $"<worksheet {S}><sheetData/></worksheet>"));
 
         /// <summary>A .GWTB: 清单.xlsx (Xlsx) and data/清单.xml with hzb in 工程信息及汇总/HZB.</summary>
         public static string Gwtb(string path, string hzb = Hzb) => Zip(path,

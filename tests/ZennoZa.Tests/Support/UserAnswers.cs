@@ -10,15 +10,14 @@ using Xunit;
 namespace ZennoZa.Tests
 {
     /// <summary>
-    /// Answers the UI thread's modal dialogs in order, as a user would: file and folder dialogs
-    /// (mono's CommonDialog+DialogForm), MessageBox, any form shown by ShowDialog (AntdUI Modal).
-    /// A timer polls, so nested modal loops work. A dialog with no answer queued, or not fitting
-    /// it, is cancelled and noted in Errors. Seen: the texts of each dialog met.
+    /// Answers the UI thread's modal dialogs in order as a user would: file/folder dialogs (mono's
+    /// CommonDialog+DialogForm), MessageBox, other ShowDialog forms (AntdUI Modal), polled by a
+    /// timer (works in nested loops). Unqueued or unfitting: cancelled, its text in Errors.
     /// </summary>
     public sealed class UserAnswers : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
-        private readonly Queue<(string what, Func<Form, bool> act)> answers = new Queue<(string, Func<Form, bool>)>();
+        private readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
         private readonly HashSet<Form> busy = new HashSet<Form>();
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
         public readonly List<string> Seen = new List<string>(), Errors = new List<string>();
@@ -26,7 +25,7 @@ namespace ZennoZa.Tests
         public UserAnswers() => timer.Tick += (s, e) => Answer();
 
         /// <summary>Open/Save: types path as the file name, clicks Open/Save; folder dialog: selects path, clicks OK.</summary>
-        public UserAnswers File(string path) => Add("file " + path, f =>
+        public UserAnswers File(string path) => Add(f =>
         {
             var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as CommonDialog;
             if (dialog is FolderBrowserDialog folder) folder.SelectedPath = path;
@@ -35,61 +34,39 @@ namespace ZennoZa.Tests
         });
 
         /// <summary>Clicks the control whose text is text: "Yes", "OK", "确定"...</summary>
-        public UserAnswers Button(string text) => Add("button " + text, f => Click(f, text));
+        public UserAnswers Button(string text) => Add(f => Click(f, text));
 
         /// <summary>Closes the dialog with result (Cancel: by its Cancel button when it has one).</summary>
-        public UserAnswers Close(DialogResult result = DialogResult.Cancel) => Add("close " + result, f =>
-            result == DialogResult.Cancel && Click(f, "Cancel") || (f.DialogResult = result) == result);
+        public UserAnswers Close(DialogResult result = DialogResult.Cancel) =>
+            Add(f => result == DialogResult.Cancel && Click(f, "Cancel") || (f.DialogResult = result) == result);
 
         /// <summary>Every answer was used, every dialog fitted its answer.</summary>
-        public void AssertDone()
-        {
-            Assert.Empty(Errors);
-            Assert.Empty(answers);
-        }
+        public void AssertDone() => Assert.Equal((0, ""), (answers.Count, string.Join("\n", Errors)));
 
-        private UserAnswers Add(string what, Func<Form, bool> act)
-        {
-            answers.Enqueue((what, act));
-            return this;
-        }
+        private UserAnswers Add(Func<Form, bool> act) { answers.Enqueue(act); return this; }
 
         private void Answer()
         {
             Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.IsHandleCreated && f.DialogResult == DialogResult.None && !busy.Contains(f));
             if (dialog == null) return;
             busy.Add(dialog);
-            string seen = Describe(dialog), error = "unexpected: " + seen;
+            string seen = Describe(dialog);
             Seen.Add(seen);
-            // Acts from the message queue: a click opening a further dialog within the tick would
-            // hold the timer. A dialog still open after its answer (a name refused) is met again.
+            // Not in the tick: a dialog opened by the click would hold the timer. Open after its answer: met again.
             dialog.BeginInvoke(new Action(() =>
             {
-                try
-                {
-                    if (answers.Count > 0)
-                    {
-                        var (what, act) = answers.Dequeue();
-                        error = $"{what} does not fit: {seen}";
-                        if (act(dialog)) return;
-                    }
-                    Errors.Add(error);
-                    if (!Click(dialog, "Cancel")) dialog.DialogResult = DialogResult.Cancel;
-                }
-                catch (Exception ex)
-                {
-                    Errors.Add(error + " " + ex.Message);
-                    dialog.DialogResult = DialogResult.Cancel;
-                }
-                finally { busy.Remove(dialog); }
+                bool fits = false;
+                try { fits = answers.Count > 0 && answers.Dequeue()(dialog); }
+                catch (Exception ex) { seen += " | " + ex.Message; }
+                if (!fits && !Click(dialog, "Cancel")) dialog.DialogResult = DialogResult.Cancel;
+                if (!fits) Errors.Add(seen);
+                busy.Remove(dialog);
             }));
         }
 
-        /// <summary>Title, own string fields (MessageBox text, toast text), labels, AccessibleDescription, Tag.</summary>
-        public static string Describe(Form f) => string.Join(" | ", new[] { f.Text, f.AccessibleDescription, f.Tag as string }
-            .Concat(f.GetType().GetFields(Any).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)))
-            .Concat(f.GetType().Name == "DialogForm" ? new string[0] : All(f).OfType<Label>().Select(c => c.Text))
-            .Where(t => !string.IsNullOrEmpty(t)));
+        /// <summary>Title, own string fields (MessageBox text, toast text), labels, AccessibleDescription.</summary>
+        public static string Describe(Form f) => string.Join(" | ", new[] { f.Text, f.AccessibleDescription }.Concat(All(f).OfType<Label>().Select(c => c.Text))
+            .Concat(f.GetType().GetFields(Any).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f))).Where(t => !string.IsNullOrEmpty(t)));
 
         public static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
@@ -98,7 +75,7 @@ namespace ZennoZa.Tests
         {
             Control c = All(root).FirstOrDefault(x => x.Text == text && x.Visible && x.Enabled);
             if (c is IButtonControl b) b.PerformClick();
-            else if (c != null) typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+            else if (c != null) typeof(Control).GetMethod("OnClick", Any & ~BindingFlags.DeclaredOnly).Invoke(c, new object[] { EventArgs.Empty });
             return c != null;
         }
 
@@ -107,31 +84,30 @@ namespace ZennoZa.Tests
         private static Control ui;
 
         /// <summary>
-        /// Runs body in the message loop of the run's one STA UI thread (mono's context posts to one
-        /// thread only), so awaits come back to it; rethrows its exception; fails after
-        /// timeoutSeconds; disposes the forms left open.
+        /// Runs body in the loop of the one STA UI thread (mono's context posts to one thread only), so
+        /// awaits come back to it; rethrows its exception; fails after timeoutSeconds; disposes forms left.
         /// </summary>
         public static void RunSta(Action body, int timeoutSeconds = 120)
         {
+            var done = new ManualResetEventSlim();
+            ExceptionDispatchInfo error = null;
             if (ui == null)
             {
-                var ready = new ManualResetEventSlim();
                 var thread = new Thread(() =>
                 {
                     SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     ui = new Control();
                     ui.CreateControl();
-                    // mono's context posts to a static control, made on whichever thread came first.
+                    // mono's context posts to a static control made on the first thread using it.
                     typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, ui);
-                    ready.Set();
+                    done.Set();
                     Application.Run();
                 }) { IsBackground = true };
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
-                ready.Wait();
+                done.Wait();
+                done.Reset();
             }
-            ExceptionDispatchInfo error = null;
-            var done = new ManualResetEventSlim();
             ui.BeginInvoke(new Action(() =>
             {
                 try { body(); }
