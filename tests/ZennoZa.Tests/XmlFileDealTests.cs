@@ -88,9 +88,9 @@ namespace ZennoZa.Tests
             var refusals = new[]
             {
                 XmlFileDeal.ZBFileZip(notZip),
-                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "nolist.egp"), ("project.xml", "<PROJECT><ID>X</ID></PROJECT>"))),
-                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "noproject.egp"), ("filelist.xml", "<Root>" + Samples.FileEntry("0", "", "a.pdf") + "</Root>"), ("a.pdf", "x"))),
-                XmlFileDeal.ZBFileZip(Samples.Zip(Path.Combine(Tmp, "noid.egp"), ("filelist.xml", "<Root>" + Samples.FileEntry("1", "", "project.xml") + "</Root>"), ("project.xml", "<PROJECT><XMMC>x</XMMC></PROJECT>"))),
+                XmlFileDeal.ZBFileZip(Samples.Save(Path.Combine(Tmp, "nolist.egp"), Samples.Zip(("project.xml", "<PROJECT><ID>X</ID></PROJECT>")))),
+                XmlFileDeal.ZBFileZip(Samples.Save(Path.Combine(Tmp, "noproject.egp"), Samples.Zip(("filelist.xml", "<Root>" + Samples.FileEntry("0", "", "a.pdf") + "</Root>"), ("a.pdf", "x")))),
+                XmlFileDeal.ZBFileZip(Samples.Save(Path.Combine(Tmp, "noid.egp"), Samples.Zip(("filelist.xml", "<Root>" + Samples.FileEntry("1", "", "project.xml") + "</Root>"), ("project.xml", "<PROJECT><XMMC>x</XMMC></PROJECT>")))),
             };
             Assert.All(refusals, r => Assert.False(r.result));
             Assert.All(refusals, r => Assert.False(string.IsNullOrEmpty(r.message)));
@@ -105,7 +105,7 @@ namespace ZennoZa.Tests
         {
             Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage("P" + Guid.NewGuid().ToString("N"))).result);
             string hzb = "[{\"xh\":\"1\",\"mc\":\"泵\",\"je\":\"100.50\"}]";
-            string gwtb = Samples.Gwtb(Path.Combine(Tmp, "gw", "报价.GWTB"), hzb);
+            string gwtb = Samples.Save(Path.Combine(Tmp, "gw", "报价.GWTB"), Samples.Gwtb(hzb));
 
             Assert.True(XmlFileDeal.UpOrDeleteFile(gwtb, "98", 1));
             Assert.True(XmlFileDeal.GCListFileZip(XmlFileDeal.getFileFromXML("98").xmlFilePath).result);
@@ -127,7 +127,7 @@ namespace ZennoZa.Tests
             Assert.StartsWith("xref", text.Substring(xref));
 
             // A .GWTB without a workbook cannot be converted.
-            Assert.True(XmlFileDeal.GCListFileZip(Samples.Zip(Path.Combine(Tmp, "gw", "空.GWTB"), ("a.xml", "<Root/>"))).result);
+            Assert.True(XmlFileDeal.GCListFileZip(Samples.Save(Path.Combine(Tmp, "gw", "空.GWTB"), Samples.Zip(("a.xml", "<Root/>")))).result);
             Assert.False(XmlFileDeal.ExcelToPDF().result);
             Assert.False(XmlFileDeal.GCListFileZip(gwtb + ".missing").result);
             Directory.Delete(ProjectFolder, true);

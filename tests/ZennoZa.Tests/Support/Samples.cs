@@ -11,15 +11,22 @@ namespace ZennoZa.Tests
     {
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "zz-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>A zip at path; an entry's data is a string (UTF-8) or a byte[].</summary>
-        public static string Zip(string path, params (string name, object data)[] entries)
+        /// <summary>Writes data at path; returns path.</summary>
+        public static string Save(string path, byte[] data)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.Delete(path);
-            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
-                foreach (var (name, data) in entries)
-                    using (Stream s = zip.CreateEntry(name).Open()) new MemoryStream(data as byte[] ?? Encoding.UTF8.GetBytes((string)data)).CopyTo(s);
+            File.WriteAllBytes(path, data);
             return path;
+        }
+
+        /// <summary>A zip; an entry's data is a string (UTF-8) or a byte[].</summary>
+        public static byte[] Zip(params (string name, object data)[] entries)
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
+                foreach (var (name, data) in entries)
+                    using (Stream s = archive.CreateEntry(name).Open()) new MemoryStream(data as byte[] ?? Encoding.UTF8.GetBytes((string)data)).CopyTo(s);
+            return zip.ToArray();
         }
 
         public static string FileEntry(string lx, string nrlb, string path) =>
@@ -33,25 +40,26 @@ namespace ZennoZa.Tests
         public const string Hzb = "[{\"xh\":\"1\",\"mc\":\"泵\",\"je\":\"100.50\"},{\"xh\":\"2\",\"mc\":\"阀\",\"je\":\"20\"}]";
 
         /// <summary>
-        /// Dir/id/招标{ext} (.egp, .zs): project id (ZBBH ZB-7, GYSBH G-9, XMMC 水泵采购, 2 packages,
-        /// exeVersion: 5.3.0.0 fits client 5.3.x), LX 0 PDF, LX 60, NRLB 1 附件一.docx, with bill NRLB 2
-        /// 清单.gwzb and 工程量清单.xlsx; extra entries (a settings.json: not an initial bidding file).
+        /// Dir/id/招标{ext} (.egp, .zs; .egpp, .zsp serve as tender projects): project id (ZBBH ZB-7, GYSBH G-9,
+        /// XMMC 水泵采购, 2 packages, exeVersion 5.3.0.0 fits client 5.3.x), LX 0 PDF, LX 60, NRLB 1 附件一.docx,
+        /// with bill NRLB 2 清单.gwzb, 工程量清单.xlsx; extra entries (settings.json: not an initial bidding file).
         /// </summary>
         public static string BiddingPackage(string id, string ext = ".egp", bool bill = true, string exeVersion = "5.3.0.0", params (string name, object data)[] extra)
         {
             var files = new (string lx, string nrlb, string path, object data)[]
             {
-                ("1", "", "project.xml", $"<PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH>"
+                ("1", "", "project.xml", $"<PROJECT><ID>{id}</ID><ZBBH>ZB-7</ZBBH><XMMC>水泵采购</XMMC><GYSBH>G-9</GYSBH><GYSMC>泵业公司</GYSMC><DLJGMC>招标代理</DLJGMC>"
+                    + "<KBSJ>2026-01-05 09:30</KBSJ><ZB_BMGYS_GYSLXR>王五</ZB_BMGYS_GYSLXR><ZB_BMGYS_GYSLXDH>13800000000</ZB_BMGYS_GYSLXDH>"
                     + "<PACKAGES><PACKAGE><ID>1</ID></PACKAGE><PACKAGE><ID>2</ID></PACKAGE></PACKAGES>"
                     + $"<PRODUCTS><PRODUCT><MC>泵</MC></PRODUCT></PRODUCTS><VERSION><EXE_VERSION>{exeVersion}</EXE_VERSION></VERSION></PROJECT>"),
                 ("0", "", "resources/zb/招标文件.pdf", Pdf("Bidding document " + id)),
                 ("60", "", "resources/zb/评标办法.xml", Pbbf),
                 ("", "1", "resources/zb/附件一.docx", "doc"),
-                ("", "2", "resources/zb/清单.gwzb", File.ReadAllBytes(Gwtb(Path.Combine(Dir, id, "gwzb")))),
-                ("", "2", "resources/zb/工程量清单.xlsx", File.ReadAllBytes(Xlsx(Path.Combine(Dir, id, "zb.xlsx")))),
+                ("", "2", "resources/zb/清单.gwzb", Gwtb()),
+                ("", "2", "resources/zb/工程量清单.xlsx", Xlsx()),
             }.Where(f => bill || f.nrlb != "2");
-            return Zip(Path.Combine(Dir, id, "招标" + ext), new[] { ("filelist.xml", (object)$"<Root>{string.Concat(files.Select(f => FileEntry(f.lx, f.nrlb, f.path)))}</Root>") }
-                .Concat(files.Select(f => (f.path, f.data))).Concat(extra).ToArray());
+            return Save(Path.Combine(Dir, id, "招标" + ext), Zip(new[] { ("filelist.xml", (object)$"<Root>{string.Concat(files.Select(f => FileEntry(f.lx, f.nrlb, f.path)))}</Root>") }
+                .Concat(files.Select(f => (f.path, f.data))).Concat(extra).ToArray()));
         }
 
         /// <summary>A valid one-page PDF (correct xref) showing the ASCII text line.</summary>
@@ -78,7 +86,7 @@ namespace ZennoZa.Tests
         private const string Ns = "xmlns=\"http://schemas.openxmlformats.org/", S = Ns + "spreadsheetml/2006/main\"";
 
         /// <summary>.xlsx: sheet 汇总 rows "工程 Pump", "合计 100.5" (shared, rich, inline strings), empty 明细.</summary>
-        public static string Xlsx(string path) => Zip(path,
+        public static byte[] Xlsx() => Zip(
             ("xl/workbook.xml", $"<workbook {S} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
                 + "<sheets><sheet name=\"汇总\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"明细\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>"),
             ("xl/_rels/workbook.xml.rels", $"<Relationships {Ns}package/2006/relationships\">"
@@ -90,8 +98,6 @@ namespace ZennoZa.Tests
             ("xl/worksheets/sheet2.xml", $"<worksheet {S}><sheetData/></worksheet>"));
 
         /// <summary>A .GWTB: 清单.xlsx (Xlsx) and data/清单.xml with hzb in 工程信息及汇总/HZB.</summary>
-        public static string Gwtb(string path, string hzb = Hzb) => Zip(path,
-            ("data/清单.xml", $"<Root><工程信息及汇总><HZB>{hzb}</HZB></工程信息及汇总></Root>"),
-            ("清单.xlsx", File.ReadAllBytes(Xlsx(path + ".xlsx"))));
+        public static byte[] Gwtb(string hzb = Hzb) => Zip(("data/清单.xml", $"<Root><工程信息及汇总><HZB>{hzb}</HZB></工程信息及汇总></Root>"), ("清单.xlsx", Xlsx()));
     }
 }
