@@ -16,7 +16,7 @@ namespace ZennoZa.Tests
             string package = Samples.BiddingPackage("PROOF-1", ".zs"), saved = Path.Combine(Samples.Dir, "out", "投标");
             Directory.CreateDirectory(Path.GetDirectoryName(saved));
             using (var form = new Form { Text = "proof" })
-            using (var user = new UserAnswers().File(package).Button("Yes").File(saved).Button("确定").Close().File(Samples.Dir).Button("OK"))
+            using (var user = new UserAnswers().File(package).Button("Yes").File(saved).Button("确定").Cancel().File(Samples.Dir).Button("OK"))
             {
                 form.Show();
                 string opened = null, savedAs = null, folder = null;

@@ -65,22 +65,19 @@ namespace ZennoZa.Tests
         /// <summary>A valid one-page PDF (correct xref) showing the ASCII text line.</summary>
         public static byte[] Pdf(string line = "Sample")
         {
-            string content = $"BT /F1 14 Tf 72 770 Td ({line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")}) Tj ET";
+            string text = $"BT /F1 14 Tf 72 770 Td ({line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")}) Tj ET", pdf = "%PDF-1.4\n", xref = "";
             string[] objects =
             {
                 "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", $"<< /Length {content.Length} >>\nstream\n{content}\nendstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", $"<< /Length {text.Length} >>\nstream\n{text}\nendstream",
             };
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var xref = new StringBuilder($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
             for (int i = 0; i < objects.Length; i++)
             {
-                xref.Append($"{pdf.Length:D10} 00000 n \n");
-                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+                xref += $"{pdf.Length:D10} 00000 n \n";
+                pdf += $"{i + 1} 0 obj\n{objects[i]}\nendobj\n";
             }
-            pdf.Append($"{xref}trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{pdf.Length}\n%%EOF\n");
-            return Encoding.ASCII.GetBytes(pdf.ToString());
+            return Encoding.ASCII.GetBytes($"{pdf}xref\n0 6\n0000000000 65535 f \n{xref}trailer\n<< /Size 6 /Root 1 0 R >>\nstartxref\n{pdf.Length}\n%%EOF\n");
         }
 
         private const string Ns = "xmlns=\"http://schemas.openxmlformats.org/", S = Ns + "spreadsheetml/2006/main\"";

@@ -36,9 +36,8 @@ namespace ZennoZa.Tests
         /// <summary>Clicks the control whose text is text: "Yes", "OK", "确定"...</summary>
         public UserAnswers Button(string text) => Add(f => Click(f, text));
 
-        /// <summary>Closes the dialog with result (Cancel: by its Cancel button when it has one).</summary>
-        public UserAnswers Close(DialogResult result = DialogResult.Cancel) =>
-            Add(f => result == DialogResult.Cancel && Click(f, "Cancel") || (f.DialogResult = result) == result);
+        /// <summary>Cancels the dialog: its Cancel button, else as its close box does.</summary>
+        public UserAnswers Cancel() => Add(f => Click(f, "Cancel") || (f.DialogResult = DialogResult.Cancel) > 0);
 
         /// <summary>Every answer was used, every dialog fitted its answer.</summary>
         public void AssertDone() => Assert.Equal((0, ""), (answers.Count, string.Join("\n", Errors)));
