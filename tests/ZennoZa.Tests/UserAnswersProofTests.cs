@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
@@ -6,8 +7,8 @@ using ZennoZa.Utils;
 
 namespace ZennoZa.Tests
 {
-    // Proof that the test support works under mono before the program's screens compile; may be
-    // dropped once the job tests of issue 9 use UserAnswers.
+    // Proof that the test support works under mono; may be dropped once the job tests of issue 9
+    // use UserAnswers.
     public class UserAnswersProofTests
     {
         [Fact]
@@ -56,6 +57,22 @@ namespace ZennoZa.Tests
                 Assert.True(GlobalSettings.isPhaseOne);
                 Assert.Equal(2, XmlFileDeal.GetMostFilesFromXML(2).Count);
                 Directory.Delete(Path.Combine(SettingsHelper.workDir, GlobalSettings.projectDir), true);
+            }
+        });
+
+        [Fact]
+        public void HomePageOpenRefusalsAreAnsweredThroughTheProgramsOwnDialogs() => UserAnswers.RunSta(() =>
+        {
+            using (var window = new FirstWindow())
+            using (var user = new UserAnswers().File(Samples.BiddingPackage("PROOF-2")).Button("确定")
+                .File(Samples.BiddingPackage("PROOF-2", ".egpp", exeVersion: "5.2.0.0")).Button("确定").Cancel())
+            {
+                window.Show();
+                for (int i = 0; i < 3; i++) Assert.True(UserAnswers.Click(window, "打开..."));
+                user.AssertDone();
+                Assert.Equal(new[] { "选择投标文件", "错误提示", "选择投标文件", "温馨提示", "选择投标文件" }, user.Seen.Select(t => t.Split('|')[0].Trim()));
+                Assert.True(UserAnswers.All(window).Single(c => c.Text == "打开...").Enabled);
+                Directory.Delete(Path.Combine(SettingsHelper.workDir, "PROOF-2"), true);
             }
         });
     }
