@@ -100,7 +100,7 @@ namespace ZennoZa.Tests
                     // mono's context posts to a static control made on the first thread using it.
                     typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, ui);
                     done.Set();
-                    Application.Run();
+                    for (;;) Application.Run(); // again after the program calls Application.Exit
                 }) { IsBackground = true };
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
