@@ -34,6 +34,7 @@ namespace AntdUI
             using (var dialog = new Form
             {
                 Text = config.Title,
+                AccessibleDescription = config.Content,
                 FormBorderStyle = FormBorderStyle.FixedDialog,
                 StartPosition = owner != null ? FormStartPosition.CenterParent : FormStartPosition.CenterScreen,
                 MinimizeBox = false,

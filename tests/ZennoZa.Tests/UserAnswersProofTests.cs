@@ -71,6 +71,8 @@ namespace ZennoZa.Tests
                 for (int i = 0; i < 3; i++) Assert.True(UserAnswers.Click(window, "打开..."));
                 user.AssertDone();
                 Assert.Equal(new[] { "选择投标文件", "错误提示", "选择投标文件", "温馨提示", "选择投标文件" }, user.Seen.Select(t => t.Split('|')[0].Trim()));
+                Assert.Contains("请选择有效的投标文件（.egpp 或 .zsp）", user.Seen[1]);
+                Assert.Contains("当前招标文件版本太低", user.Seen[3]);
                 Assert.True(UserAnswers.All(window).Single(c => c.Text == "打开...").Enabled);
                 Directory.Delete(Path.Combine(SettingsHelper.workDir, "PROOF-2"), true);
             }
