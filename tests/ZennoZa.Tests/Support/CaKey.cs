@@ -27,7 +27,7 @@ namespace ZennoZa.Tests
 
         // A self-signed RSA certificate with the given keyUsage bits, in a PKCS#12 file with an empty
         // password (3DES-shrouded key, SHA-1 MAC, one iteration), as mono reads it.
-        public static byte[] Pfx(string cn, byte usage)
+        private static byte[] Pfx(string cn, byte usage)
         {
             var rsa = new RSACryptoServiceProvider(2048);
             var k = rsa.ExportParameters(true);

@@ -12,7 +12,7 @@ namespace ZennoZa.Tests
     /// <summary>
     /// Answers the UI thread's modal dialogs in order as a user would: file/folder dialogs (mono's
     /// CommonDialog+DialogForm), MessageBox, other ShowDialog forms (AntdUI Modal), polled by a
-    /// timer (works in nested loops). Unqueued or unfitting: cancelled, its text in Errors.
+    /// timer (works in nested loops; make it on the UI thread). Unqueued or unfitting: cancelled, its text in Errors.
     /// </summary>
     public sealed class UserAnswers : IDisposable
     {
