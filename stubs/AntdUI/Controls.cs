@@ -26,7 +26,7 @@ namespace AntdUI
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            if (Width <= 0 || Height <= 0) sizedZero = true;
+            if (Width <= 0 || Height <= 0) sizedZero = IsHandleCreated;
             else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
             {
                 sizedZero = false;

@@ -91,5 +91,39 @@ namespace ZennoZa.Tests
                 Assert.Empty(UserAnswers.All(page).OfType<PdfPreview>());
             }
         });
+
+        [Fact]
+        public void GCList1PdfAndExcelUploadsPreviewAndRemove() => UserAnswers.RunSta(() =>
+        {
+            string pdf = Samples.Save(Path.Combine(Samples.Dir, "bill", "报价清单.pdf"), Samples.Pdf("Bill"));
+            string xlsx = Samples.Save(Path.Combine(Samples.Dir, "bill", "报价清单.xlsx"), Samples.Xlsx());
+            using (var window = Open("BILL-2", false, "{\"haveZBGCList\":false}"))
+            using (var user = new UserAnswers().File(pdf).File(xlsx))
+            {
+                Assert.DoesNotContain(UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items, m => m.ID == "GCList");
+                var page = Menu<GCListPage1>(window, "GCList1");
+                Assert.True(UserAnswers.Click(page, "文件上传"));
+                ((TabControl)Named(page, "FilesTabs")).SelectedIndex = 1;
+                Assert.True(UserAnswers.Click(page, "文件上传"));
+                user.AssertDone();
+                Assert.Equal((Tb("报价清单.pdf"), Tb("报价清单.xlsx")), (XmlFileDeal.getFileFromXML("99").xmlFilePath, XmlFileDeal.getFileFromXML("98").xmlFilePath));
+                Assert.Equal(Samples.Pdf("Bill"), File.ReadAllBytes(Tb("报价清单.pdf")));
+                Assert.True(File.Exists(Tb("报价清单.xlsx")));
+                AssertPreviews(UserAnswers.All(page).OfType<PdfPreview>().Single(), Tb("报价清单.pdf"));
+                Assert.Equal(("报价清单.pdf", "报价清单.xlsx"), (Named(page, "lb_FileName").Text, Named(page, "lb_FileName1").Text));
+                Assert.True(GlobalSettings.haveTBGCList);
+                Assert.Null(UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(m => m.ID == "GCList1").Badge);
+
+                Raise(Named(page, "btn_Remove1"), "OnClick", EventArgs.Empty);
+                Assert.True(Named(page, "panel_FileUp1").Visible);
+                ((TabControl)Named(page, "FilesTabs")).SelectedIndex = 0;
+                Raise(Named(page, "btn_Remove"), "OnClick", EventArgs.Empty);
+                Assert.True(Named(page, "panel_FileUp").Visible);
+                Assert.Equal(("", ""), (XmlFileDeal.getFileFromXML("99").xmlFilePath, XmlFileDeal.getFileFromXML("98").xmlFilePath));
+                Assert.False(File.Exists(Tb("报价清单.pdf")) || File.Exists(Tb("报价清单.xlsx")));
+                Assert.Empty(UserAnswers.All(page).OfType<PdfPreview>());
+                Assert.Equal("2", UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(m => m.ID == "GCList1").Badge);
+            }
+        });
     }
 }
