@@ -30,7 +30,8 @@ namespace AntdUI
             else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
             {
                 sizedZero = false;
-                RecreateHandle();
+                // Not inside this resize: the caller goes on with the window it started with.
+                BeginInvoke(new Action(() => { if (IsHandleCreated) RecreateHandle(); }));
             }
         }
 

@@ -2,11 +2,16 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using AntdUI;
+using CefSharp.WinForms;
+using EpQzDocShowAPI;
 using Xunit;
+using ZennoZa.UIControls;
 using ZennoZa.Utils;
 using ZennoZa.Views;
 
@@ -62,9 +67,15 @@ namespace ZennoZa.Tests
 
         private static string Tb(string name) => Path.Combine(SettingsHelper.workDir, GlobalSettings.projectDir, "resources", "tb", name);
 
-        /// <summary>Waits until the preview has opened file in the signing SDK stand-in.</summary>
-        private static void AssertPreviews(PdfPreview preview, string file) =>
-            UserAnswers.PumpUntil(() => preview.qzApi.Calls.Contains("openFile(" + file + ")"));
+        /// <summary>Waits until the preview under page has opened file in the signing SDK stand-in; returns it.</summary>
+        private static PdfPreview Previewed(Control page, string file)
+        {
+            PdfPreview preview = null;
+            UserAnswers.PumpUntil(() => (preview = UserAnswers.All(page).OfType<PdfPreview>().SingleOrDefault())?.qzApi?.Calls.Contains("openFile(" + file + ")") == true);
+            return preview;
+        }
+
+        static void Shot(string f) { var end = DateTime.Now.AddSeconds(2); while (DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); } System.Diagnostics.Process.Start("import", "-window root " + f).WaitForExit(); }
 
         [Fact]
         public void GCListUploadConvertsPreviewsSavesTotalsAndRemoves() => UserAnswers.RunSta(() =>
@@ -80,7 +91,7 @@ namespace ZennoZa.Tests
                 Assert.Equal(Tb("清单.pdf"), XmlFileDeal.getFileFromXML("99").xmlFilePath);
                 Assert.StartsWith("%PDF-", File.ReadAllText(Tb("清单.pdf")));
                 Assert.Equal("100.50,20,", XmlFileDeal.getProjectInfo().TBBJ);
-                AssertPreviews(UserAnswers.All(page).OfType<PdfPreview>().Single(), Tb("清单.pdf"));
+                Previewed(page, Tb("清单.pdf"));
                 Assert.Equal("清单.GWTB", Named(page, "lb_FileName").Text);
 
                 Raise(Named(page, "btn_Remove"), "OnClick", EventArgs.Empty);
@@ -109,7 +120,7 @@ namespace ZennoZa.Tests
                 Assert.Equal((Tb("报价清单.pdf"), Tb("报价清单.xlsx")), (XmlFileDeal.getFileFromXML("99").xmlFilePath, XmlFileDeal.getFileFromXML("98").xmlFilePath));
                 Assert.Equal(Samples.Pdf("Bill"), File.ReadAllBytes(Tb("报价清单.pdf")));
                 Assert.True(File.Exists(Tb("报价清单.xlsx")));
-                AssertPreviews(UserAnswers.All(page).OfType<PdfPreview>().Single(), Tb("报价清单.pdf"));
+                Previewed(page, Tb("报价清单.pdf"));
                 Assert.Equal(("报价清单.pdf", "报价清单.xlsx"), (Named(page, "lb_FileName").Text, Named(page, "lb_FileName1").Text));
                 Assert.True(GlobalSettings.haveTBGCList);
                 Assert.Null(UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(m => m.ID == "GCList1").Badge);
@@ -123,6 +134,81 @@ namespace ZennoZa.Tests
                 Assert.False(File.Exists(Tb("报价清单.pdf")) || File.Exists(Tb("报价清单.xlsx")));
                 Assert.Empty(UserAnswers.All(page).OfType<PdfPreview>());
                 Assert.Equal("2", UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(m => m.ID == "GCList1").Badge);
+            }
+        });
+
+        /// <summary>The signing service's side: serves Samples.Pdf("Signed " + path) on the loopback.</summary>
+        private sealed class SignedFiles : IDisposable
+        {
+            private readonly HttpListener _server = new HttpListener();
+            public readonly string Url;
+
+            public SignedFiles()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+                probe.Stop();
+                _server.Prefixes.Add(Url);
+                _server.Start();
+                new System.Threading.Thread(() =>
+                {
+                    try
+                    {
+                        for (;;)
+                        {
+                            var ctx = _server.GetContext();
+                            byte[] pdf = Samples.Pdf("Signed " + ctx.Request.Url.AbsolutePath);
+                            ctx.Response.OutputStream.Write(pdf, 0, pdf.Length);
+                            ctx.Response.Close();
+                        }
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose() => _server.Close();
+        }
+
+        /// <summary>
+        /// The SDK stand-in never signs: raises afterSignPDF on the IQzEvent the preview handed to it
+        /// (behind its licence check), with the address of the signed file; waits until saved() (set once the file is written).
+        /// </summary>
+        private static void Sign(PdfPreview preview, string url, Func<bool> saved)
+        {
+            var loaded = (Delegate)typeof(ChromiumWebBrowser).GetField("FrameLoadEnd", Any).GetValue(preview.wb);
+            object target = loaded.GetInvocationList().Select(d => d.Target).Single(t => t.GetType().GetFields(Any).Any(f => f.FieldType == typeof(IQzEvent)));
+            var qzEvent = (IQzEvent)target.GetType().GetFields(Any).Single(f => f.FieldType == typeof(IQzEvent)).GetValue(target);
+            qzEvent.afterSignPDF(url);
+            UserAnswers.PumpUntil(saved);
+        }
+
+        [Fact]
+        public void SignPagePreviewsBidDocumentAndBillAndSavesTheSignedFiles() => UserAnswers.RunSta(() =>
+        {
+            string dir = Path.Combine(Samples.Dir, "sign");
+            string bid = Samples.Save(Path.Combine(dir, "投标文件.pdf"), Samples.Pdf("Bid")), bill = Samples.Save(Path.Combine(dir, "报价清单.pdf"), Samples.Pdf("Bill"));
+            string xlsx = Samples.Save(Path.Combine(dir, "报价清单.xlsx"), Samples.Xlsx());
+            using (var server = new SignedFiles())
+            using (var window = Open("SIGN-1", false, "{\"haveTBFile\":true,\"isSave\":true}", () =>
+                Assert.True(XmlFileDeal.UpOrDeleteFile(bid, "4", 1) && XmlFileDeal.UpOrDeleteFile(bill, "99", 1) && XmlFileDeal.UpOrDeleteFile(xlsx, "98", 1))))
+            {
+                var bar = UserAnswers.All(window).OfType<Segmented>().Single();
+                Assert.False(bar.Items.Single(s => s.ID == "se_encry").Enabled);
+                Toolbar(window, "se_sign");
+                var page = UserAnswers.All(window).OfType<SignPage>().Single();
+                var preview = Previewed(page, Tb("投标文件.pdf"));
+                Sign(preview, server.Url + "bid", () => GlobalSettings.tbIsQz);
+                Assert.Equal(Samples.Pdf("Signed /bid"), File.ReadAllBytes(Tb("投标文件.pdf")));
+
+                UserAnswers.All(page).OfType<CustomTabs>().Single().SelectedIndex = 1;
+                preview = Previewed(page, Tb("报价清单.pdf"));
+                Sign(preview, server.Url + "bill", () => GlobalSettings.tbListIsQz);
+                Assert.Equal(Samples.Pdf("Signed /bill"), File.ReadAllBytes(Tb("报价清单.pdf")));
+
+                Assert.True(GlobalSettings.isQz);
+                Assert.True(bar.Items.Single(s => s.ID == "se_encry").Enabled);
+                Assert.DoesNotContain(bar.Items, s => s.ID == "se_sign");
             }
         });
     }
