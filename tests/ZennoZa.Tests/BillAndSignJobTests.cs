@@ -37,7 +37,13 @@ namespace ZennoZa.Tests
             SettingsHelper.SaveGlobalSettings();
             var window = new MainWindow();
             window.Show();
+            Wait(1); // the user looks at it
             return window;
+        }
+
+        private static void Wait(double seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; System.Threading.Thread.Sleep(10)) Application.DoEvents();
         }
 
         private static void Raise(Control c, string on, EventArgs e) => typeof(Control).GetMethod(on, Any).Invoke(c, new object[] { e });
@@ -74,8 +80,6 @@ namespace ZennoZa.Tests
             UserAnswers.PumpUntil(() => (preview = UserAnswers.All(page).OfType<PdfPreview>().SingleOrDefault())?.qzApi?.Calls.Contains("openFile(" + file + ")") == true);
             return preview;
         }
-
-        static void Shot(string f) { var end = DateTime.Now.AddSeconds(2); while (DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); } System.Diagnostics.Process.Start("import", "-window root " + f).WaitForExit(); }
 
         [Fact]
         public void GCListUploadConvertsPreviewsSavesTotalsAndRemoves() => UserAnswers.RunSta(() =>
