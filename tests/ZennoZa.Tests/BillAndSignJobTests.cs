@@ -108,6 +108,65 @@ namespace ZennoZa.Tests
         });
 
         [Fact]
+        public void GCListDropTakesOneGwtbAndRollsBackOneWithoutWorkbook() => UserAnswers.RunSta(() =>
+        {
+            string dir = Path.Combine(Samples.Dir, "drop");
+            string gwtb = Samples.Save(Path.Combine(dir, "报价.GWTB"), Samples.Gwtb("[{\"xh\":\"1\",\"je\":\"88\"},{\"xh\":\"2\"}]"));
+            string noBook = Samples.Save(Path.Combine(dir, "空.GWTB"), Samples.Zip(("data/清单.xml", "<Root/>")));
+            string pdf = Samples.Save(Path.Combine(dir, "清单.pdf"), Samples.Pdf());
+            using (var window = Open("BILL-3", true, "{\"haveZBGCList\":true}"))
+            using (var user = new UserAnswers().Button("确定").Button("确定"))
+            {
+                var page = Menu<GCListPage>(window, "GCList");
+                Control target = Named(page, "panel_FileUp");
+                Drop(target, gwtb, pdf);
+                Assert.Contains(window.OwnedForms, f => UserAnswers.Describe(f).Contains("只能上传一份文件"));
+                Drop(target, pdf);
+                Assert.Equal("", XmlFileDeal.getFileFromXML("98").xmlFilePath);
+
+                Drop(target, gwtb);
+                Assert.Equal("88,", XmlFileDeal.getProjectInfo().TBBJ);
+                Previewed(page, Tb("报价.pdf"));
+                Assert.True(GlobalSettings.haveTBGCList);
+
+                // A .GWTB without a workbook: refused, the earlier list and the new one dropped.
+                Drop(target, noBook);
+                Assert.Equal(("", ""), (XmlFileDeal.getFileFromXML("98").xmlFilePath, XmlFileDeal.getFileFromXML("99").xmlFilePath));
+                Assert.False(File.Exists(Tb("空.GWTB")) || File.Exists(Tb("报价.pdf")) || Directory.Exists(Tb("空")));
+                Assert.False(GlobalSettings.haveTBGCList);
+                user.AssertDone();
+                Assert.All(user.Seen, t => Assert.Contains("请选择有效的投标投标工程量清单（.GWTB）", t));
+            }
+        });
+
+        [Fact]
+        public void GCList1NeedsBothFilesAndReopensWithThem() => UserAnswers.RunSta(() =>
+        {
+            string dir = Path.Combine(Samples.Dir, "drop1");
+            string pdf = Samples.Save(Path.Combine(dir, "清单.pdf"), Samples.Pdf()), xlsx = Samples.Save(Path.Combine(dir, "清单.xls"), Samples.Xlsx());
+            using (var window = Open("BILL-4", false, "{\"haveZBGCList\":false}"))
+            using (var user = new UserAnswers().Button("确定"))
+            {
+                var page = Menu<GCListPage1>(window, "GCList1");
+                Drop(Named(page, "panel_FileUp"), pdf);
+                Assert.False(GlobalSettings.haveTBGCList);
+                Assert.Equal("1", UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(m => m.ID == "GCList1").Badge);
+                Drop(Named(page, "panel_FileUp1"), pdf);
+                Drop(Named(page, "panel_FileUp1"), xlsx);
+                Assert.True(GlobalSettings.haveTBGCList);
+                user.AssertDone();
+                Assert.Contains("请选择有效的投标投标工程量清单（.xlsx或.xls）", user.Seen.Single());
+
+                page = Menu<GCListPage1>(window, "GCList1");
+                Previewed(page, Tb("清单.pdf"));
+                Assert.Equal("清单.pdf", Named(page, "lb_FileName").Text);
+                ((TabControl)Named(page, "FilesTabs")).SelectedIndex = 1;
+                Assert.Equal("清单.xls", Named(page, "lb_FileName1").Text);
+                Assert.True(Named(page, "panel_FileBox1").Visible);
+            }
+        });
+
+        [Fact]
         public void GCList1PdfAndExcelUploadsPreviewAndRemove() => UserAnswers.RunSta(() =>
         {
             string pdf = Samples.Save(Path.Combine(Samples.Dir, "bill", "报价清单.pdf"), Samples.Pdf("Bill"));
