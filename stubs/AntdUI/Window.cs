@@ -22,6 +22,20 @@ namespace AntdUI
             float dpi = Config.Dpi;
             if (dpi != 1F) control.Scale(new SizeF(dpi, dpi));
         }
+
+        bool closing;
+
+        /// <summary>
+        /// FormClosing is not raised again while its handlers run: mono's Application.Exit, called from
+        /// a FormClosing handler, raises it anew on the same form (on Windows that nested Exit does nothing).
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (closing) return;
+            closing = true;
+            try { base.OnFormClosing(e); }
+            finally { closing = false; }
+        }
     }
 
     /// <summary>Title bar: Text and SubText, and with ShowButton the minimise, maximise and close buttons of its form.</summary>
