@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -207,6 +208,31 @@ namespace ZennoZa.Tests
                 Assert.Equal(manual, File.ReadAllBytes(target));
                 window.Close();
             }
+        });
+    
+        /// <summary>The id of a running process started as notepad.exe on file, else 0.</summary>
+        private static int Notepad(string file) => Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(n => n.All(char.IsDigit)).Select(int.Parse)
+            .FirstOrDefault(id => { try { var args = File.ReadAllText($"/proc/{id}/cmdline").Split('\0'); return args.Contains("notepad.exe") && args.Contains(file); } catch (IOException) { return false; } });
+
+        [Fact]
+        public void VersionHistoryOpensInNotepadOrTellsItIsMissing() => UserAnswers.RunSta(() =>
+        {
+            MainWindow window = Window("SVC-7");
+            string dir = AppDomain.CurrentDomain.BaseDirectory, record = Path.Combine(dir, "软件版本更新记录.txt"), cwd = Environment.CurrentDirectory;
+            // The program started from its folder, where mono finds notepad.exe (the stand-in).
+            Environment.CurrentDirectory = dir;
+            try { Toolbar(window, "se_versionRecord"); }
+            finally { Environment.CurrentDirectory = cwd; }
+            int notepad = 0;
+            UserAnswers.PumpUntil(() => (notepad = Notepad(record)) > 0);
+            Process.GetProcessById(notepad).Kill();
+            Assert.DoesNotContain("版本更新记录", Toasts());
+
+            File.Move(record, record + ".moved");
+            try { Toolbar(window, "se_versionRecord"); }
+            finally { File.Move(record + ".moved", record); }
+            Assert.Contains("版本更新记录文件不存在", Toasts());
+            window.Close();
         });
     }
 }
