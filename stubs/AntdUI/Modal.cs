@@ -130,7 +130,8 @@ namespace AntdUI
             if (autoClose > 0)
             {
                 var timer = new Timer { Interval = autoClose * 1000 };
-                timer.Tick += (s, e) => { timer.Dispose(); toast.Close(); };
+                // Dispose, not Close: mono ignores Close on a form disabled by a modal dialog open meanwhile.
+                timer.Tick += (s, e) => { timer.Dispose(); toast.Dispose(); };
                 timer.Start();
             }
         }

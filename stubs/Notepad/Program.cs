@@ -16,6 +16,7 @@ namespace Notepad
             var text = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Text = File.ReadAllText(path) };
             var form = new Form { Text = Path.GetFileName(path) + " - 记事本", Width = 800, Height = 600 };
             form.Controls.Add(text);
+            form.Shown += (s, e) => text.Select(0, 0);
             Application.Run(form);
         }
     }
