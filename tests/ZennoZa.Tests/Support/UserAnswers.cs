@@ -22,7 +22,12 @@ namespace ZennoZa.Tests
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
         public readonly List<string> Seen = new List<string>(), Errors = new List<string>();
 
-        public UserAnswers() => timer.Tick += (s, e) => Answer();
+        public UserAnswers()
+        {
+            timer.Tick += (s, e) => Answer();
+            // mono's file dialog opens in its last folder, else the Desktop, and refuses a missing one.
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+        }
 
         /// <summary>Open/Save: types path as the file name, clicks Open/Save; folder dialog: selects path, clicks OK.</summary>
         public UserAnswers File(string path) => Add(f =>
