@@ -27,19 +27,19 @@ namespace ZennoZa.Tests
         private static MainWindow Main() => Application.OpenForms.OfType<MainWindow>().Single();
 
         /// <summary>
-        /// Program.Main as the system starts it; once a T shows, records what it shows and closes it
-        /// as the user would. Returns the texts, null when no T showed.
+        /// Program.Main as the system starts it; once a window shows, records its type and what it
+        /// shows and closes it as the user would. Returns them, null when no window showed.
         /// </summary>
-        private static List<string> Start<T>(params string[] args) where T : Form
+        private static List<string> Start(params string[] args)
         {
             List<string> shown = null;
             using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
             {
                 timer.Tick += (s, e) =>
                 {
-                    var window = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                    var window = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !f.Modal);
                     if (window == null || shown != null) return;
-                    shown = Shown(window);
+                    shown = new[] { window.GetType().Name }.Concat(Shown(window)).ToList();
                     window.Close();
                 };
                 Program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
@@ -135,12 +135,12 @@ namespace ZennoZa.Tests
         {
             // Two runs: the window's close ends the loop (Application.Exit), the next run starts a new one.
             List<string> main = null, first = null;
-            UserAnswers.RunSta(() => main = Start<MainWindow>(Samples.BiddingPackage("JS-ARG", ".egpp")));
-            UserAnswers.RunSta(() => first = Start<FirstWindow>());
-            Assert.NotNull(main);
+            UserAnswers.RunSta(() => main = Start(Samples.BiddingPackage("JS-ARG", ".egpp")));
+            UserAnswers.RunSta(() => first = Start());
+            Assert.Equal(nameof(MainWindow), main[0]);
             foreach (string text in new[] { "水泵采购", "ZB-7", "泵业公司", "基本信息", "加密导出" }) Assert.Contains(text, main);
             Assert.False(Directory.Exists(Work("JS-ARG")));
-            Assert.NotNull(first);
+            Assert.Equal(nameof(FirstWindow), first[0]);
             Assert.Contains("新建...", first);
             Assert.Contains("打开...", first);
         }
@@ -152,7 +152,7 @@ namespace ZennoZa.Tests
             using (new Mutex(true, name))
             using (var user = new UserAnswers().Button("OK"))
             {
-                Assert.Null(Start<Form>());
+                Assert.Null(Start());
                 user.AssertDone();
                 Assert.Contains("应用程序已在运行中", Assert.Single(user.Seen));
             }
