@@ -42,7 +42,11 @@ namespace ZennoZa.Tests
                     shown = new[] { window.GetType().Name }.Concat(Shown(window)).ToList();
                     window.Close();
                 };
+                // Main's handler that only logs UI thread exceptions would hide them from later tests.
+                FieldInfo handler = typeof(Application).GetField("ThreadException", BindingFlags.NonPublic | BindingFlags.Static);
+                object before = handler?.GetValue(null);
                 Program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
+                handler?.SetValue(null, before);
             }
             return shown;
         }
