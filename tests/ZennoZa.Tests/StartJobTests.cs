@@ -138,9 +138,10 @@ namespace ZennoZa.Tests
         public void StartWithAPathOpensMainWindowOnTheProjectAndWithoutOneTheStartWindow()
         {
             // Two runs: the window's close ends the loop (Application.Exit), the next run starts a new one.
+            // No dialog is expected: one left by the first start (mutex kept) is cancelled and fails the test.
             List<string> main = null, first = null;
-            UserAnswers.RunSta(() => main = Start(Samples.BiddingPackage("JS-ARG", ".egpp")));
-            UserAnswers.RunSta(() => first = Start());
+            UserAnswers.RunSta(() => { using (var user = new UserAnswers()) { main = Start(Samples.BiddingPackage("JS-ARG", ".egpp")); user.AssertDone(); } });
+            UserAnswers.RunSta(() => { using (var user = new UserAnswers()) { first = Start(); user.AssertDone(); } });
             Assert.Equal(nameof(MainWindow), main[0]);
             foreach (string text in new[] { "水泵采购", "ZB-7", "泵业公司", "基本信息", "加密导出" }) Assert.Contains(text, main);
             Assert.False(Directory.Exists(Work("JS-ARG")));
