@@ -1,5 +1,5 @@
 /*
- * Persists a fixed set of GlobalSettings values for the current project to a settings.settings
+ * Persists a fixed set of GlobalSettings values for the current project to a settings.json
  * file and reads them back. Saving copies the values into an anonymous object, serializes it to
  * indented JSON, encodes the UTF-8 bytes as Base64 and overwrites the file. Loading reverses each
  * step into the private AppSettings class and copies every property back. Both directions build
@@ -30,7 +30,7 @@ namespace ZennoZa.Utils
             {
                 // Nothing here creates the project folder. If it is missing, WriteAllText throws
                 // and the empty catch drops the save, as it does for any other failure.
-                string settingsFilePath = Path.Combine(workDir, GlobalSettings.projectDir, "settings.settings");
+                string settingsFilePath = Path.Combine(workDir, GlobalSettings.projectDir, "settings.json");
 
                 // 将GlobalSettings的值保存到对象中
                 var settingsToSave = new
@@ -73,7 +73,7 @@ namespace ZennoZa.Utils
         {
             try
             {
-                string settingsFilePath = Path.Combine(workDir, GlobalSettings.projectDir, "settings.settings");
+                string settingsFilePath = Path.Combine(workDir, GlobalSettings.projectDir, "settings.json");
 
                 // With no file, the call returns quietly and GlobalSettings keeps its current
                 // values.

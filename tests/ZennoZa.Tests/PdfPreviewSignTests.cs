@@ -129,7 +129,7 @@ namespace ZennoZa.Tests
             string file = Sign(2, "missing.pdf");
             Assert.Equal(Original, File.ReadAllText(file));
             AssertFlags(false, true, false);
-            Assert.False(File.Exists(Path.Combine(_folder, "settings.settings")));
+            Assert.False(File.Exists(Path.Combine(_folder, "settings.json")));
 
             SetFlags(true, true, false);
             Sign(3, "missing.pdf");

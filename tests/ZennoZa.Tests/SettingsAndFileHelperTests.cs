@@ -33,7 +33,7 @@ namespace ZennoZa.Tests
             Assert.True(GlobalSettings.haveTBGCList);
 
             // A file that is not Base64 JSON leaves every setting as it was.
-            File.WriteAllText(Path.Combine(folder, "settings.settings"), "not base64 !");
+            File.WriteAllText(Path.Combine(folder, "settings.json"), "not base64 !");
             GlobalSettings.GYSBH = "kept";
             SettingsHelper.LoadGlobalSettings();
             Assert.Equal("kept", GlobalSettings.GYSBH);

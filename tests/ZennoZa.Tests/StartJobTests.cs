@@ -71,7 +71,7 @@ namespace ZennoZa.Tests
                 Assert.False(window.Visible);
                 Assert.True(Main().Visible);
                 Assert.Contains("水泵采购", Shown(Main()));
-                Assert.True(File.Exists(Path.Combine(Work("JS-NEW"), "settings.settings")));
+                Assert.True(File.Exists(Path.Combine(Work("JS-NEW"), "settings.json")));
             }
             Directory.Delete(Work("JS-NEW"), true);
         });
@@ -176,7 +176,7 @@ namespace ZennoZa.Tests
                 owner.Show();
                 using (var bidding = new UploadForm("新建", 1)) Assert.Equal(DialogResult.OK, bidding.ShowDialog(owner));
                 Assert.Equal((target + ".egpp", "JS-UP1"), (GlobalSettings.zbFilePath, GlobalSettings.projectDir));
-                Assert.True(File.Exists(target + ".egpp") && File.Exists(Path.Combine(Work("JS-UP1"), "settings.settings")));
+                Assert.True(File.Exists(target + ".egpp") && File.Exists(Path.Combine(Work("JS-UP1"), "settings.json")));
                 using (var tender = new UploadForm("打开", 0)) Assert.Equal(DialogResult.OK, tender.ShowDialog(owner));
                 Assert.Equal((project, "JS-UP2", true), (GlobalSettings.zbFilePath, GlobalSettings.projectDir, GlobalSettings.isPhaseOne));
                 user.AssertDone();
