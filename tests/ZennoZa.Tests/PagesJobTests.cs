@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
+using ZennoZa.Models;
 using ZennoZa.Utils;
 using ZennoZa.Views;
 
@@ -94,6 +96,149 @@ namespace ZennoZa.Tests
                 user.AssertDone();
                 Assert.Equal(new[] { "请输入计划供货期（必填项）", "请输入质量标准（必填项）", "保存成功！" },
                     user.Seen.Select(s => s.Split('|')[1].Trim()));
+            }
+        });
+        [Fact]
+        public void BiddingDocumentsArePreviewedTabledAndDownloaded() => UserAnswers.RunSta(() =>
+        {
+            string attachment = Path.Combine(Samples.Dir, "dl", "附件一.docx"), document = Path.Combine(Samples.Dir, "dl", "招标文件.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(attachment));
+            using (var window = Open("PG-ZB"))
+            using (var user = new UserAnswers().File(attachment).File(document))
+            {
+                var page = Menu<ZBFiles>(window, "ZBFiles");
+                string pdf = XmlFileDeal.getFileFromXML("0").xmlFilePath;
+                Assert.Equal("招标文件.pdf（共1页）", Previewed(page, pdf));
+
+                var methods = Field<AntdUI.Tabs>(page, "PBBF_Tab").Pages;
+                Assert.Equal(new[] { "初步评审", "详细评审" }, methods.Select(p => p.Text));
+                var tables = methods.Select(p => p.Controls.OfType<AntdUI.Table>().Single()).ToArray();
+                Assert.Equal(new[] { "序号", "评审项", "评审标准" }, tables[0].Columns.Select(c => c.Title));
+                var scored = tables[1].Columns;
+                Assert.Equal(new[] { "序号", "评审项", "评审标准", "最低分", "最高分" }, scored.Select(c => c.Title));
+                Assert.Equal(new[] { "报价 最低价得满分 5 30" }, ((List<PSXItem>)tables[1].DataSource).Skip(1)
+                    .Select((r, i) => string.Join(" ", scored.Skip(1).Select(c => c.Render(null, r, i + 1)))));
+
+                var tabs = Field<ZennoZa.UIControls.CustomTabs>(page, "FilesTabs");
+                tabs.SelectedIndex = 2;
+                On(tabs, "Click", EventArgs.Empty);
+                var list = Field<AntdUI.Table>(page, "GCList_table");
+                var row = ((List<FileListItem>)list.DataSource).Single();
+                Assert.Equal("附件一.docx", row.NRMC);
+                ClickCell(list, row);
+                Assert.Equal("doc", File.ReadAllText(attachment));
+
+                tabs.SelectedIndex = 0;
+                On(Field<AntdUI.Button>(page, "zbFileDownLoad"), "Click", EventArgs.Empty);
+                Assert.Equal(File.ReadAllBytes(pdf), File.ReadAllBytes(document));
+                user.AssertDone();
+                Assert.Equal(2, Toasts(window).Count(t => t.Contains("文件下载成功")));
+            }
+        });
+
+        [Fact]
+        public void MissingBiddingFilesAreToldAndNotSaved() => UserAnswers.RunSta(() =>
+        {
+            using (var window = Open("PG-ZB2"))
+            using (var user = new UserAnswers())
+            {
+                File.Delete(XmlFileDeal.getFileFromXML("60").xmlFilePath);
+                var page = Menu<ZBFiles>(window, "ZBFiles");
+                Assert.Empty(Field<AntdUI.Tabs>(page, "PBBF_Tab").Pages);
+                var list = Field<AntdUI.Table>(page, "GCList_table");
+                var row = ((List<FileListItem>)list.DataSource).Single();
+                File.Delete(row.FilePath);
+                ClickCell(list, row);
+                string pdf = XmlFileDeal.getFileFromXML("0").xmlFilePath;
+                Previewed(page, pdf);
+                File.Delete(pdf);
+                On(Field<AntdUI.Button>(page, "zbFileDownLoad"), "Click", EventArgs.Empty);
+                user.AssertDone();
+                Assert.Empty(user.Seen);
+                Assert.Equal(new[] { "评标办法文件不存在", "文件不存在", "文件不存在" }, Toasts(window));
+            }
+        });
+
+        /// <summary>Clicks the row's CellButton of the table (its CellButtonClick with the button and the record).</summary>
+        private static void ClickCell(AntdUI.Table table, FileListItem row) =>
+            ((EventHandler<AntdUI.TableButtonEventArgs>)typeof(AntdUI.Table).GetField("CellButtonClick", Any).GetValue(table))
+                (table, new AntdUI.TableButtonEventArgs(row.CellLinks.Single(), row));
+
+        [Fact]
+        public void BidDocumentIsDroppedUploadedPreviewedAndRemoved() => UserAnswers.RunSta(() =>
+        {
+            string dropped = Samples.Save(Path.Combine(Samples.Dir, "in", "投标文件.pdf"), Samples.Pdf("Bid"));
+            string picked = Samples.Save(Path.Combine(Samples.Dir, "in", "投标文件二.pdf"), Samples.Pdf("Bid 2"));
+            using (var window = Open("PG-TB"))
+            using (var user = new UserAnswers().File(picked))
+            {
+                var page = Menu<TBFilePage>(window, "TBFiles");
+                var upload = Field<AntdUI.Panel>(page, "panel_FileUpBox");
+                Assert.True(upload.Visible);
+                Assert.Equal("1", Badge(window, "TBFiles"));
+
+                On(Field<AntdUI.Panel>(page, "panel_FileUp"), "DragDrop", Drop(dropped));
+                string copy = AssertBidFile(page, "投标文件.pdf", dropped);
+                Assert.Null(Badge(window, "TBFiles"));
+                Assert.False(upload.Visible);
+
+                GlobalSettings.isQz = GlobalSettings.tbIsQz = true;
+                On(Field<AntdUI.Button>(page, "btn_Remove"), "Click", EventArgs.Empty);
+                Assert.Equal(("", false, false, false, true), (XmlFileDeal.getFileFromXML("4").NRMC, File.Exists(copy), GlobalSettings.haveTBFile, GlobalSettings.isQz, upload.Visible));
+                Assert.Equal("1", Badge(window, "TBFiles"));
+
+                On(Field<AntdUI.Button>(page, "btn_Uplooad"), "Click", EventArgs.Empty);
+                copy = AssertBidFile(page, "投标文件二.pdf", picked);
+                Menu<BaseInfo>(window, "BaseInfo");
+                page = Menu<TBFilePage>(window, "TBFiles"); // shown again from the record
+                Assert.Equal("投标文件二.pdf（共1页）", Previewed(page, copy));
+                Assert.Equal("投标文件二.pdf", Field<AntdUI.Label>(page, "lb_FileName").Text);
+                user.AssertDone();
+            }
+        });
+
+        private static string Badge(MainWindow window, string id) =>
+            UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Single(i => i.ID == id).Badge;
+
+        private static DragEventArgs Drop(params string[] files) =>
+            new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+
+        /// <summary>The bid document is recorded as LX 4, copied to resources/tb, flagged, saved in the settings and previewed; returns the copy.</summary>
+        private static string AssertBidFile(TBFilePage page, string name, string source)
+        {
+            var file = XmlFileDeal.getFileFromXML("4");
+            Assert.Equal((name, Path.Combine(SettingsHelper.workDir, GlobalSettings.projectDir, "resources/tb", name)), (file.NRMC, file.xmlFilePath));
+            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(file.xmlFilePath));
+            GlobalSettings.haveTBFile = false;
+            SettingsHelper.LoadGlobalSettings();
+            Assert.True(GlobalSettings.haveTBFile);
+            Assert.Equal(name, Field<AntdUI.Label>(page, "lb_FileName").Text);
+            Assert.Equal(name + "（共1页）", Previewed(page, file.xmlFilePath));
+            return file.xmlFilePath;
+        }
+
+        [Fact]
+        public void OnlyOnePdfIsTakenAsTheBidDocument() => UserAnswers.RunSta(() =>
+        {
+            string pdf = Samples.Save(Path.Combine(Samples.Dir, "in", "a.pdf"), Samples.Pdf()), doc = Samples.Save(Path.Combine(Samples.Dir, "in", "a.docx"), Samples.Pdf());
+            using (var window = Open("PG-TB2"))
+            using (var user = new UserAnswers().File(doc))
+            {
+                var page = Menu<TBFilePage>(window, "TBFiles");
+                var drop = Field<AntdUI.Panel>(page, "panel_FileUp");
+                DragEventArgs files = Drop(pdf), text = new DragEventArgs(new DataObject(DataFormats.Text, "a.pdf"), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+                On(drop, "DragEnter", files);
+                On(drop, "DragEnter", text);
+                Assert.Equal((DragDropEffects.Copy, DragDropEffects.None), (files.Effect, text.Effect));
+
+                On(drop, "DragDrop", Drop(pdf, pdf));
+                On(drop, "DragDrop", Drop(doc));
+                On(drop, "DragDrop", text);
+                On(Field<AntdUI.Button>(page, "btn_Uplooad"), "Click", EventArgs.Empty);
+                user.AssertDone();
+                Assert.Equal(new[] { "只能上传一份文件", "请选择有效的投标文件（.pdf）", "未检测到有效的文件", "请选择有效的投标文件（.pdf）" }, Toasts(window));
+                Assert.Equal(("", false), (XmlFileDeal.getFileFromXML("4").NRMC, GlobalSettings.haveTBFile));
+                Assert.True(Field<AntdUI.Panel>(page, "panel_FileUpBox").Visible);
             }
         });
     }
