@@ -24,11 +24,12 @@ namespace ZennoZa.Tests
         private static MainWindow Open(string id, bool bill = false)
         {
             GlobalSettings.ClearAllSettings();
-            string path = Samples.BiddingPackage(id, ".egpp", bill);
-            Assert.True(XmlFileDeal.ZBFileZip(path).result);
+            Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage(id, ".egpp", bill)).result);
             GlobalSettings.haveZBGCList = bill;
             SettingsHelper.SaveGlobalSettings();
+            string path = Samples.BiddingPackage(id, ".egpp", bill, "5.3.0.0", ("settings.settings", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.settings"))));
             GlobalSettings.ClearAllSettings();
+            File.SetAttributes(path, FileAttributes.Normal);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
             SettingsHelper.LoadGlobalSettings();
             GlobalSettings.zbFilePath = path;
@@ -98,6 +99,33 @@ namespace ZennoZa.Tests
                     user.Seen.Select(s => s.Split('|')[1].Trim()));
             }
         });
+        [Fact]
+        public void BidTotalsComeFromTheBillAndOverlongTextIsRefused() => UserAnswers.RunSta(() =>
+        {
+            using (var window = Open("PG-BASE2", bill: true))
+            using (var user = new UserAnswers().Button("确定").Button("确定").Button("确定"))
+            {
+                var page = Menu<BaseInfo>(window, "BaseInfo");
+                On(Field<AntdUI.Button>(page, "btn_save"), "Click", EventArgs.Empty); // no bill of quantities yet: no totals
+
+                Assert.True(XmlFileDeal.GCListFileZip(Samples.Save(Path.Combine(Samples.Dir, "in", "清单.GWTB"), Samples.Gwtb())).result);
+                page = Menu<BaseInfo>(window, "BaseInfo");
+                Field<AntdUI.Input>(page, "txt_ghDate").Text = "30天";
+                Field<AntdUI.Input>(page, "txt_quality").Text = "合格";
+                var prices = UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name);
+                Assert.Equal(new[] { "100.50 False", "20 False" }, prices.Select(c => c.Text + " " + c.Enabled));
+                On(Field<AntdUI.Button>(page, "btn_save"), "Click", EventArgs.Empty);
+                Assert.Equal(("30天", "合格", "100.50,20"), (Project("JHGHQ"), Project("ZLBZ"), Project("TBBJ")));
+
+                Field<AntdUI.Input>(page, "txt_ghDate").Text = new string('天', 501); // refused by the auto-save too
+                UserAnswers.PumpUntil(() => user.Seen.Count == 3 && !Application.OpenForms.Cast<Form>().Any(f => f.Modal));
+                Assert.Equal("30天", Project("JHGHQ"));
+                user.AssertDone();
+                Assert.Equal(new[] { "请输入投标总价（必填项）", "保存成功！", "计划供货期字段超长，最多可输入500个字符！" },
+                    user.Seen.Select(s => s.Split('|')[1].Trim()));
+            }
+        });
+
         [Fact]
         public void BiddingDocumentsArePreviewedTabledAndDownloaded() => UserAnswers.RunSta(() =>
         {
