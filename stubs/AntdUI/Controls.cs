@@ -20,10 +20,22 @@ namespace AntdUI
         int radius = 6;
         float borderWidth;
         string backExtend;
+        bool sizedZero;
 
-        /// <summary>Mono unmaps a window sized 0 and does not map it again when it grows: keep at least 1 pixel.</summary>
-        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified) =>
-            base.SetBoundsCore(x, y, Math.Max(1, width), Math.Max(1, height), specified);
+        /// <summary>
+        /// Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then,
+        /// from the message loop, not inside the layout that grew it (its children would keep dead handles there).
+        /// </summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (Width <= 0 || Height <= 0) sizedZero = true;
+            else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
+            {
+                sizedZero = false;
+                BeginInvoke(new Action(() => { if (!IsDisposed && IsHandleCreated && Width > 0 && Height > 0) RecreateHandle(); }));
+            }
+        }
 
         public Color Back { get => back; set { back = value; Invalidate(); } }
         public int Radius { get => radius; set { radius = value; Invalidate(); } }

@@ -36,6 +36,8 @@ namespace ZennoZa.Tests
             SettingsHelper.SaveGlobalSettings();
             var window = new MainWindow();
             window.Show();
+            var shown = DateTime.UtcNow.AddSeconds(0.3);
+            UserAnswers.PumpUntil(() => DateTime.UtcNow > shown);
             return window;
         }
 
@@ -45,8 +47,10 @@ namespace ZennoZa.Tests
             var menu = UserAnswers.All(window).OfType<AntdUI.Menu>().Single();
             var changed = (EventHandler<AntdUI.MenuSelectEventArgs>)typeof(AntdUI.Menu).GetField("SelectChanged", Any).GetValue(menu);
             changed(menu, new AntdUI.MenuSelectEventArgs(menu.Items.Single(i => i.ID == id)));
+            var page = UserAnswers.All(window).OfType<T>().Single();
+            UserAnswers.PumpUntil(() => page.IsHandleCreated);
             Application.DoEvents();
-            return UserAnswers.All(window).OfType<T>().Single();
+            return page;
         }
 
         private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
@@ -57,6 +61,9 @@ namespace ZennoZa.Tests
 
         private static string Project(string name) =>
             XDocument.Load(XmlFileDeal.getFileFromXML("1").xmlFilePath).Root.Element(name)?.Value;
+
+        /// <summary>Lets the page's pending auto-save run now, not in a later test's project.</summary>
+        private static void Settle(BaseInfo page) => UserAnswers.PumpUntil(() => !Field<Timer>(page, "timerAutoSave").Enabled);
 
         private static string[] Toasts(Form window) => window.OwnedForms.Select(UserAnswers.Describe).ToArray();
 
@@ -97,6 +104,7 @@ namespace ZennoZa.Tests
                 user.AssertDone();
                 Assert.Equal(new[] { "请输入计划供货期（必填项）", "请输入质量标准（必填项）", "保存成功！" },
                     user.Seen.Select(s => s.Split('|')[1].Trim()));
+                Settle(page);
             }
         });
         [Fact]
@@ -123,6 +131,7 @@ namespace ZennoZa.Tests
                 user.AssertDone();
                 Assert.Equal(new[] { "请输入投标总价（必填项）", "保存成功！", "计划供货期字段超长，最多可输入500个字符！" },
                     user.Seen.Select(s => s.Split('|')[1].Trim()));
+                Settle(page);
             }
         });
 
@@ -173,6 +182,7 @@ namespace ZennoZa.Tests
                 File.Delete(XmlFileDeal.getFileFromXML("60").xmlFilePath);
                 var page = Menu<ZBFiles>(window, "ZBFiles");
                 Assert.Empty(Field<AntdUI.Tabs>(page, "PBBF_Tab").Pages);
+                UserAnswers.PumpUntil(() => Toasts(window).SequenceEqual(new[] { "评标办法文件不存在" }));
                 var list = Field<AntdUI.Table>(page, "GCList_table");
                 var row = ((List<FileListItem>)list.DataSource).Single();
                 File.Delete(row.FilePath);
@@ -183,7 +193,7 @@ namespace ZennoZa.Tests
                 On(Field<AntdUI.Button>(page, "zbFileDownLoad"), "Click", EventArgs.Empty);
                 user.AssertDone();
                 Assert.Empty(user.Seen);
-                Assert.Equal(new[] { "评标办法文件不存在", "文件不存在", "文件不存在" }, Toasts(window));
+                Assert.Equal(2, Toasts(window).Count(t => t == "文件不存在"));
             }
         });
 
