@@ -21,13 +21,13 @@ namespace ZennoZa.Tests
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
         /// <summary>Unpacks a tender project (saved earlier with its settings) and shows MainWindow on it, as Program does with a path.</summary>
-        private static MainWindow Open(string id, bool bill = false)
+        private static MainWindow Open(string id, bool bill = false, string ext = ".egpp")
         {
             GlobalSettings.ClearAllSettings();
-            Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage(id, ".egpp", bill)).result);
+            Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage(id, ext, bill)).result);
             GlobalSettings.haveZBGCList = bill;
             SettingsHelper.SaveGlobalSettings();
-            string path = Samples.BiddingPackage(id, ".egpp", bill, "5.3.0.0", ("settings.settings", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.settings"))));
+            string path = Samples.BiddingPackage(id, ext, bill, "5.3.0.0", ("settings.settings", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.settings"))));
             GlobalSettings.ClearAllSettings();
             File.SetAttributes(path, FileAttributes.Normal);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
@@ -131,6 +131,51 @@ namespace ZennoZa.Tests
                 user.AssertDone();
                 Assert.Equal(new[] { "请输入投标总价（必填项）", "保存成功！", "计划供货期字段超长，最多可输入500个字符！" },
                     user.Seen.Select(s => s.Split('|')[1].Trim()));
+                Settle(page);
+            }
+        });
+
+        [Fact]
+        public void BidTotalBoxesTakeAmountsWithTwoDecimalsAtMost() => UserAnswers.RunSta(() =>
+        {
+            using (var window = Open("PG-BASE3"))
+            {
+                var page = Menu<BaseInfo>(window, "BaseInfo");
+                var prices = UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name).ToArray();
+                Type(prices[0], "-1a2。345.6");
+                Type(prices[1], ".5");
+                Assert.Equal(new[] { "12.34", "5" }, prices.Select(c => c.Text));
+                UserAnswers.PumpUntil(() => Project("TBBJ") == "12.34,5");
+                Settle(page);
+            }
+        });
+
+        /// <summary>Types keys as the box gets them: each goes through its key check, then into the text.</summary>
+        private static void Type(AntdUI.Input box, string keys)
+        {
+            foreach (char c in keys)
+            {
+                var e = new KeyPressEventArgs(c);
+                box.Select(box.TextLength, 0);
+                On(box, "KeyPress", e);
+                if (!e.Handled) box.AppendText(c.ToString());
+            }
+        }
+
+        [Fact]
+        public void PrequalificationAsksNoBidTotals() => UserAnswers.RunSta(() =>
+        {
+            using (var window = Open("PG-ZS", ext: ".zsp"))
+            using (var user = new UserAnswers().Button("确定"))
+            {
+                var page = Menu<BaseInfo>(window, "BaseInfo");
+                Assert.Equal((false, "质量要求"), (Field<Panel>(page, "panel_kbBox1").Visible, Field<Label>(page, "label10").Text));
+                Field<AntdUI.Input>(page, "txt_ghDate").Text = "30天";
+                Field<AntdUI.Input>(page, "txt_quality").Text = "合格";
+                On(Field<AntdUI.Button>(page, "btn_save"), "Click", EventArgs.Empty);
+                Assert.Equal(("30天", "合格", "", true), (Project("JHGHQ"), Project("ZLBZ"), Project("TBBJ"), GlobalSettings.isSave));
+                Assert.Equal(new[] { "BaseInfo", "ZBFiles", "TBFiles" }, UserAnswers.All(window).OfType<AntdUI.Menu>().Single().Items.Select(i => i.ID));
+                user.AssertDone();
                 Settle(page);
             }
         });
