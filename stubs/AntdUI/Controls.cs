@@ -22,16 +22,18 @@ namespace AntdUI
         string backExtend;
         bool sizedZero;
 
-        /// <summary>Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then.</summary>
+        /// <summary>
+        /// Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then,
+        /// from the message loop, not inside the layout that grew it (its children would keep dead handles there).
+        /// </summary>
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            if (Width <= 0 || Height <= 0) sizedZero = IsHandleCreated;
+            if (Width <= 0 || Height <= 0) sizedZero = true;
             else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
             {
                 sizedZero = false;
-                // Not inside this resize: the caller goes on with the window it started with.
-                BeginInvoke(new Action(() => { if (IsHandleCreated) RecreateHandle(); }));
+                BeginInvoke(new Action(() => { if (!IsDisposed && IsHandleCreated && Width > 0 && Height > 0) RecreateHandle(); }));
             }
         }
 
