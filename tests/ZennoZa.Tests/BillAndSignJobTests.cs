@@ -27,11 +27,11 @@ namespace ZennoZa.Tests
 
         /// <summary>
         /// Opens tender project id as Program's path start does; the project carries settings (JSON of
-        /// settings.settings); prepare runs on the unpacked project first (files attached earlier).
+        /// settings.json); prepare runs on the unpacked project first (files attached earlier).
         /// </summary>
         private static MainWindow Open(string id, bool gwzb, string settings, Action prepare = null)
         {
-            string package = Samples.BiddingPackage(id, ".egpp", gwzb, "5.3.0.0", ("settings.settings", Convert.ToBase64String(Encoding.UTF8.GetBytes(settings))));
+            string package = Samples.BiddingPackage(id, ".egpp", gwzb, "5.3.0.0", ("settings.json", Convert.ToBase64String(Encoding.UTF8.GetBytes(settings))));
             Assert.True(XmlFileDeal.ZBFileZip(package).result);
             prepare?.Invoke();
             SettingsHelper.LoadGlobalSettings();
