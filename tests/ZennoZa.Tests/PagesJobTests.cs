@@ -30,7 +30,7 @@ namespace ZennoZa.Tests
             Assert.True(XmlFileDeal.ZBFileZip(Samples.BiddingPackage(id, ext, bill)).result);
             GlobalSettings.haveZBGCList = bill;
             SettingsHelper.SaveGlobalSettings();
-            string path = Samples.BiddingPackage(id, ext, bill, "5.3.0.0", ("settings.settings", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.settings"))));
+            string path = Samples.BiddingPackage(id, ext, bill, "5.3.0.0", ("settings.json", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.json"))));
             GlobalSettings.ClearAllSettings();
             File.SetAttributes(path, FileAttributes.Normal);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);

@@ -76,7 +76,11 @@ namespace ZennoZa.Tests
             return new[] { (byte)tag }.Concat(len).Concat(c).ToArray();
         }
 
-        private static byte[] Int(byte[] v) => Der(2, v[0] >= 0x80 ? new byte[1].Concat(v).ToArray() : v);
+        private static byte[] Int(byte[] v)
+        {
+            v = v.SkipWhile((b, i) => b == 0 && i < v.Length - 1).ToArray(); // DER integers are minimal
+            return Der(2, v[0] >= 0x80 ? new byte[1].Concat(v).ToArray() : v);
+        }
 
         private static byte[] Hex(string h) => Enumerable.Range(0, h.Length / 2).Select(i => Convert.ToByte(h.Substring(i * 2, 2), 16)).ToArray();
     }
