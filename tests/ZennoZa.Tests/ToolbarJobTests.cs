@@ -23,9 +23,9 @@ namespace ZennoZa.Tests
 
         /// <summary>
         /// A tender project saved earlier by the program (bid PDF as LX 4, bill PDF as LX 99, JHGHQ jhghq,
-        /// the flags HomePage's open derives in its settings), unpacked and shown as Program does with a path.
+        /// the flags HomePage's open derives in its settings), with the CA key folder; returns its path.
         /// </summary>
-        private static MainWindow Open(string id, bool bill = true, string jhghq = "30天")
+        private static string Project(string id, bool bill = true, string jhghq = "30天")
         {
             GlobalSettings.ClearAllSettings();
             CaKey.Folder(Path.Combine(Samples.Dir, id, "key"));
@@ -38,8 +38,14 @@ namespace ZennoZa.Tests
             GlobalSettings.haveZBGCList = bill;
             SettingsHelper.SaveGlobalSettings();
             Assert.True(XmlFileDeal.PackageProject(path).result);
+            Directory.Delete(Work(id), true);
             GlobalSettings.ClearAllSettings();
+            return path;
+        }
 
+        /// <summary>Unpacks the tender project and shows MainWindow on it, as Program does with a path.</summary>
+        private static MainWindow Open(string path)
+        {
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
             SettingsHelper.LoadGlobalSettings();
             GlobalSettings.zbFilePath = path;
@@ -52,11 +58,13 @@ namespace ZennoZa.Tests
 
         private static AntdUI.Segmented Toolbar(MainWindow window) => UserAnswers.All(window).OfType<AntdUI.Segmented>().Single();
 
+        private static AntdUI.SegmentedItem Item(MainWindow window, string id) => Toolbar(window).Items.SingleOrDefault(i => i.ID == id);
+
         /// <summary>Clicks the toolbar item id: the Segmented raises ItemClick with it (an enabled item only).</summary>
         private static void Click(MainWindow window, string id)
         {
             var bar = Toolbar(window);
-            var item = bar.Items.Single(i => i.ID == id);
+            var item = Item(window, id);
             Assert.True(item.Enabled, id + " disabled");
             var click = (EventHandler<AntdUI.SegmentedItemEventArgs>)typeof(AntdUI.Segmented).GetField("ItemClick", Any).GetValue(bar);
             click(bar, new AntdUI.SegmentedItemEventArgs(item));
@@ -73,7 +81,7 @@ namespace ZennoZa.Tests
         [Fact]
         public void SaveAndSaveAsPackageTheProject() => UserAnswers.RunSta(() =>
         {
-            using (var window = Open("TB-SAVE"))
+            using (var window = Open(Project("TB-SAVE")))
             using (var user = new UserAnswers().Button("确定").File(Path.Combine(Samples.Dir, "TB-SAVE", "另存")).Button("确定"))
             {
                 string package = GlobalSettings.zbFilePath;
@@ -94,7 +102,7 @@ namespace ZennoZa.Tests
         [Fact]
         public void ClosingTheWindowPackagesTheProjectAndRemovesTheWorkFolder() => UserAnswers.RunSta(() =>
         {
-            var window = Open("TB-CLOSE");
+            var window = Open(Project("TB-CLOSE"));
             string package = GlobalSettings.zbFilePath;
             Assert.True(XmlFileDeal.EditTBFileXML("60天", "合格", "1,2"));
             window.Close();
@@ -102,6 +110,98 @@ namespace ZennoZa.Tests
             Assert.False(Directory.Exists(Work("TB-CLOSE")));
             Assert.Contains("<JHGHQ>60天</JHGHQ>", Entry(package, "project.xml"));
             Assert.Null(GlobalSettings.zbFilePath);
+        });
+
+        [Fact]
+        public void OpenShowsAnotherProjectAndNewShowsTheStartWindow() => UserAnswers.RunSta(() =>
+        {
+            string other = Project("TB-OTHER", jhghq: "90天");
+            using (var window = Open(Project("TB-NEW")))
+            using (var user = new UserAnswers().File(other))
+            {
+                string first = GlobalSettings.zbFilePath;
+                Assert.True(XmlFileDeal.EditTBFileXML("15天", "合格", "1,2"));
+                Click(window, "se_open");
+                Assert.Equal(("TB-OTHER", other), (GlobalSettings.projectDir, GlobalSettings.zbFilePath));
+                var page = UserAnswers.All(window).OfType<BaseInfo>().Single();
+                Assert.Equal("90天", ((AntdUI.Input)typeof(BaseInfo).GetField("txt_ghDate", Any).GetValue(page)).Text);
+                Assert.False(Directory.Exists(Work("TB-NEW")));
+                Assert.Contains("<JHGHQ>15天</JHGHQ>", Entry(first, "project.xml"));
+
+                Click(window, "se_new");
+                user.AssertDone();
+                Assert.True(Application.OpenForms.OfType<FirstWindow>().Single().Visible);
+                Assert.False(window.Visible);
+                Assert.False(Directory.Exists(Work("TB-OTHER")));
+                Assert.Contains("<JHGHQ>90天</JHGHQ>", Entry(other, "project.xml"));
+            }
+        });
+
+        [Fact]
+        public void EncryptedExportAfterSigningWritesAVerifiedTender() => UserAnswers.RunSta(() =>
+        {
+            string output = Directory.CreateDirectory(Path.Combine(Samples.Dir, "TB-ENC", "out")).FullName;
+            using (var window = Open(Project("TB-ENC")))
+            using (var user = new UserAnswers().File(output).Button("确定"))
+            {
+                Assert.False(Item(window, "se_encry").Enabled);
+                // Signing ends in QzEvent.afterSignPDF (behind the SDK's licence check): its flags, menu refresh, save.
+                GlobalSettings.tbIsQz = GlobalSettings.tbListIsQz = GlobalSettings.isQz = true;
+                window.LoadMenu();
+                SettingsHelper.SaveGlobalSettings();
+                Click(window, "se_encry");
+                user.AssertDone();
+                Assert.Equal("加密导出提示 | 加密导出成功!", user.Seen.Last());
+                string export = Directory.GetDirectories(output).Single();
+                Assert.StartsWith("水泵采购", Path.GetFileName(export));
+                Assert.True(new EncPack().VerifyEncryptedFile(Path.Combine(export, "泵业公司_ZB-7.etnd")));
+                Assert.Equal(Samples.Pdf("Bid TB-ENC"), File.ReadAllBytes(Path.Combine(export, "投标文件（供打印）.pdf")));
+                Assert.Equal(Samples.Pdf("Bill TB-ENC"), File.ReadAllBytes(Path.Combine(export, "投标工程量清单（供打印）.pdf")));
+                Assert.True(GlobalSettings.isJmSave);
+            }
+        });
+
+        [Fact]
+        public void BillFilesAreExportedAndTheListToolIsNotInstalled() => UserAnswers.RunSta(() =>
+        {
+            string zip = Path.Combine(Samples.Dir, "TB-LIST", "导出.zip");
+            using (var window = Open(Project("TB-LIST")))
+            using (var user = new UserAnswers().File(zip).Button("确定").Button("确定"))
+            {
+                Click(window, "se_exportList");
+                Click(window, "se_openListTool");
+                user.AssertDone();
+                Assert.Equal(new[] { "成功提示 | 导出成功！", "错误提示 | 材料清单计价软件安装程序不存在，无法安装！" }, user.Seen.Skip(1));
+                using (var archive = ZipFile.OpenRead(zip))
+                    Assert.Equal(new[] { "工程量清单.xlsx", "清单.gwzb" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n));
+            }
+        });
+
+        [Fact]
+        public void ExportsAreRefusedWithoutSigningKeyOrBillFiles() => UserAnswers.RunSta(() =>
+        {
+            string package = Project("TB-REFUSE", bill: false);
+            using (var window = Open(package))
+            using (var user = new UserAnswers().Button("确定").Button("确定").Button("确定"))
+            {
+                Assert.Null(Item(window, "se_openListTool"));
+                Click(window, "se_exportList");
+                Assert.False(Item(window, "se_encry").Enabled);
+                window.EncrySave();
+                window.openGCListTool();
+                user.AssertDone();
+                Assert.Equal(new[] { "错误提示 | 没有可导出的文件", "加密导出提示 | 请先完成签章操作", "错误提示 | 投标工程量清单文件不存在" }, user.Seen);
+            }
+            // Signed, but no CA key plugged in.
+            CaKey.Folder(Path.Combine(Samples.Dir, "TB-REFUSE", "nokey"), false);
+            using (var window = Open(package))
+            using (var user = new UserAnswers().Button("确定"))
+            {
+                GlobalSettings.isQz = true;
+                window.EncrySave();
+                user.AssertDone();
+                Assert.Equal("加密导出提示 | CA组件初始化失败，请插入CA证书", user.Seen.Single());
+            }
         });
     }
 }

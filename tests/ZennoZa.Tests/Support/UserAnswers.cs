@@ -13,6 +13,7 @@ namespace ZennoZa.Tests
     /// Answers the UI thread's modal dialogs in order as a user would: file/folder dialogs (mono's
     /// CommonDialog+DialogForm), MessageBox, other ShowDialog forms (AntdUI Modal), polled by a
     /// timer (works in nested loops; make it on the UI thread). Unqueued or unfitting: cancelled, its text in Errors.
+    /// A dialog without buttons (a progress window) is left to close itself.
     /// </summary>
     public sealed class UserAnswers : IDisposable
     {
@@ -46,7 +47,8 @@ namespace ZennoZa.Tests
 
         private void Answer()
         {
-            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.IsHandleCreated && f.DialogResult == DialogResult.None && !busy.Contains(f));
+            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.IsHandleCreated && f.DialogResult == DialogResult.None && !busy.Contains(f)
+                && All(f).Any(c => c is IButtonControl || c is AntdUI.Button));
             if (dialog == null) return;
             busy.Add(dialog);
             string seen = Describe(dialog);
