@@ -22,7 +22,7 @@ namespace ZennoZa.Tests
         private static string Work(string id) => Path.Combine(SettingsHelper.workDir, id);
 
         /// <summary>
-        /// A tender project saved earlier by the program (bid PDF as LX 4, bill PDF as LX 99, JHGHQ jhghq,
+        /// A tender project saved earlier by the program (bid PDF as LX 4, bill .GWTB and PDF as LX 98, 99, JHGHQ jhghq,
         /// the flags HomePage's open derives in its settings), with the CA key folder; returns its path.
         /// </summary>
         private static string Project(string id, bool bill = true, string jhghq = "30天")
@@ -32,6 +32,7 @@ namespace ZennoZa.Tests
             string path = Samples.BiddingPackage(id, ".egpp", bill);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "投标文件.pdf"), Samples.Pdf("Bid " + id)), "4", 1));
+            Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "清单.GWTB"), Samples.Gwtb()), "98", 1));
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "清单.pdf"), Samples.Pdf("Bill " + id)), "99", 1));
             Assert.True(XmlFileDeal.EditTBFileXML(jhghq, "合格", "100.5,20"));
             GlobalSettings.isSave = GlobalSettings.haveTBFile = GlobalSettings.haveTBGCList = true;
@@ -125,6 +126,7 @@ namespace ZennoZa.Tests
                 Assert.Equal(("TB-OTHER", other), (GlobalSettings.projectDir, GlobalSettings.zbFilePath));
                 var page = UserAnswers.All(window).OfType<BaseInfo>().Single();
                 Assert.Equal("90天", ((AntdUI.Input)typeof(BaseInfo).GetField("txt_ghDate", Any).GetValue(page)).Text);
+                Assert.True(Item(window, "se_sign").Enabled);
                 Assert.False(Directory.Exists(Work("TB-NEW")));
                 Assert.Contains("<JHGHQ>15天</JHGHQ>", Entry(first, "project.xml"));
 
