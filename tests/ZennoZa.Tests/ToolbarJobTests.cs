@@ -15,9 +15,14 @@ namespace ZennoZa.Tests
     /// MainWindow's toolbar jobs (save, save as, new, open, encrypted export, bill export, list tool)
     /// and closing the window, on a tender project opened as Program's path start opens it.
     /// </summary>
-    public class ToolbarJobTests
+    public class ToolbarJobTests : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        public void Dispose()
+        {
+            foreach (string dir in Directory.GetDirectories(SettingsHelper.workDir, "TB-*")) Directory.Delete(dir, true);
+        }
 
         private static string Work(string id) => Path.Combine(SettingsHelper.workDir, id);
 
