@@ -13,20 +13,6 @@ namespace AntdUI
             FormBorderStyle = FormBorderStyle.None;
         }
 
-        bool closing;
-
-        /// <summary>
-        /// Raises FormClosing once while it runs: Application.Exit called from a FormClosing handler
-        /// raises it again on the same form, which mono (unlike .NET) does not stop.
-        /// </summary>
-        protected override void OnFormClosing(FormClosingEventArgs e)
-        {
-            if (closing) return;
-            closing = true;
-            try { base.OnFormClosing(e); }
-            finally { closing = false; }
-        }
-
         /// <summary>Whether the user may resize the window (kept; the stand-in draws no resize frame).</summary>
         public bool Resizable { get; set; } = true;
 
