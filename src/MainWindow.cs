@@ -578,8 +578,7 @@ namespace ZennoZa
             {
                 LogHelper.WriteLog("检测到通过任务管理器关闭");
             }
-            // Application.Exit raises FormClosing again; mono has no re-entry guard, so not from there.
-            if (e.CloseReason != CloseReason.ApplicationExitCall) Application.Exit();
+            Application.Exit();
         }
         private void MainWindow_FormClosed(object sender, FormClosedEventArgs e)
         {
