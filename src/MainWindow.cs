@@ -1196,7 +1196,7 @@ namespace ZennoZa
                                     {
                                         progressForm.Close();
                                     }
-                                });
+                                }, TaskScheduler.FromCurrentSynchronizationContext());
 
                                 progressForm.ShowDialog();
                                 exportTask.Wait();
