@@ -22,7 +22,10 @@ namespace AntdUI
         string backExtend;
         bool sizedZero;
 
-        /// <summary>Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then.</summary>
+        /// <summary>
+        /// Mono hides a window whose size reached 0 and does not show it again when it grows: make it anew then,
+        /// from the message loop, not inside the layout that grew it (its children would keep dead handles there).
+        /// </summary>
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
@@ -30,7 +33,7 @@ namespace AntdUI
             else if (sizedZero && IsHandleCreated && Type.GetType("Mono.Runtime") != null)
             {
                 sizedZero = false;
-                RecreateHandle();
+                BeginInvoke(new Action(() => { if (!IsDisposed && IsHandleCreated && Width > 0 && Height > 0) RecreateHandle(); }));
             }
         }
 
