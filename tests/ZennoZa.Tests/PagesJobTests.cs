@@ -32,13 +32,7 @@ namespace ZennoZa.Tests
             SettingsHelper.SaveGlobalSettings();
             string path = Samples.BiddingPackage(id, ext, bill, "5.3.0.0", ("settings.json", File.ReadAllText(Path.Combine(SettingsHelper.workDir, id, "settings.json"))));
             GlobalSettings.ClearAllSettings();
-            File.SetAttributes(path, FileAttributes.Normal);
-            Assert.True(XmlFileDeal.ZBFileZip(path).result);
-            SettingsHelper.LoadGlobalSettings();
-            GlobalSettings.zbFilePath = path;
-            SettingsHelper.SaveGlobalSettings();
-            var window = new MainWindow();
-            window.Show();
+            var window = ProjectStart.Open(path);
             var shown = DateTime.UtcNow.AddSeconds(0.3);
             UserAnswers.PumpUntil(() => DateTime.UtcNow > shown);
             return window;

@@ -37,17 +37,7 @@ namespace ZennoZa.Tests
         private string Data(string path, byte[] bytes) => Samples.Save(Path.Combine(_data, path), bytes);
 
         /// <summary>A tender project opened in MainWindow as Program does with a path argument.</summary>
-        private static MainWindow Window(string id, string ext = ".egpp")
-        {
-            string path = Samples.BiddingPackage(id, ext);
-            Assert.True(XmlFileDeal.ZBFileZip(path).result);
-            SettingsHelper.LoadGlobalSettings();
-            GlobalSettings.zbFilePath = path;
-            SettingsHelper.SaveGlobalSettings();
-            var window = new MainWindow();
-            window.Show();
-            return window;
-        }
+        private static MainWindow Window(string id, string ext = ".egpp") => ProjectStart.Open(Samples.BiddingPackage(id, ext));
 
         private static void Toolbar(MainWindow window, string id)
         {

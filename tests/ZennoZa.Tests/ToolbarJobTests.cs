@@ -51,12 +51,7 @@ namespace ZennoZa.Tests
         /// <summary>Unpacks the tender project and shows MainWindow on it, as Program does with a path.</summary>
         private static MainWindow Open(string path)
         {
-            Assert.True(XmlFileDeal.ZBFileZip(path).result);
-            SettingsHelper.LoadGlobalSettings();
-            GlobalSettings.zbFilePath = path;
-            SettingsHelper.SaveGlobalSettings();
-            var window = new MainWindow();
-            window.Show();
+            var window = ProjectStart.Open(path);
             Application.DoEvents();
             return window;
         }
