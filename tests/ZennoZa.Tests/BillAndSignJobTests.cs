@@ -18,12 +18,9 @@ using ZennoZa.Views;
 namespace ZennoZa.Tests
 {
     /// <summary>Bill of quantities (GCList, GCList1) and signing (SignPage), from MainWindow's menu and toolbar.</summary>
-    public class BillAndSignJobTests : IDisposable
+    public class BillAndSignJobTests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-
-        /// <summary>PdfPreview keeps the last main window in a static field (its menu is reloaded after signing): not a closed one.</summary>
-        public void Dispose() => typeof(PdfPreview).GetField("mainWindow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
         /// <summary>
         /// Opens tender project id as Program's path start does; the project carries settings (JSON of

@@ -16,12 +16,9 @@ namespace ZennoZa.Tests
     /// The main window's pages (basic information, bidding documents, bid document), reached as a
     /// user does: a tender project opened as Program's path start opens it, then the left menu.
     /// </summary>
-    public class PagesJobTests : IDisposable
+    public class PagesJobTests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-
-        /// <summary>The previews keep their MainWindow in a static that later tests' previews would refresh: forget the disposed one.</summary>
-        public void Dispose() => typeof(PdfPreview).GetField("mainWindow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
         /// <summary>Unpacks a tender project (saved earlier with its settings) and shows MainWindow on it, as Program does with a path.</summary>
         private static MainWindow Open(string id, bool bill = false, string ext = ".egpp")

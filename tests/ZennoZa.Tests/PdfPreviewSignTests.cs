@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -25,6 +26,8 @@ namespace ZennoZa.Tests
 
         public PdfPreviewSignTests()
         {
+            // PdfPreview keeps the last MainWindow in a static whose menu a signature reloads: here there is none.
+            typeof(PdfPreview).GetField("mainWindow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
