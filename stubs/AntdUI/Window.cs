@@ -28,11 +28,15 @@ namespace AntdUI
         /// <summary>
         /// FormClosing is not raised again while its handlers run: mono's Application.Exit, called from
         /// a FormClosing handler, raises it anew on the same form (on Windows that nested Exit does nothing).
+        /// Mono never disposes the form of a file dialog (CommonDialog.DialogForm); such forms are finalized
+        /// first, as their finalizer needs the lock that Application.Exit holds while it disposes the forms.
         /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             if (closing) return;
             closing = true;
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             try { base.OnFormClosing(e); }
             finally { closing = false; }
         }

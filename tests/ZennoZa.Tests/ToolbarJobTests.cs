@@ -29,11 +29,11 @@ namespace ZennoZa.Tests
         /// A tender project saved earlier by the program (bid PDF as LX 4, bill .GWTB and PDF as LX 98, 99, JHGHQ jhghq,
         /// the flags HomePage's open derives in its settings), with the CA key folder; returns its path.
         /// </summary>
-        private static string Project(string id, bool bill = true, string jhghq = "30天")
+        private static string Project(string id, bool bill = true, string jhghq = "30天", string ext = ".egpp")
         {
             GlobalSettings.ClearAllSettings();
             CaKey.Folder(Path.Combine(Samples.Dir, id, "key"));
-            string path = Samples.BiddingPackage(id, ".egpp", bill);
+            string path = Samples.BiddingPackage(id, ext, bill);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "投标文件.pdf"), Samples.Pdf("Bid " + id)), "4", 1));
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "清单.GWTB"), Samples.Gwtb()), "98", 1));
@@ -102,10 +102,22 @@ namespace ZennoZa.Tests
         [Fact]
         public void ClosingTheWindowPackagesTheProjectAndRemovesTheWorkFolder() => UserAnswers.RunSta(() =>
         {
-            var window = Open(Project("TB-CLOSE"));
-            string package = GlobalSettings.zbFilePath;
+            // Opened with the file dialog (mono leaves its form to the finalizer), then the bid document's preview.
+            string package = Project("TB-CLOSE", ext: ".zsp");
+            var window = Open(Project("TB-CLOSE0"));
+            using (var user = new UserAnswers().File(package))
+            {
+                Click(window, "se_open");
+                user.AssertDone();
+            }
+            var menu = UserAnswers.All(window).OfType<AntdUI.Menu>().Single();
+            ((EventHandler<AntdUI.MenuSelectEventArgs>)typeof(AntdUI.Menu).GetField("SelectChanged", Any).GetValue(menu))
+                (menu, new AntdUI.MenuSelectEventArgs(menu.Items.Single(i => i.ID == "TBFiles")));
+            UserAnswers.PumpUntil(() => UserAnswers.All(window).OfType<PdfPreview>().SingleOrDefault()?.qzApi?.Calls.Any(c => c.StartsWith("openFile(")) == true);
             Assert.True(XmlFileDeal.EditTBFileXML("60天", "合格", "1,2"));
-            window.Close();
+            // A close that deadlocks with the finalizer holds the whole process: it is ended, failing the run.
+            using (new System.Threading.Timer(_ => Environment.FailFast("ToolbarJobTests: closing the main window did not finish in 60 s"), null, 60000, -1))
+                window.Close();
             Assert.True(window.IsDisposed);
             Assert.False(Directory.Exists(Work("TB-CLOSE")));
             Assert.Contains("<JHGHQ>60天</JHGHQ>", Entry(package, "project.xml"));
@@ -167,12 +179,13 @@ namespace ZennoZa.Tests
         {
             string zip = Path.Combine(Samples.Dir, "TB-LIST", "导出.zip");
             using (var window = Open(Project("TB-LIST")))
-            using (var user = new UserAnswers().File(zip).Button("确定").Button("确定"))
+            using (var user = new UserAnswers().File(zip).Button("确定").File(zip).Button("OK").Button("确定").Button("确定"))
             {
                 Click(window, "se_exportList");
+                Click(window, "se_exportList"); // onto the zip of the first, replaced when the user says so
                 Click(window, "se_openListTool");
                 user.AssertDone();
-                Assert.Equal(new[] { "成功提示 | 导出成功！", "错误提示 | 材料清单计价软件安装程序不存在，无法安装！" }, user.Seen.Skip(1));
+                Assert.Equal(new[] { "成功提示 | 导出成功！", "成功提示 | 导出成功！", "错误提示 | 材料清单计价软件安装程序不存在，无法安装！" }, new[] { user.Seen[1], user.Seen[4], user.Seen[5] });
                 using (var archive = ZipFile.OpenRead(zip))
                     Assert.Equal(new[] { "工程量清单.xlsx", "清单.gwzb" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n));
             }
