@@ -1313,7 +1313,8 @@ namespace ZennoZa
                                 }
                             }
 
-                            // 创建压缩包
+                            // 创建压缩包（替换用户已确认覆盖的文件）
+                            File.Delete(saveFileDialog.FileName);
                             ZipFile.CreateFromDirectory(tempDir, saveFileDialog.FileName);
 
                             ShowModalSuccess("导出成功！");

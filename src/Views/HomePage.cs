@@ -3,8 +3,8 @@
  * every resize. The new-bid button replaces the children of the window's panel_content with an
  * OpenFile view. The open button runs a chain of checks: file dialog, extension, XmlFileDeal
  * unpacking, project info, then version. It stores the path in GlobalSettings only when all of
- * them pass. NavigateToMainWindow then loads the global settings, derives project-list flags,
- * saves them, shows MainWindow and hides the host window.
+ * them pass, after loading the project's global settings. NavigateToMainWindow then derives
+ * project-list flags, saves them, shows MainWindow and hides the host window.
  */
 using System;
 using System.Collections.Generic;
@@ -235,6 +235,8 @@ namespace ZennoZa.Views
                     return false;
                 }
 
+                // 加载设置，再设置全局文件路径（打开的文件即保存的文件）
+                SettingsHelper.LoadGlobalSettings();
                 // 设置全局文件路径
                 GlobalSettings.zbFilePath = filePath;
 
@@ -344,8 +346,7 @@ namespace ZennoZa.Views
                 // 初始化必要参数
                 string workDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user");
 
-                // 加载设置和项目信息
-                SettingsHelper.LoadGlobalSettings();
+                // 加载项目信息
                 // Project info is read again here because the ProjectInfo from validation is not
                 // kept.
                 ProjectInfo projectInfo = XmlFileDeal.getProjectInfo();

@@ -114,21 +114,35 @@ namespace ZennoZa.Tests
         [Fact]
         public void OpenATenderProjectFromTheStartWindowWithItsRefusals() => UserAnswers.RunSta(() =>
         {
-            string project = Samples.BiddingPackage("JS-OPEN", ".egpp"), bad = Samples.Save(Path.Combine(Samples.Dir, "bad.zsp"), new byte[] { 1, 2 });
+            // A project saved earlier (its settings name where), then copied by the user to another folder.
+            string saved = Samples.BiddingPackage("JS-OPEN", ".egpp"), bad = Samples.Save(Path.Combine(Samples.Dir, "bad.zsp"), new byte[] { 1, 2 });
+            Assert.True(XmlFileDeal.ZBFileZip(saved).result);
+            GlobalSettings.zbFilePath = saved;
+            SettingsHelper.SaveGlobalSettings();
+            Assert.True(XmlFileDeal.PackageProject(saved).result);
+            byte[] original = File.ReadAllBytes(saved);
+            string project = Samples.Save(Path.Combine(Samples.Dir, "moved", "moved.egpp"), original);
             using (var window = new FirstWindow())
             using (var user = new UserAnswers().Cancel().File(Samples.BiddingPackage("JS-OPEN", ".egp")).Button("确定").File(bad).Button("确定")
-                .File(Samples.BiddingPackage("JS-LOW", ".zsp", exeVersion: "5.2.0.0")).Button("确定").File(project))
+                .File(Samples.BiddingPackage("JS-LOW", ".zsp", exeVersion: "5.2.0.0")).Button("确定").File(project).Button("确定"))
             {
                 window.Show();
                 for (int i = 0; i < 5 && window.Visible; i++) Assert.True(UserAnswers.Click(window, "打开..."));
+                Assert.Equal(project, GlobalSettings.zbFilePath);
+                Assert.True(XmlFileDeal.EditTBFileXML("45天", "合格", "1,2"));
+                var bar = UserAnswers.All(Main()).OfType<AntdUI.Segmented>().Single();
+                ((EventHandler<AntdUI.SegmentedItemEventArgs>)typeof(AntdUI.Segmented).GetField("ItemClick", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar))
+                    (bar, new AntdUI.SegmentedItemEventArgs(bar.Items.Single(i => i.ID == "se_save")));
                 user.AssertDone();
-                Assert.Equal(new[] { "选择投标文件", "选择投标文件", "错误提示", "选择投标文件", "温馨提示", "选择投标文件", "温馨提示", "选择投标文件" },
+                Assert.Equal(new[] { "选择投标文件", "选择投标文件", "错误提示", "选择投标文件", "温馨提示", "选择投标文件", "温馨提示", "选择投标文件", "保存提示" },
                     user.Seen.Select(t => t.Split('|')[0].Trim()));
                 Assert.Contains("请选择有效的投标文件（.egpp 或 .zsp）", user.Seen[2]);
                 Assert.Contains("当前招标文件版本太低", user.Seen[6]);
-                Assert.Equal(project, GlobalSettings.zbFilePath);
                 Assert.False(window.Visible);
                 Assert.Contains("水泵采购", Shown(Main()));
+                Assert.Equal(original, File.ReadAllBytes(saved));
+                Assert.True(XmlFileDeal.ZBFileZip(project).result);
+                Assert.Equal("45天", XmlFileDeal.getProjectInfo().JHGHQ);
             }
             Directory.Delete(Work("JS-OPEN"), true);
             Directory.Delete(Work("JS-LOW"), true);
