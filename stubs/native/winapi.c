@@ -1,6 +1,7 @@
 /* Stands in for the Windows API entry points (user32.dll, gdi32.dll, shcore.dll) that
    Utils/DpiHelper, Utils/LayoutManager and Program call: a 96-DPI screen on which the
-   DPI-awareness calls succeed. Built by gcc into libwinapi.so, mapped in src/App.config. */
+   DPI-awareness calls succeed. Built by gcc into libwinapi.so, mapped in the program's config
+   off Windows (src/ZennoZa.csproj). */
 
 #define LOGPIXELSX 88
 #define LOGPIXELSY 90
