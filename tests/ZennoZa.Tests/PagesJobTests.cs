@@ -35,18 +35,6 @@ namespace ZennoZa.Tests
             return window;
         }
 
-        /// <summary>Picks the left menu's item id (the Menu raises SelectChanged with it); returns the page shown.</summary>
-        private static T Menu<T>(MainWindow window, string id) where T : Control
-        {
-            var menu = UserAnswers.All(window).OfType<AntdUI.Menu>().Single();
-            var changed = (EventHandler<AntdUI.MenuSelectEventArgs>)typeof(AntdUI.Menu).GetField("SelectChanged", Any).GetValue(menu);
-            changed(menu, new AntdUI.MenuSelectEventArgs(menu.Items.Single(i => i.ID == id)));
-            var page = UserAnswers.All(window).OfType<T>().Single();
-            UserAnswers.PumpUntil(() => page.IsHandleCreated);
-            Application.DoEvents();
-            return page;
-        }
-
         private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
 
         /// <summary>Raises the control's On{name} as the user's click, drop... would.</summary>
@@ -77,7 +65,7 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-BASE"))
             using (var user = new UserAnswers().Button("确定").Button("确定").Button("确定"))
             {
-                var page = Menu<BaseInfo>(window, "BaseInfo");
+                var page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 Assert.Equal(("ZB-7", "水泵采购", "泵业公司"), (Field<AntdUI.Input>(page, "txt_projectNum").Text,
                     Field<AntdUI.Label>(page, "label_title").Text, Field<AntdUI.Input>(page, "txt_tbCompany").Text));
                 var prices = UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name).ToArray();
@@ -107,11 +95,11 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-BASE2", bill: true))
             using (var user = new UserAnswers().Button("确定").Button("确定").Button("确定"))
             {
-                var page = Menu<BaseInfo>(window, "BaseInfo");
+                var page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 On(Field<AntdUI.Button>(page, "btn_save"), "Click", EventArgs.Empty); // no bill of quantities yet: no totals
 
                 Assert.True(XmlFileDeal.GCListFileZip(Samples.Save(Path.Combine(Samples.Dir, "in", "清单.GWTB"), Samples.Gwtb())).result);
-                page = Menu<BaseInfo>(window, "BaseInfo");
+                page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 Field<AntdUI.Input>(page, "txt_ghDate").Text = "30天";
                 Field<AntdUI.Input>(page, "txt_quality").Text = "合格";
                 var prices = UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name);
@@ -134,7 +122,7 @@ namespace ZennoZa.Tests
         {
             using (var window = Open("PG-BASE3"))
             {
-                var page = Menu<BaseInfo>(window, "BaseInfo");
+                var page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 var prices = UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name).ToArray();
                 Type(prices[0], "-1a2。345.6");
                 Type(prices[1], ".5");
@@ -162,7 +150,7 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-ZS", ext: ".zsp"))
             using (var user = new UserAnswers().Button("确定"))
             {
-                var page = Menu<BaseInfo>(window, "BaseInfo");
+                var page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 Assert.Equal((false, "质量要求"), (Field<Panel>(page, "panel_kbBox1").Visible, Field<Label>(page, "label10").Text));
                 Field<AntdUI.Input>(page, "txt_ghDate").Text = "30天";
                 Field<AntdUI.Input>(page, "txt_quality").Text = "合格";
@@ -182,7 +170,7 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-ZB"))
             using (var user = new UserAnswers().File(attachment).File(document))
             {
-                var page = Menu<ZBFiles>(window, "ZBFiles");
+                var page = ProjectStart.Menu<ZBFiles>(window, "ZBFiles");
                 string pdf = XmlFileDeal.getFileFromXML("0").xmlFilePath;
                 Assert.Equal("招标文件.pdf（共1页）", Previewed(page, pdf));
 
@@ -219,7 +207,7 @@ namespace ZennoZa.Tests
             using (var user = new UserAnswers())
             {
                 File.Delete(XmlFileDeal.getFileFromXML("60").xmlFilePath);
-                var page = Menu<ZBFiles>(window, "ZBFiles");
+                var page = ProjectStart.Menu<ZBFiles>(window, "ZBFiles");
                 Assert.Empty(Field<AntdUI.Tabs>(page, "PBBF_Tab").Pages);
                 UserAnswers.PumpUntil(() => Toasts(window).SequenceEqual(new[] { "评标办法文件不存在" }));
                 var list = Field<AntdUI.Table>(page, "GCList_table");
@@ -249,7 +237,7 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-TB"))
             using (var user = new UserAnswers().File(picked))
             {
-                var page = Menu<TBFilePage>(window, "TBFiles");
+                var page = ProjectStart.Menu<TBFilePage>(window, "TBFiles");
                 var upload = Field<AntdUI.Panel>(page, "panel_FileUpBox");
                 Assert.True(upload.Visible);
                 Assert.Equal("1", Badge(window, "TBFiles"));
@@ -266,8 +254,8 @@ namespace ZennoZa.Tests
 
                 On(Field<AntdUI.Button>(page, "btn_Uplooad"), "Click", EventArgs.Empty);
                 copy = AssertBidFile(page, "投标文件二.pdf", picked);
-                Menu<BaseInfo>(window, "BaseInfo");
-                page = Menu<TBFilePage>(window, "TBFiles"); // shown again from the record
+                ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
+                page = ProjectStart.Menu<TBFilePage>(window, "TBFiles"); // shown again from the record
                 Assert.Equal("投标文件二.pdf（共1页）", Previewed(page, copy));
                 Assert.Equal("投标文件二.pdf", Field<AntdUI.Label>(page, "lb_FileName").Text);
                 user.AssertDone();
@@ -301,7 +289,7 @@ namespace ZennoZa.Tests
             using (var window = Open("PG-TB2"))
             using (var user = new UserAnswers().File(doc))
             {
-                var page = Menu<TBFilePage>(window, "TBFiles");
+                var page = ProjectStart.Menu<TBFilePage>(window, "TBFiles");
                 var drop = Field<AntdUI.Panel>(page, "panel_FileUp");
                 DragEventArgs files = Drop(pdf), text = new DragEventArgs(new DataObject(DataFormats.Text, "a.pdf"), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
                 On(drop, "DragEnter", files);

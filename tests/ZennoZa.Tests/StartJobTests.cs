@@ -130,9 +130,7 @@ namespace ZennoZa.Tests
                 for (int i = 0; i < 5 && window.Visible; i++) Assert.True(UserAnswers.Click(window, "打开..."));
                 Assert.Equal(project, GlobalSettings.zbFilePath);
                 Assert.True(XmlFileDeal.EditTBFileXML("45天", "合格", "1,2"));
-                var bar = UserAnswers.All(Main()).OfType<AntdUI.Segmented>().Single();
-                ((EventHandler<AntdUI.SegmentedItemEventArgs>)typeof(AntdUI.Segmented).GetField("ItemClick", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar))
-                    (bar, new AntdUI.SegmentedItemEventArgs(bar.Items.Single(i => i.ID == "se_save")));
+                ProjectStart.Toolbar(Main(), "se_save");
                 user.AssertDone();
                 Assert.Equal(new[] { "选择投标文件", "选择投标文件", "错误提示", "选择投标文件", "温馨提示", "选择投标文件", "温馨提示", "选择投标文件", "保存提示" },
                     user.Seen.Select(t => t.Split('|')[0].Trim()));

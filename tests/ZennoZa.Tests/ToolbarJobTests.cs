@@ -56,20 +56,8 @@ namespace ZennoZa.Tests
             return window;
         }
 
-        private static AntdUI.Segmented Toolbar(MainWindow window) => UserAnswers.All(window).OfType<AntdUI.Segmented>().Single();
-
-        private static AntdUI.SegmentedItem Item(MainWindow window, string id) => Toolbar(window).Items.SingleOrDefault(i => i.ID == id);
-
-        /// <summary>Clicks the toolbar item id: the Segmented raises ItemClick with it (an enabled item only).</summary>
-        private static void Click(MainWindow window, string id)
-        {
-            var bar = Toolbar(window);
-            var item = Item(window, id);
-            Assert.True(item.Enabled, id + " disabled");
-            var click = (EventHandler<AntdUI.SegmentedItemEventArgs>)typeof(AntdUI.Segmented).GetField("ItemClick", Any).GetValue(bar);
-            click(bar, new AntdUI.SegmentedItemEventArgs(item));
-            Application.DoEvents();
-        }
+        private static AntdUI.SegmentedItem Item(MainWindow window, string id) =>
+            UserAnswers.All(window).OfType<AntdUI.Segmented>().Single().Items.SingleOrDefault(i => i.ID == id);
 
         private static string Entry(string zip, string name)
         {
@@ -86,10 +74,10 @@ namespace ZennoZa.Tests
             {
                 string package = GlobalSettings.zbFilePath;
                 Assert.True(XmlFileDeal.EditTBFileXML("45天", "优良", "1,2"));
-                Click(window, "se_save");
+                ProjectStart.Toolbar(window, "se_save");
                 Assert.Contains("<JHGHQ>45天</JHGHQ>", Entry(package, "project.xml"));
 
-                Click(window, "se_saveAs");
+                ProjectStart.Toolbar(window, "se_saveAs");
                 user.AssertDone();
                 Assert.Equal(new[] { "保存提示 | 保存成功！", "成功提示 | 另存为成功！" }, new[] { user.Seen[0], user.Seen[2] });
                 string copy = Path.Combine(Samples.Dir, "TB-SAVE", "另存.egpp");
@@ -107,13 +95,11 @@ namespace ZennoZa.Tests
             var window = Open(Project("TB-CLOSE0"));
             using (var user = new UserAnswers().File(package))
             {
-                Click(window, "se_open");
+                ProjectStart.Toolbar(window, "se_open");
                 user.AssertDone();
             }
-            var menu = UserAnswers.All(window).OfType<AntdUI.Menu>().Single();
-            ((EventHandler<AntdUI.MenuSelectEventArgs>)typeof(AntdUI.Menu).GetField("SelectChanged", Any).GetValue(menu))
-                (menu, new AntdUI.MenuSelectEventArgs(menu.Items.Single(i => i.ID == "TBFiles")));
-            UserAnswers.PumpUntil(() => UserAnswers.All(window).OfType<PdfPreview>().SingleOrDefault()?.qzApi?.Calls.Any(c => c.StartsWith("openFile(")) == true);
+            var page = ProjectStart.Menu<TBFilePage>(window, "TBFiles");
+            UserAnswers.PumpUntil(() => UserAnswers.All(page).OfType<PdfPreview>().SingleOrDefault()?.qzApi?.Calls.Any(c => c.StartsWith("openFile(")) == true);
             Assert.True(XmlFileDeal.EditTBFileXML("60天", "合格", "1,2"));
             // A close that deadlocks with the finalizer holds the whole process: it is ended, failing the run.
             using (new System.Threading.Timer(_ => Environment.FailFast("ToolbarJobTests: closing the main window did not finish in 60 s"), null, 60000, -1))
@@ -133,7 +119,7 @@ namespace ZennoZa.Tests
             {
                 string first = GlobalSettings.zbFilePath;
                 Assert.True(XmlFileDeal.EditTBFileXML("15天", "合格", "1,2"));
-                Click(window, "se_open");
+                ProjectStart.Toolbar(window, "se_open");
                 Assert.Equal(("TB-OTHER", other), (GlobalSettings.projectDir, GlobalSettings.zbFilePath));
                 var page = UserAnswers.All(window).OfType<BaseInfo>().Single();
                 Assert.Equal("90天", ((AntdUI.Input)typeof(BaseInfo).GetField("txt_ghDate", Any).GetValue(page)).Text);
@@ -141,7 +127,7 @@ namespace ZennoZa.Tests
                 Assert.False(Directory.Exists(Work("TB-NEW")));
                 Assert.Contains("<JHGHQ>15天</JHGHQ>", Entry(first, "project.xml"));
 
-                Click(window, "se_new");
+                ProjectStart.Toolbar(window, "se_new");
                 user.AssertDone();
                 Assert.True(Application.OpenForms.OfType<FirstWindow>().Single().Visible);
                 Assert.False(window.Visible);
@@ -162,7 +148,7 @@ namespace ZennoZa.Tests
                 GlobalSettings.tbIsQz = GlobalSettings.tbListIsQz = GlobalSettings.isQz = true;
                 window.LoadMenu();
                 SettingsHelper.SaveGlobalSettings();
-                Click(window, "se_encry");
+                ProjectStart.Toolbar(window, "se_encry");
                 user.AssertDone();
                 Assert.Equal("加密导出提示 | 加密导出成功!", user.Seen.Last());
                 string export = Directory.GetDirectories(output).Single();
@@ -181,9 +167,9 @@ namespace ZennoZa.Tests
             using (var window = Open(Project("TB-LIST")))
             using (var user = new UserAnswers().File(zip).Button("确定").File(zip).Button("OK").Button("确定").Button("确定"))
             {
-                Click(window, "se_exportList");
-                Click(window, "se_exportList"); // onto the zip of the first, replaced when the user says so
-                Click(window, "se_openListTool");
+                ProjectStart.Toolbar(window, "se_exportList");
+                ProjectStart.Toolbar(window, "se_exportList"); // onto the zip of the first, replaced when the user says so
+                ProjectStart.Toolbar(window, "se_openListTool");
                 user.AssertDone();
                 Assert.Equal(new[] { "成功提示 | 导出成功！", "成功提示 | 导出成功！", "错误提示 | 材料清单计价软件安装程序不存在，无法安装！" }, new[] { user.Seen[1], user.Seen[4], user.Seen[5] });
                 using (var archive = ZipFile.OpenRead(zip))
@@ -199,7 +185,7 @@ namespace ZennoZa.Tests
             using (var user = new UserAnswers().Button("确定").Button("确定").Button("确定"))
             {
                 Assert.Null(Item(window, "se_openListTool"));
-                Click(window, "se_exportList");
+                ProjectStart.Toolbar(window, "se_exportList");
                 Assert.False(Item(window, "se_encry").Enabled);
                 window.EncrySave();
                 window.openGCListTool();
