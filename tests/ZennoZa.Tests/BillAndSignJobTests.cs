@@ -190,7 +190,14 @@ namespace ZennoZa.Tests
 
                 Raise(Named(page, "btn_Remove1"), "OnClick", EventArgs.Empty);
                 Assert.True(Named(page, "panel_FileUp1").Visible);
-                ((TabControl)Named(page, "FilesTabs")).SelectedIndex = 0;
+                var tabs = (CustomTabs)Named(page, "FilesTabs");
+                tabs.SelectedIndex = 0;
+                Wait(0.5);
+                using (var seen = new Bitmap(1, 1))
+                {
+                    using (var g = Graphics.FromImage(seen)) g.CopyFromScreen(tabs.PointToScreen(new Point(25, 14)), Point.Empty, seen.Size);
+                    Assert.Equal(tabs.SelectedTabBackgroundColor.ToArgb(), seen.GetPixel(0, 0).ToArgb()); // the PDF caption is seen: no page over it
+                }
                 Raise(Named(page, "btn_Remove"), "OnClick", EventArgs.Empty);
                 Assert.True(Named(page, "panel_FileUp").Visible);
                 Assert.Equal(("", ""), (XmlFileDeal.getFileFromXML("99").xmlFilePath, XmlFileDeal.getFileFromXML("98").xmlFilePath));
