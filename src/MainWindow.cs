@@ -371,6 +371,8 @@ namespace ZennoZa
         private void menu_inline_SelectChanged(object sender, AntdUI.MenuSelectEventArgs e)
         {
             string tag = (string)e.Value.Tag;
+            // 释放移除的旧页面
+            foreach (Control oldControl in panel_content.Controls.Cast<Control>().ToList()) oldControl.Dispose();
             panel_content.Controls.Clear();
 
             // 创建对应的控件，由于panel_content锚定为四向但工作空间是固定值，未取到正确的数值，宽度直接设置，应该会影响很多控件的锚定问题，单独处理每个控件的宽高
@@ -728,7 +730,7 @@ namespace ZennoZa
         public void NewFile()
         {
             //遗留工作目录清理
-            SaveDeleteWorkDir();
+            if (!SaveDeleteWorkDir()) return;
             firstWindow = new FirstWindow();
             firstWindow.Show();
             firstWindow.BringToFront();
@@ -739,7 +741,7 @@ namespace ZennoZa
         /// <summary>
         /// 更换文件或退出时删除遗留工作目录
         /// </summary>
-        public void SaveDeleteWorkDir()
+        public bool SaveDeleteWorkDir()
         {
             try
             {
@@ -748,6 +750,12 @@ namespace ZennoZa
                 if (!String.IsNullOrEmpty(GlobalSettings.zbFilePath))
                 {
                     ResultInfo resultInfo = ZennoZa.Utils.XmlFileDeal.PackageProject(GlobalSettings.zbFilePath);
+                    // 保存失败时保留工作目录和配置，不丢失未保存的修改
+                    if (!resultInfo.result)
+                    {
+                        ShowModalError(resultInfo.message);
+                        return false;
+                    }
                     string WorKPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user", GlobalSettings.projectDir); // work/user目录路径work/user/PackageDir
                     string WorKSpace = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "workspace"); // work/user目录路径work/workspace/uuid
                                                                                                          // 添加日志，记录使用的工作路径
@@ -781,6 +789,7 @@ namespace ZennoZa
                 LogHelper.WriteLog($"保存失败: {ex}");
                 LogHelper.WriteLog($"详细错误: {ex.ToString()}");
             }
+            return true;
         }
 
         //解除目录中所有文件和子目录的锁定
@@ -837,7 +846,7 @@ namespace ZennoZa
                         ShowModalError("请选择有效招标文件或投标文件");
                         return;
                     }
-                    SaveDeleteWorkDir();
+                    if (!SaveDeleteWorkDir()) return;
                     // 处理文件
                     ProcessFileUpload(selectedFilePath);
                 }
@@ -995,7 +1004,7 @@ namespace ZennoZa
                 }
 
                 // 判断项目版本：仅比对当前客户端的主版本号和次版本号，不比较修订号build
-                Version projectMinorVersion = new Version(currentVersion.Major, currentVersion.Minor, 0, 0);
+                Version projectMinorVersion = new Version(currentVersion.Major, currentVersion.Minor);
                 if (projectExeVersion < projectMinorVersion)
                 {
                     ShowModalError("当前招标文件版本太低，请联系招标代理机构或重新下载!");
@@ -1173,13 +1182,8 @@ namespace ZennoZa
                                     }
                                     catch (Exception ex)
                                     {
+                                        // 错误提示在界面线程等待导出结束后显示
                                         exception = ex;
-                                        AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出失败！请检查CA锁是否正常！")
-                                        {
-                                            Icon = AntdUI.TType.Error,
-                                            Padding = new System.Drawing.Size(24, 20)
-                                        });
-                                        LogHelper.WriteLog("加密导出过程中发生错误: " + ex.Message);
                                     }
                                 });
 
@@ -1562,10 +1566,11 @@ namespace ZennoZa
                         }
                     }
                 }
-                // 手动检查且已是最新版本时提示
+                // 手动检查时提示：已是最新版本，或检查失败的原因
                 if (versionResult.result && !IsAuto)
                 {
-                    ShowModalSuccess("当前已是最新版本");
+                    if (versionResult.message == "当前已是最新版本") ShowModalSuccess(versionResult.message);
+                    else ShowModalError(versionResult.message);
                 }
             }
             catch (Exception ex)

@@ -178,8 +178,8 @@ namespace ZennoZa
                         // Rechecked because a name typed into the dialog can bypass the filter.
                         if (IsValidFileExtension(selectedFile))
                         {
-                            // The unescaped text is what ProcessFileUpload later opens.
-                            input_zbFile.Text = Uri.UnescapeDataString(selectedFile);
+                            // The path is kept as chosen; ProcessFileUpload later opens it.
+                            input_zbFile.Text = selectedFile;
                         }
                         else
                         {
@@ -380,8 +380,7 @@ namespace ZennoZa
 
                 var minAcceptableVersion = new Version(
                     currentVersion.Major,
-                    currentVersion.Minor,
-                    0, 0);
+                    currentVersion.Minor);
 
                 if (requiredVersion < minAcceptableVersion)
                 {

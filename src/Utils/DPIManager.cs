@@ -180,8 +180,8 @@ namespace ZennoZa.Utils
                 var mmi = (MINMAXINFO)Marshal.PtrToStructure(m.LParam, typeof(MINMAXINFO));
                 
                 // 设置最大化时的尺寸和位置
-                mmi.ptMaxPosition.X = Math.Abs(workingArea.Left);
-                mmi.ptMaxPosition.Y = Math.Abs(workingArea.Top);
+                mmi.ptMaxPosition.X = workingArea.Left - screen.Bounds.Left;
+                mmi.ptMaxPosition.Y = workingArea.Top - screen.Bounds.Top;
                 mmi.ptMaxTrackSize.X = workingArea.Width;
                 mmi.ptMaxTrackSize.Y = workingArea.Height;
                 mmi.ptMaxSize.X = workingArea.Width;

@@ -61,7 +61,7 @@ namespace ZennoZa.Utils
             if (currentScale != 1.0f)
             {
                 Console.WriteLine(
-                    $"当前DPI缩放比例: {currentScale * 100}%");
+                    $"警告：当前DPI缩放比例为{currentScale * 100}%，不是100%，界面可能显示异常");
             }
         }
 

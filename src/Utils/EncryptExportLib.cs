@@ -571,12 +571,11 @@ namespace ZennoZa.Utils
             // file, then parses the UUID= line; the all-zero GUID is returned when no such line is
             // read, and the all-F GUID after an exception.
             string uuid = "00000000-0000-0000-0000-000000000000";
+            // 生成随机文件名避免冲突
+            string tempTxtPath = Path.Combine(Path.GetTempPath(), $"{RandomFileName()}.txt");
+            string tempBatPath = Path.Combine(Path.GetTempPath(), $"{RandomFileName()}.bat");
             try
             {
-                // 生成随机文件名避免冲突
-                string tempTxtPath = Path.Combine(Path.GetTempPath(), $"{RandomFileName()}.txt");
-                string tempBatPath = Path.Combine(Path.GetTempPath(), $"{RandomFileName()}.bat");
-
                 // 构建批处理命令
                 string batCommands = $"call wmic csproduct get UUID /value >\"{tempTxtPath}\"";
 
@@ -592,8 +591,8 @@ namespace ZennoZa.Utils
                 };
                 // UseShellExecute lets the .bat path be started directly, and WaitForExit ensures
                 // the redirect has finished writing before the output file is read.
-                var process = Process.Start(processInfo);
-                process.WaitForExit();
+                using (var process = Process.Start(processInfo))
+                    process.WaitForExit();
 
                 // 读取输出文件（使用ANSI编码）
                 if (File.Exists(tempTxtPath) && new FileInfo(tempTxtPath).Length > 10)
@@ -612,10 +611,6 @@ namespace ZennoZa.Utils
                     }
                 }
 
-                // 清理临时文件
-                if (File.Exists(tempBatPath)) File.Delete(tempBatPath);
-                if (File.Exists(tempTxtPath)) File.Delete(tempTxtPath);
-
                 // 默认值处理
                 if (string.IsNullOrEmpty(uuid))
                     uuid = "FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF";
@@ -624,6 +619,12 @@ namespace ZennoZa.Utils
             {
                 LogHelper.WriteLog($"获取SMBIOS UUID失败: {ex.Message}");
                 uuid = "FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF";
+            }
+            finally
+            {
+                // 清理临时文件
+                if (File.Exists(tempBatPath)) File.Delete(tempBatPath);
+                if (File.Exists(tempTxtPath)) File.Delete(tempTxtPath);
             }
             return uuid;
         }
@@ -720,7 +721,10 @@ namespace ZennoZa.Utils
 				// The work list is written into the project directory before the zip step so that
 				// the archive includes it.
 				string tbWorkListFilePath = Path.Combine(kzsProjectPath, "TBWorkList.xml");
-				CreateTBWorkList(tbWorkListFilePath);
+				if (!CreateTBWorkList(tbWorkListFilePath))
+				{
+					return new ResultInfo() { result = false, message = "生成投标工作记录失败，请重试或联系管理员。 " };
+				}
 
 				//生成bin文件
 				String settingsFilePath = Path.Combine(kzsProjectPath, "settings.json");

@@ -1,9 +1,10 @@
 /*
  * Keeps one shared record of each registered control's starting location, size, anchor and dock,
- * keyed by control Name, and uses it to rearrange controls when their container is resized. A
+ * keyed weakly by the control itself, and uses it to rearrange controls when their container is resized. A
  * parent is registered together with all its descendants. A Resize handler then does one of two
- * things: it scales every undocked control by the ratio of the client area to a 2400 by 1210
- * design size, or it only makes the children of controls whose names contain "content" fill them.
+ * things: it scales every undocked control below the parent by the ratio of the client area to a
+ * 2400 by 1210 design size, or it only makes the single child of each control whose name contains
+ * "content" fill it.
  * A separate mode docks a menu on the left and sizes it and a content panel from the window width.
  * Registration should happen while controls still have their designed bounds, because scaling
  * always starts from the recorded values.
@@ -14,6 +15,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
 
 namespace ZennoZa.Utils
 {
@@ -48,7 +50,7 @@ namespace ZennoZa.Utils
         }
 
         // 控件原始布局信息
-        private Dictionary<string, ControlLayoutInfo> _controlLayoutMap = new Dictionary<string, ControlLayoutInfo>();
+        private ConditionalWeakTable<Control, ControlLayoutInfo> _controlLayoutMap = new ConditionalWeakTable<Control, ControlLayoutInfo>();
 
         private LayoutManager()
         {
@@ -66,10 +68,9 @@ namespace ZennoZa.Utils
         /// </summary>
         public void RegisterControl(Control control)
         {
-            // Controls are keyed by Name, so a control whose Name is already recorded is skipped
-            // together with all its children. The first control seen with a given Name keeps the
-            // entry, and registering the same tree again changes nothing.
-            if (control == null || _controlLayoutMap.ContainsKey(control.Name)) return;
+            // Controls are keyed by the control itself, so one already recorded is skipped together
+            // with all its children, and registering the same tree again changes nothing.
+            if (control == null || _controlLayoutMap.TryGetValue(control, out _)) return;
 
             var layoutInfo = new ControlLayoutInfo
             {
@@ -80,7 +81,7 @@ namespace ZennoZa.Utils
                 OriginalDock = control.Dock
             };
 
-            _controlLayoutMap[control.Name] = layoutInfo;
+            _controlLayoutMap.Add(control, layoutInfo);
 
             // 递归注册所有子控件
             foreach (Control child in control.Controls)
@@ -136,8 +137,11 @@ namespace ZennoZa.Utils
                 // below half their recorded size.
                 float heightRatio = Math.Max((float)parent.ClientSize.Height / DesignHeight, 0.5f);
 
-                // 递归调整所有控件
-                ApplyLayoutToControl(parent, widthRatio, heightRatio);
+                // 递归调整所有子控件；父容器自身的位置和大小由用户或其容器决定
+                foreach (Control child in parent.Controls)
+                {
+                    ApplyLayoutToControl(child, widthRatio, heightRatio);
+                }
 
                 // 确保内容面板填充可用空间
                 EnsureContentFilled(parent);
@@ -154,11 +158,9 @@ namespace ZennoZa.Utils
         /// </summary>
         private void ApplyLayoutToControl(Control control, float widthRatio, float heightRatio)
         {
-            // Controls never registered, including descendants skipped because of a duplicate
-            // Name, are left as they are, and so are their children.
-            if (control == null || !_controlLayoutMap.ContainsKey(control.Name)) return;
-
-            var layoutInfo = _controlLayoutMap[control.Name];
+            // Controls never registered, such as ones added after registration, are left as they
+            // are, and so are their children.
+            if (control == null || !_controlLayoutMap.TryGetValue(control, out var layoutInfo)) return;
 
             // 如果控件有 Dock 属性设置（Fill, Top, Left 等），则保持该设置
             // 这对于菜单栏和内容区域尤其重要
@@ -211,19 +213,19 @@ namespace ZennoZa.Utils
                 c.Name.IndexOf("content", StringComparison.OrdinalIgnoreCase) >= 0);
 
             // FindAll searches every descendant of parent, not only its direct children, and
-            // matches any Name containing "content" in any letter case. Only the direct children
-            // of each match are changed.
+            // matches any Name containing "content" in any letter case. Only a match's single direct
+            // child is changed; several children keep their own layout instead of overlapping.
             foreach (var contentControl in contentControls)
             {
                 // 确保内容区的子控件正确填充
-                if (contentControl.Controls.Count > 0)
+                if (contentControl.Controls.Count == 1)
                 {
                     foreach (Control child in contentControl.Controls)
                     {
                         // 如果是可见的表格或其他填充控件，设置为填充
                         if (child.Dock != DockStyle.Fill)
                         {
-                            // Every direct child of a matched control gets Fill and four-side
+                            // The only child of a matched control gets Fill and four-side
                             // anchoring, whatever its type.
                             child.Dock = DockStyle.Fill;
                             child.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
@@ -278,7 +280,7 @@ namespace ZennoZa.Utils
     internal class ControlLayoutInfo
     {
         /// <summary>
-        /// A snapshot taken at registration. Entries are never updated or removed, so they always
+        /// A snapshot taken at registration. Entries are never updated, only dropped with their control, so they always
         /// describe a control as it was when first registered.
         /// </summary>
         public Point OriginalLocation { get; set; }

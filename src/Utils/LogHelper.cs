@@ -10,26 +10,23 @@ namespace ZennoZa.Utils
     {
         // 日志文件夹路径
         private static readonly string _logDirectory;
-        // 当前日志文件路径
-        private static readonly string _logFilePath;
+        // 当前日志文件路径，格式为yyyyMMdd.log，按写入时的日期
+        private static string _logFilePath => Path.Combine(_logDirectory, $"{DateTime.Now:yyyyMMdd}.log");
 
         /// <summary>
-        /// 静态构造函数，初始化日志目录和当前日期的日志文件
+        /// 静态构造函数，初始化日志目录
         /// </summary>
         static LogHelper()
         {
             // 设置日志目录为应用程序启动目录下的log文件夹
             _logDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
             
-            // 设置当前日志文件，格式为yyyyMMdd.log
-            _logFilePath = Path.Combine(_logDirectory, $"{DateTime.Now:yyyyMMdd}.log");
-            
             // 确保日志目录存在
             if (!Directory.Exists(_logDirectory))
             {
-                // The date in the general log's file name is fixed when the class is first used. A
-                // process running past midnight keeps writing to the earlier day's file, and this
-                // folder is created only once, here.
+                // The date in the general log's file name is taken at each write, so a process
+                // running past midnight writes to the new day's file; this folder is created only
+                // once, here.
                 Directory.CreateDirectory(_logDirectory);
             }
         }

@@ -107,6 +107,7 @@ namespace ZennoZa.Utils
 
             // 应用圆角到控件
             panel.Region = new System.Drawing.Region(path);
+            path.Dispose();
             // The Region is built from the panel's size at this moment and does not follow later
             // resizes, so the call has to be repeated after the panel changes size.
             panel.BackColor = System.Drawing.Color.Transparent;

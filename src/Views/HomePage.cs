@@ -262,9 +262,9 @@ namespace ZennoZa.Views
                     return false;
                 }
 
-                // Build and revision are zeroed, so any file of the same major and minor version
-                // is new enough.
-                Version compareVersion = new Version(currentAppVersion.Major, currentAppVersion.Minor, 0, 0);
+                // Build and revision are left unset, so any file of the same major and minor version
+                // is new enough, "5.3" included.
+                Version compareVersion = new Version(currentAppVersion.Major, currentAppVersion.Minor);
                 if (zbfileVersion < compareVersion)
                 {
                     ShowWarningModal(LowFileVersionMessage);

@@ -242,7 +242,7 @@ namespace ZennoZa.Views
             // continues.
             if (Version.TryParse(projectInfo.Version.ExeVersion, out Version zbGenVer))
             {
-                Version clientComparableVersion = new Version(clientVersion.Major, clientVersion.Minor, 0, 0);
+                Version clientComparableVersion = new Version(clientVersion.Major, clientVersion.Minor);
                 if (zbGenVer > clientVersion)
                 {
                     ShowWarningModal("当前客户端版本过低，请升级后重试！");

@@ -178,7 +178,7 @@ namespace ZennoZa.Tests
         [Fact]
         public void UploadFormOpensABiddingPackageAsANewProjectAndATenderProjectInPlace() => UserAnswers.RunSta(() =>
         {
-            string target = Path.Combine(Samples.Dir, "upload", "投标"), project = Samples.BiddingPackage("JS-UP2", ".zsp");
+            string target = Path.Combine(Samples.Dir, "upload", "投标"), project = Samples.BiddingPackage("JS-UP2", ".zsp", exeVersion: "5.3");
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             using (var owner = new Form())
             using (var user = new UserAnswers().Button("选择招标文件").File(project).Button("确定")

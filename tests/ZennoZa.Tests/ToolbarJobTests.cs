@@ -115,10 +115,16 @@ namespace ZennoZa.Tests
         {
             string other = Project("TB-OTHER", jhghq: "90天");
             using (var window = Open(Project("TB-NEW")))
-            using (var user = new UserAnswers().File(other))
+            using (var user = new UserAnswers().File(other).Button("确定").File(other))
             {
-                string first = GlobalSettings.zbFilePath;
+                string first = GlobalSettings.zbFilePath, folder = Path.GetDirectoryName(first);
                 Assert.True(XmlFileDeal.EditTBFileXML("15天", "合格", "1,2"));
+                // The project's folder is away (a removed drive): its save fails, so it stays open with its edits.
+                Directory.Move(folder, folder + "-away");
+                ProjectStart.Toolbar(window, "se_open");
+                Directory.Move(folder + "-away", folder);
+                Assert.Equal(("TB-NEW", first), (GlobalSettings.projectDir, GlobalSettings.zbFilePath));
+                Assert.Contains("保存项目文件失败", user.Seen[1]);
                 ProjectStart.Toolbar(window, "se_open");
                 Assert.Equal(("TB-OTHER", other), (GlobalSettings.projectDir, GlobalSettings.zbFilePath));
                 var page = UserAnswers.All(window).OfType<BaseInfo>().Single();
