@@ -287,40 +287,60 @@ namespace ZennoZa.Views
                     LogHelper.WriteLog("保存文件失败: " + ex.Message);
                     LogHelper.WriteLog("失败的文件路径: " + filepath);
                     LogHelper.WriteLog("目标保存路径: " + _filePath);
+                    AntdUI.Message.error(_parent.window, "签章文件保存失败: " + ex.Message);
                 }
             }
 
             public void afterDelSignature()
             {
-                SaveFile(_parent.qzFilePath);
+                //删除签章后不再重新下载之前的签章文件，只将对应文件标记为未签章
+                if (_fileType == 2)
+                {
+                    GlobalSettings.tbIsQz = false;
+                    GlobalSettings.isQz = false;
+                }
+                else
+                {
+                    GlobalSettings.tbListIsQz = false;
+                    if (!GlobalSettings.isPhaseOne)
+                    {
+                        GlobalSettings.isQz = false;
+                    }
+                }
+                flushMenu();
+                SettingsHelper.SaveGlobalSettings();
             }
         }  
         // 初始化浏览器方法
         public void initBrowser(string url)
         {
             // 初始化CefSharp
-            try
+            //浏览器引擎尚未初始化时才终止残留的进程，初始化后这些进程属于其他正在使用的浏览器
+            if (!Cef.IsInitialized)
             {
-                //先强制终止残留的进程
-                LogHelper.WriteLog("初始化浏览器前，先强制终止所有CefSharp.BrowserSubprocess.exe进程");
-                System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcessesByName("CefSharp.BrowserSubprocess");
-                foreach (System.Diagnostics.Process process in processes)
+                try
                 {
-                    try
+                    //先强制终止残留的进程
+                    LogHelper.WriteLog("初始化浏览器前，先强制终止所有CefSharp.BrowserSubprocess.exe进程");
+                    System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcessesByName("CefSharp.BrowserSubprocess");
+                    foreach (System.Diagnostics.Process process in processes)
                     {
-                        process.Kill();
-                        process.WaitForExit();
-                        LogHelper.WriteLog($"已终止CefSharp.BrowserSubprocess.exe进程，PID: {process.Id}");
-                    }
-                    catch (Exception ex)
-                    {
-                        LogHelper.WriteLog("终止进程失败: " + ex.Message);
+                        try
+                        {
+                            process.Kill();
+                            process.WaitForExit(3000);
+                            LogHelper.WriteLog($"已终止CefSharp.BrowserSubprocess.exe进程，PID: {process.Id}");
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.WriteLog("终止进程失败: " + ex.Message);
+                        }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog("强制终止进程失败: " + ex.Message);
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLog("强制终止进程失败: " + ex.Message);
+                }
             }
 
             if (!Cef.IsInitialized)
@@ -333,12 +353,10 @@ namespace ZennoZa.Views
                     LogSeverity = LogSeverity.Disable
                 };
                 // 添加GPU加速相关的命令行参数
-                settings.CefCommandLineArgs.Add("disable-gpu", "false");
+                // Chromium开关只看是否存在、不看取值，故不添加disable-gpu、disable-gpu-compositing、disable-gpu-vsync
                 settings.CefCommandLineArgs.Add("enable-gpu-rasterization", "1");
                 settings.CefCommandLineArgs.Add("enable-native-gpu-memory-buffers", "1");
                 settings.CefCommandLineArgs.Add("enable-accelerated-2d-canvas", "1");
-                settings.CefCommandLineArgs.Add("disable-gpu-compositing", "0");
-                settings.CefCommandLineArgs.Add("disable-gpu-vsync", "0");
                 settings.CefCommandLineArgs.Add("disable-software-rasterizer", "1");
                 settings.CefCommandLineArgs.Add("disable-extensions", "1");
                 settings.CefCommandLineArgs.Add("disable-plugins", "1");

@@ -105,8 +105,8 @@ namespace ZennoZa.Views
                 panel_pdfViewer.Width = panel_contentBox.Width - (int)(25 * AntdUI.Config.Dpi);
                 panel_pdfViewer.Height = panel_contentBox.Height - (int)(130 * AntdUI.Config.Dpi);
             }
-            // 重新加载施工工程量文件
-            loadFile(2);
+            // 重新加载当前选项卡的文件
+            loadFile(FilesTabs.SelectedIndex == 1 ? 3 : 2);
         }
 
         /* ReWinformLayout -- 根据当前窗体大小调整控件布局 */
@@ -170,7 +170,6 @@ namespace ZennoZa.Views
                     Single currentSize = System.Convert.ToSingle(mytag[4]) * newy;//字体大小
                     if (currentSize > 0)
                         con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
-                    con.Focus();
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);
                 }
@@ -269,6 +268,7 @@ namespace ZennoZa.Views
                             {
                                 panel_pdfViewer.Controls.Remove(pdfPreview);
                                 pdfPreview.CleanupBrowserResources();
+                                pdfPreview.Dispose();
                                 // The calling thread pauses for one second after the browser
                                 // cleanup, before the replacement preview is built.
                                 Thread.Sleep(1000); // 确保资源释放完成

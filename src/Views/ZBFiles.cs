@@ -53,6 +53,7 @@ namespace ZennoZa.Views
         /// failed creation lets the next loadPdfPreview call try again.
         /// </summary>
         private string _currentPdfFilePath = null; // 跟踪当前PDF预览的文件路径
+        private bool _isPdfPreviewLoading = false; // PDF预览控件正在后台清理和创建中
 
         /// <summary>
         /// 构造
@@ -139,7 +140,7 @@ namespace ZennoZa.Views
         /// child proportionally, then the explicit sizes below replace those results for the
         /// content panel and its boxes. It runs on construction, on handle creation and on every
         /// size change. It ends by asking for a PDF preview, which returns early when the same file
-        /// is already shown.
+        /// is already shown or a preview is still being created.
         /// </summary>
         private void UpdateContentBoxSize()
         {
@@ -276,7 +277,6 @@ namespace ZennoZa.Views
                     // font.
                     if (currentSize > 0)
                         con.Font = new System.Drawing.Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
-                    con.Focus();
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);
                 }
@@ -550,12 +550,14 @@ namespace ZennoZa.Views
                 // Updated on every call, even when the preview is kept, so the save button always
                 // uses the latest path.
                 zbFilepath = zbfileFromXML.xmlFilePath;
-                // The preview is kept only when the path is unchanged and a PdfPreview is the
-                // first child of panel_File; otherwise it is torn down and rebuilt.
-                if (zbFilepath == _currentPdfFilePath && panel_File.Controls.Count > 0 && panel_File.Controls[0] is PdfPreview)
+                // The preview is kept while a creation is still pending, or when the path is
+                // unchanged and a PdfPreview is the first child of panel_File; otherwise it is torn
+                // down and rebuilt.
+                if (_isPdfPreviewLoading || (zbFilepath == _currentPdfFilePath && panel_File.Controls.Count > 0 && panel_File.Controls[0] is PdfPreview))
                 {
                     return;
                 }
+                _isPdfPreviewLoading = true;
 
                 // 在后台线程清理资源，避免UI线程阻塞
                 Task.Run(() =>
@@ -592,6 +594,7 @@ namespace ZennoZa.Views
                     {
                         CreateNewPdfPreview();
                     }
+                    _isPdfPreviewLoading = false;
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
@@ -611,10 +614,11 @@ namespace ZennoZa.Views
                 {
                     if (control is PdfPreview existingPreview)
                     {
-                        // 从控件集合中移除，避免Controls.Clear()自动调用Dispose()
+                        // 从控件集合中移除
                         panel_File.Controls.Remove(existingPreview);
-                        // 先清理资源，再让WinForms自动释放控件	
+                        // 先清理资源，再释放控件（移除后WinForms不会自动释放）
                         existingPreview.CleanupBrowserResources();
+                        existingPreview.Dispose();
                         // The loop must end right after Remove, because changing
                         // panel_File.Controls while it is being enumerated would throw on the next
                         // iteration.

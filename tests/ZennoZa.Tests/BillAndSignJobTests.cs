@@ -272,6 +272,10 @@ namespace ZennoZa.Tests
                 Assert.Equal(Samples.Pdf("Signed /bid"), File.ReadAllBytes(Tb("投标文件.pdf")));
 
                 UserAnswers.All(page).OfType<CustomTabs>().Single().SelectedIndex = 1;
+                Assert.Null(preview.qzApi); // the replaced preview released its signing API
+                preview = Previewed(page, Tb("报价清单.pdf"));
+                window.Width -= 20; // resizing reloads the selected tab's file
+                Assert.Null(preview.qzApi);
                 preview = Previewed(page, Tb("报价清单.pdf"));
                 Sign(preview, server.Url + "bill", () => GlobalSettings.tbListIsQz);
                 Assert.Equal(Samples.Pdf("Signed /bill"), File.ReadAllBytes(Tb("报价清单.pdf")));

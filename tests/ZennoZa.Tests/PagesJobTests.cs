@@ -173,6 +173,7 @@ namespace ZennoZa.Tests
                 var page = ProjectStart.Menu<ZBFiles>(window, "ZBFiles");
                 string pdf = XmlFileDeal.getFileFromXML("0").xmlFilePath;
                 Assert.Equal("招标文件.pdf（共1页）", Previewed(page, pdf));
+                Assert.Single(UserAnswers.All(page).OfType<PdfPreview>());
 
                 var methods = Field<AntdUI.Tabs>(page, "PBBF_Tab").Pages;
                 Assert.Equal(new[] { "初步评审", "详细评审" }, methods.Select(p => p.Text));

@@ -64,10 +64,12 @@ namespace ZennoZa.Tests
             Directory.Delete(_folder, true);
         }
 
-        /// <summary>Counts the end of the async void SaveFile that afterSignPDF starts.</summary>
+        /// <summary>Counts the start and the end of the async void SaveFile that afterSignPDF starts.</summary>
         private sealed class DoneContext : SynchronizationContext
         {
             public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public bool Started;
+            public override void OperationStarted() => Started = true;
             public override void OperationCompleted() => Done.Set();
         }
 
@@ -76,13 +78,19 @@ namespace ZennoZa.Tests
         {
             string file = Path.Combine(_folder, $"{fileType}.pdf");
             File.WriteAllText(file, Original);
+            Raise(() => new PdfPreview.QzEvent(_preview.qzApi, file, fileType, false, _preview).afterSignPDF(_url + path));
+            return file;
+        }
+
+        /// <summary>Raises an SDK callback; waits for the end of the SaveFile it started, if any.</summary>
+        private static void Raise(Action callback)
+        {
             var ctx = new DoneContext();
             var old = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(ctx);
-            try { new PdfPreview.QzEvent(_preview.qzApi, file, fileType, false, _preview).afterSignPDF(_url + path); }
+            try { callback(); }
             finally { SynchronizationContext.SetSynchronizationContext(old); }
-            Assert.True(ctx.Done.Wait(30000));
-            return file;
+            Assert.True(!ctx.Started || ctx.Done.Wait(30000));
         }
 
         private static void SetFlags(bool phaseOne, bool tb, bool tbList)
@@ -115,6 +123,12 @@ namespace ZennoZa.Tests
             SetFlags(false, false, false);
             SettingsHelper.LoadGlobalSettings();
             AssertFlags(true, true, true);
+
+            // Deleting the bid document's signature marks it and the tender unsigned, saved.
+            Raise(() => new PdfPreview.QzEvent(_preview.qzApi, file, 2, false, _preview).afterDelSignature());
+            SetFlags(false, false, false);
+            SettingsHelper.LoadGlobalSettings();
+            AssertFlags(false, true, false);
 
             // Prequalification: the bid document alone signs the tender; the bill alone does not.
             SetFlags(true, false, false);
