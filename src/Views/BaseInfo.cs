@@ -188,7 +188,6 @@ namespace ZennoZa.Views
                 {
                     con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
                 }
-                con.Focus();
                 if (con.Controls.Count > 0)
                 {
                     setControls(newx, newy, con);
@@ -599,12 +598,13 @@ namespace ZennoZa.Views
                     }
 
                     string value = priceInput.Text;
-                    // Blank, "0" and "0.00" entries are left out rather than kept as empty slots;
-                    // boxes "100", "", "300" give "100,300".
+                    // Blank, "0" and "0.00" entries are kept as empty slots so each amount stays
+                    // in its box's position; boxes "100", "", "300" give "100,,300".
                     if (!string.IsNullOrEmpty(value) && value != "0" && value != "0.00")
                     {
-                        priceValues.Append(value.ToString()).Append(",");
+                        priceValues.Append(value.ToString());
                     }
+                    priceValues.Append(",");
 
                     index++;
                 }
@@ -665,8 +665,9 @@ namespace ZennoZa.Views
                         // 如果外标文件中有工程项目清单表，则必须输入至少一个投标总价
                         if (GlobalSettings.haveZBGCList)
                         {
-                            // UpdateTbbjValue already drops blank, "0" and "0.00" entries, so tbbj
-                            // is empty here exactly when every price box is blank, "0" or "0.00".
+                            // UpdateTbbjValue keeps blank, "0" and "0.00" entries only as empty
+                            // slots and trims the trailing ones, so tbbj is empty here exactly
+                            // when every price box is blank, "0" or "0.00".
                             if (string.IsNullOrEmpty(tbbj) || tbbj == "0" || tbbj == "0.00")
                             {
                                 ShowWarningModal("请输入投标总价（必填项）");

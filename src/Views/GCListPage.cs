@@ -181,7 +181,6 @@ namespace ZennoZa.Views
                     float currentSize = Convert.ToSingle(mytag[4]) * newy;//字体大小
                     if (currentSize > 0)
                         con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
-                    con.Focus();
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);
                 }
@@ -411,8 +410,7 @@ namespace ZennoZa.Views
                                                 Application.DoEvents();
                                                 // The progress window is closed after a 500 ms
                                                 // pause, before the price data is read, so the 100
-                                                // step set later goes to a window that is already
-                                                // closed.
+                                                // step below is skipped for the closed window.
                                                 Thread.Sleep(500);
 
                                                 progressForm.Close();
@@ -461,10 +459,11 @@ namespace ZennoZa.Views
                                                             var sumResult = XmlFileDeal.EditTBFileXML(tbInfo.JHGHQ, tbInfo.ZLBZ, sum);
                                                             if (sumResult)
                                                             {
-                                                                // isSave ends up true only when JHGHQ, ZLBZ and the
-                                                                // joined amount string are all non-empty, and it is
+                                                                // isSave ends up true only when JHGHQ and ZLBZ are
+                                                                // non-empty and the joined amount string holds an
+                                                                // amount other than "0" or "0.00", and it is
                                                                 // persisted right after.
-                                                                if (!string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && (sum != "0" || sum != "0.00"))
+                                                                if (!string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && Array.Exists(sum.Split(','), je => je != "" && je != "0" && je != "0.00"))
                                                                 {
                                                                     GlobalSettings.isSave = true;
                                                                 }
@@ -495,12 +494,16 @@ namespace ZennoZa.Views
                                                             }
                                                         }
                                                         // Reached only when parsing succeeded, whether or
-                                                        // not any rows were present.
-                                                        progressForm.BeginInvoke(new Action(() =>
+                                                        // not any rows were present; a closed progress
+                                                        // window has no handle to update.
+                                                        if (progressForm.IsHandleCreated)
                                                         {
-                                                            progressBar.Value = 100;
-                                                            progressForm.Refresh();
-                                                        }));
+                                                            progressForm.BeginInvoke(new Action(() =>
+                                                            {
+                                                                progressBar.Value = 100;
+                                                                progressForm.Refresh();
+                                                            }));
+                                                        }
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -523,8 +526,8 @@ namespace ZennoZa.Views
                                             // Rollback when this conversion step fails: the
                                             // GCListFilePath directory is deleted recursively,
                                             // both the "98" and "99" entries go through mode 2,
-                                            // and haveTBGCList is cleared in memory without a
-                                            // SaveGlobalSettings call on this path.
+                                            // and haveTBGCList is cleared, saved and shown in the
+                                            // menu.
                                             AntdUI.Modal.open(new AntdUI.Modal.Config(window, "提示", "请选择有效的投标投标工程量清单（.GWTB）")
                                             { Icon = TType.Warn, Padding = new Size(24, 20) });
                                             if (Directory.Exists(GlobalSettings.GCListFilePath))
@@ -536,6 +539,8 @@ namespace ZennoZa.Views
                                             XmlFileDeal.UpOrDeleteFile(_FileName, "99", 2);
                                             // 记录删除文件
                                             GlobalSettings.haveTBGCList = false;
+                                            SettingsHelper.SaveGlobalSettings();
+                                            (window as MainWindow)?.LoadMenu("");
                                             progressForm.Close();
                                             return;
                                         }
@@ -626,8 +631,18 @@ namespace ZennoZa.Views
         /// </summary>
         private void btn_Remove_Click(object sender, EventArgs e)
         {
-            // Clear detaches the preview without calling CleanupBrowserResources, unlike the
-            // replacement paths.
+            // The preview is removed with CleanupBrowserResources, as in the replacement paths,
+            // and then disposed.
+            foreach (Control control in panel_FileBox.Controls)
+            {
+                if (control is PdfPreview oldPreview)
+                {
+                    panel_FileBox.Controls.Remove(oldPreview);
+                    oldPreview.CleanupBrowserResources();
+                    oldPreview.Dispose();
+                    break;
+                }
+            }
             panel_FileBox.Controls.Clear();
 
             panel_FileUpBox.Visible = true;
@@ -691,8 +706,8 @@ namespace ZennoZa.Views
 
      
         /// <summary>
-        /// Follows the same chain as the dialog path, but without a progress window, without
-        /// setting isSave or calling BtnEnable, and without a surrounding catch.
+        /// Follows the same chain as the dialog path, but without a progress window and without a
+        /// surrounding catch.
         /// </summary>
         private void panel_FileUp_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
         {
@@ -735,7 +750,7 @@ namespace ZennoZa.Views
                             {
                                 // On failure the same rollback as the dialog path runs below: the
                                 // directory is deleted, both entries are removed, and haveTBGCList
-                                // is cleared without being saved.
+                                // is cleared, saved and shown in the menu.
                                 var getExcelPath = XmlFileDeal.ExcelToPDF();
                                 if (getExcelPath.result)
                                 {
@@ -797,13 +812,17 @@ namespace ZennoZa.Views
                                                             sum += item["je"] + ",";
                                                         }
                                                     }
-                                                    // Only the amount string is replaced, and only a
-                                                    // successful write is logged; a parse failure is
-                                                    // just logged in the catch.
+                                                    // Only the amount string is replaced; a successful
+                                                    // write sets and saves isSave as the dialog path
+                                                    // does, updates the main window and is logged; a
+                                                    // parse failure is just logged in the catch.
                                                     ProjectInfo tbInfo = XmlFileDeal.getProjectInfo();
                                                     var sumResult = XmlFileDeal.EditTBFileXML(tbInfo.JHGHQ, tbInfo.ZLBZ, sum);
                                                     if (sumResult)
                                                     {
+                                                        GlobalSettings.isSave = !string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && Array.Exists(sum.Split(','), je => je != "" && je != "0" && je != "0.00");
+                                                        SettingsHelper.SaveGlobalSettings();
+                                                        (window as MainWindow)?.LoadMenu("");
                                                         LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, "成功保存投标工程量清单信息，计划供货期：" + tbInfo.JHGHQ + ",质量标准：" + tbInfo.ZLBZ + ",清单报价：" + sum);
                                                     }
                                                 }
@@ -832,6 +851,8 @@ namespace ZennoZa.Views
                                     XmlFileDeal.UpOrDeleteFile(_FileName, "99", 2);
                                     // 记录删除文件
                                     GlobalSettings.haveTBGCList = false;
+                                    SettingsHelper.SaveGlobalSettings();
+                                    (window as MainWindow)?.LoadMenu("");
                                     return;
                                 }
                             }

@@ -349,7 +349,6 @@ namespace ZennoZa.Views
                 Single currentSize = Convert.ToSingle(mytag[4]) * newy;//字体大小
                 // The guard matters because Font rejects a size of zero or less.
                 if (currentSize > 0) con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
-                con.Focus();
                 if (con.Controls.Count > 0)
                     setControls(newx, newy, con);
             }
@@ -724,9 +723,9 @@ namespace ZennoZa.Views
         // 处理现有PDF预览控件
         private void CleanupExistingPdfPreview()
         {
-            // Removes the first PdfPreview found and calls CleanupBrowserResources on it after
-            // detaching it. The loop stops at that control, and Clear then detaches whatever else
-            // is left. Controls.Clear does not dispose the removed controls.
+            // Removes the first PdfPreview found, calls CleanupBrowserResources on it after
+            // detaching it and disposes it. The loop stops at that control, and Clear then
+            // detaches whatever else is left. Controls.Clear does not dispose the removed controls.
             if (panel_FileBox.Controls.Count > 0)
             {
 
@@ -739,6 +738,7 @@ namespace ZennoZa.Views
 
                         // 使用控件提供的清理方法
                         pdfPreview.CleanupBrowserResources();
+                        pdfPreview.Dispose();
 
                         break;
                     }
@@ -817,10 +817,11 @@ namespace ZennoZa.Views
         // 移除旧控件 卸载新控件 解决资源占用问题
         private void btn_Remove_Click(object sender, EventArgs e)
         {
-            // The viewer is cleared first so the panel is empty. Because of that, the same-file
-            // shortcut in loadGCListFilePdf cannot fire, and re-uploading the same path still
-            // builds a viewer. Mode 2 is the mode both remove handlers use with _FileName.
-            panel_FileBox.Controls.Clear();
+            // The viewer is cleaned up, disposed and cleared first so the panel is empty. Because
+            // of that, the same-file shortcut in loadGCListFilePdf cannot fire, and re-uploading
+            // the same path still builds a viewer. Mode 2 is the mode both remove handlers use
+            // with _FileName.
+            CleanupExistingPdfPreview();
             ShowPdfUploadUI();
             XmlFileDeal.UpOrDeleteFile(_FileName, FILE_TYPE_PDF.ToString(), 2);
             // Removing the PDF resets the completeness flag and both isQz flags, then saves the
@@ -1002,10 +1003,6 @@ namespace ZennoZa.Views
                     {
                         // 设置UI状态
                         ShowExcelPreviewUI(filePath);
-                        // Here the menu is reloaded before haveTBGCList is updated and saved
-                        // below.
-                        if (this.window is MainWindow main)
-                            main.LoadMenu("");
 
                         // 获取文件路径                                        
                         string excelFilePath = XmlFileDeal.getFileFromXML(FILE_TYPE_EXCEL.ToString()).xmlFilePath;
@@ -1016,6 +1013,10 @@ namespace ZennoZa.Views
                             // 保存全局设置
                             SettingsHelper.SaveGlobalSettings();
                         }
+                        // As in the dialog path, the menu is reloaded after haveTBGCList is
+                        // updated and saved.
+                        if (this.window is MainWindow main)
+                            main.LoadMenu("");
                     }
                 }
                 else

@@ -147,9 +147,9 @@ namespace ZennoZa.Views
 
         private void btn_open_Click(object sender, EventArgs e)
         {
-            // Disabled while the dialog and validation run. It is re-enabled on cancel or on
-            // failed validation, and left disabled on success because the start window is then
-            // hidden.
+            // Disabled while the dialog and validation run. It is re-enabled on cancel, on
+            // failed validation or when opening the main window fails, and left disabled on
+            // success because the start window is then hidden.
             btn_open.Enabled = false;
             // 初始化文件选择对话框
             using (OpenFileDialog openFileDialog = new OpenFileDialog())
@@ -158,9 +158,9 @@ namespace ZennoZa.Views
 
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    // Percent escapes in the chosen path, such as %20, are decoded to plain
-                    // characters before validation.
-                    string filePath = Uri.UnescapeDataString(openFileDialog.FileName);
+                    // The chosen path is validated as it is; percent signs such as %20 are part of
+                    // the file name.
+                    string filePath = openFileDialog.FileName;
                     if (ValidateAndProcessFile(filePath))
                     {
                         this.NavigateToMainWindow();
@@ -340,7 +340,7 @@ namespace ZennoZa.Views
             if (_window == null) return;
 
             // Any exception while loading settings, deriving flags or opening MainWindow shows its
-            // message and leaves the start window visible.
+            // message and leaves the start window visible, with the open button enabled again.
             try
             {
                 // 初始化必要参数
@@ -368,6 +368,7 @@ namespace ZennoZa.Views
             {
                 // 统一错误处理
                 ShowWarningModal(ex.Message);
+                btn_open.Enabled = true;
             }
         }
 

@@ -90,10 +90,10 @@ namespace ZennoZa.Views
                     // an empty string and gets the warning.
                     if (extension == ".egp" || extension == ".zs")
                     {
-                        // Percent escapes are decoded before display, e.g. "bid%20doc.zs" becomes
-                        // "bid doc.zs"; this decoded text is the path that confirm later opens and
+                        // The chosen path is kept as it is, e.g. "bid%20doc.zs" stays
+                        // "bid%20doc.zs"; this text is the path that confirm later opens and
                         // copies.
-                        string fileName = Uri.UnescapeDataString(openFileDialog.FileName);
+                        string fileName = openFileDialog.FileName;
                         input_zbFile.Text = fileName;
                     }
                     else
@@ -209,8 +209,20 @@ namespace ZennoZa.Views
             // 先将文件设置为可读
             FileInfo file = new FileInfo(input_zbFile.Text);
             // Clears read-only and similar flags on the chosen file before it is unpacked and
-            // later copied.
-            file.Attributes = FileAttributes.Normal;
+            // later copied. A file moved, renamed or deleted since it was chosen fails here, and
+            // the user is asked to choose again.
+            try
+            {
+                file.Attributes = FileAttributes.Normal;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog($"报错：{ex}");
+                ShowWarningModal("请选择有效招标文件或投标文件");
+                btn_sure.Enabled = true;
+                btn_Cancel.Enabled = true;
+                return;
+            }
 
             // 解压文件
             ResultInfo rest = XmlFileDeal.ZBFileZip(input_zbFile.Text);
@@ -321,11 +333,12 @@ namespace ZennoZa.Views
             }
             catch (Exception ex)
             {
-                // Errors from the dialog, copy or navigation are only logged here; no modal is
-                // shown, and the buttons come back so the user can retry.
+                // Errors from the dialog, copy or navigation are logged and shown, and the
+                // buttons come back so the user can retry.
                 btn_sure.Enabled = true;
                 btn_Cancel.Enabled = true;
                 LogHelper.WriteLog($"报错：{ex}");
+                ShowWarningModal("操作过程中发生异常: " + ex.Message);
             }
         }
 
@@ -461,7 +474,9 @@ namespace ZennoZa.Views
                     if (panel_contents.Length > 0 && panel_contents[0] is Panel firstWindow)
                     {
                         // 访问第一个找到的控件实例
-                        // 清除此Panel中的所有子组件
+                        // 清除此Panel中的所有子组件（记下它们，换页后释放）
+                        Control[] removed = new Control[firstWindow.Controls.Count];
+                        firstWindow.Controls.CopyTo(removed, 0);
                         firstWindow.Controls.Clear();
 
                         // 然后添加新的HomePage实例到此Panel中
@@ -476,6 +491,12 @@ namespace ZennoZa.Views
                         // DoEvents first processes pending messages from the control swap, so the
                         // refresh paints the new HomePage.
                         window.Refresh();
+
+                        // 释放被移除的控件（包括本控件）
+                        foreach (Control control in removed)
+                        {
+                            control.Dispose();
+                        }
                     }
                 }
             }

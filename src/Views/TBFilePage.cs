@@ -170,7 +170,6 @@ namespace ZennoZa.Views
                     Single currentSize = Convert.ToSingle(mytag[4]) * newy;
                     if (currentSize > 0)
                         con.Font = new System.Drawing.Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
-                    con.Focus();
 
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);
@@ -285,17 +284,18 @@ namespace ZennoZa.Views
                             _FileName = openFileDialog.FileName;
                             // Sets the source file's attributes to Normal, clearing flags such as
                             // read-only, before it is recorded; an exception here is reported by
-                            // the catch below with the file view already shown.
+                            // the catch below, which shows the page as recorded again.
                             File.SetAttributes(openFileDialog.FileName, FileAttributes.Normal);
                             // 上传、更新XML
                             bool UpFile = XmlFileDeal.UpOrDeleteFile(openFileDialog.FileName, "4", 1);
                             // Key "4" is the same one loadTBFile and removal use, with mode 1
                             // here. On failure the method returns before the flag, menu refresh,
-                            // settings save and preview, leaving the file view and _FileName as
-                            // just set.
+                            // settings save and preview, after loadTBFile has shown the page as
+                            // recorded again.
                             if (!UpFile)
                             {
                                 AntdUI.Message.error(window, "招标文件上传失败");
+                                loadTBFile();
                                 return;
                             }
                             GlobalSettings.haveTBFile = true;
@@ -352,6 +352,7 @@ namespace ZennoZa.Views
             catch (Exception ex)
             {
                 AntdUI.Message.error(window, ex.Message);
+                loadTBFile();
             }
         }
 
@@ -423,7 +424,17 @@ namespace ZennoZa.Views
         private void btn_Remove_Click(object sender, EventArgs e)
         {
             // The view switches back to the upload area before removal is attempted, so it changes
-            // even when removal fails.
+            // even when removal fails. The preview is cleaned up and disposed first.
+            foreach (Control control in panel_FileBox.Controls)
+            {
+                if (control is PdfPreview pdfPreview)
+                {
+                    panel_FileBox.Controls.Remove(pdfPreview);
+                    pdfPreview.CleanupBrowserResources();
+                    pdfPreview.Dispose();
+                    break;
+                }
+            }
             panel_FileBox.Controls.Clear();
 
             panel_FileUpBox.Visible = true;
@@ -466,90 +477,101 @@ namespace ZennoZa.Views
 
         private void panel_FileUp_DragDrop(object sender, DragEventArgs e)
         {
-            // GetData yields null when the drop carries no file list, which gets its own warning
-            // below.
-            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-
-            // Exactly one path is accepted; an empty array and several paths both end in the
-            // single-file warning.
-            if (files != null)
+            // Any exception, such as a dropped file whose attributes cannot be changed or a
+            // preview that cannot be created, is reported and the page is shown as recorded.
+            try
             {
-                // 验证文件数量
-                if (files.Length == 1)
+                // GetData yields null when the drop carries no file list, which gets its own warning
+                // below.
+                string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+
+                // Exactly one path is accepted; an empty array and several paths both end in the
+                // single-file warning.
+                if (files != null)
                 {
-                    string filePath = files[0];
-                    // 验证文件类型
-                    string extension = Path.GetExtension(filePath)?.ToLowerInvariant();
-
-                    // Same sequence as a dialog pick, with the shown name taken from
-                    // Path.GetFileName of the dropped path.
-                    if (extension == ".pdf")
+                    // 验证文件数量
+                    if (files.Length == 1)
                     {
-                        // 标书文件上传
-                        panel_FileUpBox.Visible = false;
-                        panel_FileTitle.Visible = true;
-                        panel_FileBox.Visible = true;
+                        string filePath = files[0];
+                        // 验证文件类型
+                        string extension = Path.GetExtension(filePath)?.ToLowerInvariant();
 
-                        lb_FileName.Text = Path.GetFileName(filePath);
-                        // Stored in the static field so the remove button can pass this path on.
-                        TBFilePage._FileName = filePath;
-                        File.SetAttributes(filePath, FileAttributes.Normal);
-                        // 上传、更新XML
-                        bool UpFile = XmlFileDeal.UpOrDeleteFile(filePath, "4", 1);
-                        if (!UpFile)
+                        // Same sequence as a dialog pick, with the shown name taken from
+                        // Path.GetFileName of the dropped path.
+                        if (extension == ".pdf")
                         {
-                            AntdUI.Message.error(window, "招标文件上传失败");
-                            return;
-                        }
-                        GlobalSettings.haveTBFile = true;
-                        (window as MainWindow)?.LoadMenu("");
+                            // 标书文件上传
+                            panel_FileUpBox.Visible = false;
+                            panel_FileTitle.Visible = true;
+                            panel_FileBox.Visible = true;
 
-                        if (panel_FileBox.Controls.Count > 0)
-                        {
-                            foreach (Control control in panel_FileBox.Controls)
+                            lb_FileName.Text = Path.GetFileName(filePath);
+                            // Stored in the static field so the remove button can pass this path on.
+                            TBFilePage._FileName = filePath;
+                            File.SetAttributes(filePath, FileAttributes.Normal);
+                            // 上传、更新XML
+                            bool UpFile = XmlFileDeal.UpOrDeleteFile(filePath, "4", 1);
+                            if (!UpFile)
                             {
-                                if (control is PdfPreview pdfPreview)
-                                {
-                                    panel_FileBox.Controls.Remove(pdfPreview);
-                                    pdfPreview.CleanupBrowserResources();
-                                    System.Threading.Thread.Sleep(50); // 给浏览器进程时间资源
-                                    break;
-                                }
+                                AntdUI.Message.error(window, "招标文件上传失败");
+                                loadTBFile();
+                                return;
                             }
-                            panel_FileBox.Controls.Clear();
+                            GlobalSettings.haveTBFile = true;
+                            (window as MainWindow)?.LoadMenu("");
+
+                            if (panel_FileBox.Controls.Count > 0)
+                            {
+                                foreach (Control control in panel_FileBox.Controls)
+                                {
+                                    if (control is PdfPreview pdfPreview)
+                                    {
+                                        panel_FileBox.Controls.Remove(pdfPreview);
+                                        pdfPreview.CleanupBrowserResources();
+                                        System.Threading.Thread.Sleep(50); // 给浏览器进程时间资源
+                                        break;
+                                    }
+                                }
+                                panel_FileBox.Controls.Clear();
+                            }
+
+                            SettingsHelper.SaveGlobalSettings();
+
+                            FileFromXML files1 = XmlFileDeal.getFileFromXML("4");
+                            var fileInfo = files1.xmlFilePath;
+                            int width_pdf = 0, height_pdf = 0;
+                            width_pdf = panel_FileBox.Width - (int)(5 * AntdUI.Config.Dpi);
+                            height_pdf = panel_FileBox.Height - (int)(30 * AntdUI.Config.Dpi);
+                            PdfPreview pdfPreview1 = new PdfPreview(window, fileInfo, 2, true)
+                            {
+                                Width = width_pdf,
+                                Height = height_pdf,
+                            };
+                            panel_FileBox.Controls.Add(pdfPreview1);
+                            // Logs the dropped source path only after the new preview is in place.
+                            LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, $"成功上传投标文件，原文件地址：{filePath}");
                         }
-
-                        SettingsHelper.SaveGlobalSettings();
-
-                        FileFromXML files1 = XmlFileDeal.getFileFromXML("4");
-                        var fileInfo = files1.xmlFilePath;
-                        int width_pdf = 0, height_pdf = 0;
-                        width_pdf = panel_FileBox.Width - (int)(5 * AntdUI.Config.Dpi);
-                        height_pdf = panel_FileBox.Height - (int)(30 * AntdUI.Config.Dpi);
-                        PdfPreview pdfPreview1 = new PdfPreview(window, fileInfo, 2, true)
+                        else
                         {
-                            Width = width_pdf,
-                            Height = height_pdf,
-                        };
-                        panel_FileBox.Controls.Add(pdfPreview1);
-                        // Logs the dropped source path only after the new preview is in place.
-                        LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, $"成功上传投标文件，原文件地址：{filePath}");
+                            AntdUI.Message.warn(window, "请选择有效的投标文件（.pdf）");
+                        }
                     }
                     else
                     {
-                        AntdUI.Message.warn(window, "请选择有效的投标文件（.pdf）");
+                        // 只能上传一份文件
+                        AntdUI.Message.warn(window, "只能上传一份文件");
+                        return;
                     }
                 }
                 else
                 {
-                    // 只能上传一份文件
-                    AntdUI.Message.warn(window, "只能上传一份文件");
-                    return;
+                    AntdUI.Message.warn(window, "未检测到有效的文件");
                 }
             }
-            else
+            catch (Exception ex)
             {
-                AntdUI.Message.warn(window, "未检测到有效的文件");
+                AntdUI.Message.error(window, ex.Message);
+                loadTBFile();
             }
 
         }

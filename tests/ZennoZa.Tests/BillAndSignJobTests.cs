@@ -114,7 +114,7 @@ namespace ZennoZa.Tests
             string gwtb = Samples.Save(Path.Combine(dir, "报价.GWTB"), Samples.Gwtb("[{\"xh\":\"1\",\"je\":\"88\"},{\"xh\":\"2\"}]"));
             string noBook = Samples.Save(Path.Combine(dir, "空.GWTB"), Samples.Zip(("data/清单.xml", "<Root/>")));
             string pdf = Samples.Save(Path.Combine(dir, "清单.pdf"), Samples.Pdf());
-            using (var window = Open("BILL-3", true, "{\"haveZBGCList\":true}"))
+            using (var window = Open("BILL-3", true, "{\"haveZBGCList\":true}", () => Assert.True(XmlFileDeal.EditTBFileXML("30天", "合格", ""))))
             using (var user = new UserAnswers().Button("确定").Button("确定"))
             {
                 var page = Menu<GCListPage>(window, "GCList");
@@ -126,6 +126,10 @@ namespace ZennoZa.Tests
 
                 Drop(target, gwtb);
                 Assert.Equal("88,", XmlFileDeal.getProjectInfo().TBBJ);
+                Assert.True(UserAnswers.All(window).OfType<Segmented>().Single().Items.Single(s => s.ID == "se_saveAs").Enabled); // as after a dialog upload
+                GlobalSettings.isSave = false;
+                SettingsHelper.LoadGlobalSettings();
+                Assert.True(GlobalSettings.isSave);
                 Previewed(page, Tb("报价.pdf"));
                 Assert.True(GlobalSettings.haveTBGCList);
 
@@ -144,7 +148,7 @@ namespace ZennoZa.Tests
         {
             string dir = Path.Combine(Samples.Dir, "drop1");
             string pdf = Samples.Save(Path.Combine(dir, "清单.pdf"), Samples.Pdf()), xlsx = Samples.Save(Path.Combine(dir, "清单.xls"), Samples.Xlsx());
-            using (var window = Open("BILL-4", false, "{\"haveZBGCList\":false}"))
+            using (var window = Open("BILL-4", false, "{\"haveZBGCList\":false,\"haveTBFile\":true}"))
             using (var user = new UserAnswers().Button("确定"))
             {
                 var page = Menu<GCListPage1>(window, "GCList1");
@@ -154,6 +158,7 @@ namespace ZennoZa.Tests
                 Drop(Named(page, "panel_FileUp1"), pdf);
                 Drop(Named(page, "panel_FileUp1"), xlsx);
                 Assert.True(GlobalSettings.haveTBGCList);
+                Assert.True(UserAnswers.All(window).OfType<Segmented>().Single().Items.Single(s => s.ID == "se_sign").Enabled); // the menu reload saw both files
                 user.AssertDone();
                 Assert.Contains("请选择有效的投标投标工程量清单（.xlsx或.xls）", user.Seen.Single());
 
@@ -198,8 +203,9 @@ namespace ZennoZa.Tests
                     using (var g = Graphics.FromImage(seen)) g.CopyFromScreen(tabs.PointToScreen(new Point(25, 14)), Point.Empty, seen.Size);
                     Assert.Equal(tabs.SelectedTabBackgroundColor.ToArgb(), seen.GetPixel(0, 0).ToArgb()); // the PDF caption is seen: no page over it
                 }
+                var shown = Previewed(page, Tb("报价清单.pdf"));
                 Raise(Named(page, "btn_Remove"), "OnClick", EventArgs.Empty);
-                Assert.True(Named(page, "panel_FileUp").Visible);
+                Assert.True(Named(page, "panel_FileUp").Visible && shown.IsDisposed);
                 Assert.Equal(("", ""), (XmlFileDeal.getFileFromXML("99").xmlFilePath, XmlFileDeal.getFileFromXML("98").xmlFilePath));
                 Assert.False(File.Exists(Tb("报价清单.pdf")) || File.Exists(Tb("报价清单.xlsx")));
                 Assert.Empty(UserAnswers.All(page).OfType<PdfPreview>());

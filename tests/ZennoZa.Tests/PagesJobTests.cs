@@ -128,7 +128,11 @@ namespace ZennoZa.Tests
                 Type(prices[1], ".5");
                 Assert.Equal(new[] { "12.34", "5" }, prices.Select(c => c.Text));
                 UserAnswers.PumpUntil(() => Project("TBBJ") == "12.34,5");
+                prices[0].Text = "";
+                UserAnswers.PumpUntil(() => Project("TBBJ") == ",5"); // a blank box keeps its place
                 Settle(page);
+                page = ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
+                Assert.Equal(new[] { "", "5" }, UserAnswers.All(page).OfType<AntdUI.Input>().Where(c => c.Name.StartsWith("txt_price")).OrderBy(c => c.Name).Select(c => c.Text));
             }
         });
 

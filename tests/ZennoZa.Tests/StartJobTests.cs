@@ -57,8 +57,9 @@ namespace ZennoZa.Tests
             CaKey.Folder(Path.Combine(Samples.Dir, "key"));
             string target = Path.Combine(Samples.Dir, "new", "投标");
             Directory.CreateDirectory(Path.GetDirectoryName(target));
+            string picked = Samples.Save(Path.Combine(Samples.Dir, "JS-NEW", "招标%41.zs"), File.ReadAllBytes(Samples.BiddingPackage("JS-NEW", ".zs")));
             using (var window = new FirstWindow())
-            using (var user = new UserAnswers().File(Samples.BiddingPackage("JS-NEW", ".zs")).File(target))
+            using (var user = new UserAnswers().File(picked).File(target))
             {
                 window.Show();
                 foreach (string button in new[] { "新建...", "选择招标文件", "读取投标锁信息", "确定" })
@@ -81,20 +82,24 @@ namespace ZennoZa.Tests
         {
             string key = CaKey.Folder(Path.Combine(Samples.Dir, "nokey"), withCerts: false), target = Path.Combine(Samples.Dir, "new2", "投标");
             Directory.CreateDirectory(Path.GetDirectoryName(target));
+            string gone = Samples.BiddingPackage("JS-GONE");
             using (var window = new FirstWindow())
             // Answers in order: nothing chosen; wrong extension; chosen; no certificate (read, then 确定);
-            // not an initial file (after the key is plugged in); accepted, saved as .egpp.
+            // not an initial file (after the key is plugged in); moved away after it was chosen; accepted, saved as .egpp.
             using (var user = new UserAnswers().Button("确定").File(Samples.BiddingPackage("JS-REF", ".egpp")).Button("确定")
                 .File(Samples.BiddingPackage("JS-REF")).Button("确定").Button("确定")
                 .File(Samples.BiddingPackage("JS-OLD", extra: ("settings.json", "{}"))).Button("确定")
-                .File(Samples.BiddingPackage("JS-REF")).File(target))
+                .File(gone).Button("确定").File(Samples.BiddingPackage("JS-REF")).File(target))
             {
                 window.Show();
                 UserAnswers.Click(window, "新建...");
                 foreach (string button in new[] { "确定", "选择招标文件", "选择招标文件", "读取投标锁信息", "确定" })
                     Assert.True(UserAnswers.Click(window, button), button);
                 CaKey.Folder(key + "2");
-                foreach (string button in new[] { "读取投标锁信息", "选择招标文件", "确定", "选择招标文件", "确定" })
+                foreach (string button in new[] { "读取投标锁信息", "选择招标文件", "确定", "选择招标文件" })
+                    Assert.True(UserAnswers.Click(window, button), button);
+                File.Move(gone, gone + ".moved");
+                foreach (string button in new[] { "确定", "选择招标文件", "确定" })
                     Assert.True(UserAnswers.Click(window, button), button);
                 user.AssertDone();
                 var seen = user.Seen;
@@ -103,7 +108,8 @@ namespace ZennoZa.Tests
                 Assert.Contains("CA组件初始化失败", seen[4]);
                 Assert.Contains("请插入CA锁并点击读取信息。", seen[5]);
                 Assert.Contains("当前招标文件不是初始招标文件", seen[7]);
-                Assert.Equal(10, seen.Count);
+                Assert.Contains("请选择有效招标文件或投标文件", seen[9]);
+                Assert.Equal(12, seen.Count);
                 Assert.Equal(target + ".egpp", GlobalSettings.zbFilePath);
                 Assert.True(File.Exists(target + ".egpp") && Main().Visible && !window.Visible);
             }
