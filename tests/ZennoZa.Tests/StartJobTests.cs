@@ -57,7 +57,7 @@ namespace ZennoZa.Tests
             CaKey.Folder(Path.Combine(Samples.Dir, "key"));
             string target = Path.Combine(Samples.Dir, "new", "投标");
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            string picked = Samples.Save(Path.Combine(Samples.Dir, "JS-NEW", "招标%41.zs"), File.ReadAllBytes(Samples.BiddingPackage("JS-NEW", ".zs")));
+            string picked = Samples.Save(Path.Combine(Samples.Dir, "JS-NEW", "招标%41.zs"), File.ReadAllBytes(Samples.BiddingPackage("JS-NEW", ".zs", exeVersion: "5.3")));
             using (var window = new FirstWindow())
             using (var user = new UserAnswers().File(picked).File(target))
             {
@@ -121,7 +121,7 @@ namespace ZennoZa.Tests
         public void OpenATenderProjectFromTheStartWindowWithItsRefusals() => UserAnswers.RunSta(() =>
         {
             // A project saved earlier (its settings name where), then copied by the user to another folder.
-            string saved = Samples.BiddingPackage("JS-OPEN", ".egpp"), bad = Samples.Save(Path.Combine(Samples.Dir, "bad.zsp"), new byte[] { 1, 2 });
+            string saved = Samples.BiddingPackage("JS-OPEN", ".egpp", exeVersion: "5.3"), bad = Samples.Save(Path.Combine(Samples.Dir, "bad.zsp"), new byte[] { 1, 2 });
             Assert.True(XmlFileDeal.ZBFileZip(saved).result);
             GlobalSettings.zbFilePath = saved;
             SettingsHelper.SaveGlobalSettings();

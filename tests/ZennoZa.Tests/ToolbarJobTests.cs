@@ -29,11 +29,11 @@ namespace ZennoZa.Tests
         /// A tender project saved earlier by the program (bid PDF as LX 4, bill .GWTB and PDF as LX 98, 99, JHGHQ jhghq,
         /// the flags HomePage's open derives in its settings), with the CA key folder; returns its path.
         /// </summary>
-        private static string Project(string id, bool bill = true, string jhghq = "30天", string ext = ".egpp")
+        private static string Project(string id, bool bill = true, string jhghq = "30天", string ext = ".egpp", string exeVersion = "5.3.0.0")
         {
             GlobalSettings.ClearAllSettings();
             CaKey.Folder(Path.Combine(Samples.Dir, id, "key"));
-            string path = Samples.BiddingPackage(id, ext, bill);
+            string path = Samples.BiddingPackage(id, ext, bill, exeVersion);
             Assert.True(XmlFileDeal.ZBFileZip(path).result);
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "投标文件.pdf"), Samples.Pdf("Bid " + id)), "4", 1));
             Assert.True(XmlFileDeal.UpOrDeleteFile(Samples.Save(Path.Combine(Samples.Dir, id, "清单.GWTB"), Samples.Gwtb()), "98", 1));
@@ -113,7 +113,7 @@ namespace ZennoZa.Tests
         [Fact]
         public void OpenShowsAnotherProjectAndNewShowsTheStartWindow() => UserAnswers.RunSta(() =>
         {
-            string other = Project("TB-OTHER", jhghq: "90天");
+            string other = Project("TB-OTHER", jhghq: "90天", exeVersion: "5.3"); // a version of major and minor only
             using (var window = Open(Project("TB-NEW")))
             using (var user = new UserAnswers().File(other).Button("确定").File(other))
             {
