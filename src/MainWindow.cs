@@ -1182,8 +1182,13 @@ namespace ZennoZa
                                     }
                                     catch (Exception ex)
                                     {
-                                        // 错误提示在界面线程等待导出结束后显示
                                         exception = ex;
+                                        AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出失败！请检查CA锁是否正常！")
+                                        {
+                                            Icon = AntdUI.TType.Error,
+                                            Padding = new System.Drawing.Size(24, 20)
+                                        });
+                                        LogHelper.WriteLog("加密导出过程中发生错误: " + ex.Message);
                                     }
                                 });
 

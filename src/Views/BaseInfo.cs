@@ -188,6 +188,7 @@ namespace ZennoZa.Views
                 {
                     con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
                 }
+                con.Focus();
                 if (con.Controls.Count > 0)
                 {
                     setControls(newx, newy, con);

@@ -349,6 +349,7 @@ namespace ZennoZa.Views
                 Single currentSize = Convert.ToSingle(mytag[4]) * newy;//字体大小
                 // The guard matters because Font rejects a size of zero or less.
                 if (currentSize > 0) con.Font = new Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
+                con.Focus();
                 if (con.Controls.Count > 0)
                     setControls(newx, newy, con);
             }

@@ -353,10 +353,12 @@ namespace ZennoZa.Views
                     LogSeverity = LogSeverity.Disable
                 };
                 // 添加GPU加速相关的命令行参数
-                // Chromium开关只看是否存在、不看取值，故不添加disable-gpu、disable-gpu-compositing、disable-gpu-vsync
+                settings.CefCommandLineArgs.Add("disable-gpu", "false");
                 settings.CefCommandLineArgs.Add("enable-gpu-rasterization", "1");
                 settings.CefCommandLineArgs.Add("enable-native-gpu-memory-buffers", "1");
                 settings.CefCommandLineArgs.Add("enable-accelerated-2d-canvas", "1");
+                settings.CefCommandLineArgs.Add("disable-gpu-compositing", "0");
+                settings.CefCommandLineArgs.Add("disable-gpu-vsync", "0");
                 settings.CefCommandLineArgs.Add("disable-software-rasterizer", "1");
                 settings.CefCommandLineArgs.Add("disable-extensions", "1");
                 settings.CefCommandLineArgs.Add("disable-plugins", "1");

@@ -170,6 +170,7 @@ namespace ZennoZa.Views
                     Single currentSize = Convert.ToSingle(mytag[4]) * newy;
                     if (currentSize > 0)
                         con.Font = new System.Drawing.Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
+                    con.Focus();
 
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);

@@ -277,6 +277,7 @@ namespace ZennoZa.Views
                     // font.
                     if (currentSize > 0)
                         con.Font = new System.Drawing.Font(con.Font.Name, currentSize, con.Font.Style, con.Font.Unit);
+                    con.Focus();
                     if (con.Controls.Count > 0)
                         setControls(newx, newy, con);
                 }
