@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
@@ -464,7 +465,7 @@ namespace ZennoZa.Views
                                                                 // non-empty and the joined amount string holds an
                                                                 // amount other than "0" or "0.00", and it is
                                                                 // persisted right after.
-                                                                if (!string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && Array.Exists(sum.Split(','), je => je != "" && je != "0" && je != "0.00"))
+                                                                if (IsBidDataComplete(tbInfo, sum))
                                                                 {
                                                                     GlobalSettings.isSave = true;
                                                                 }
@@ -625,6 +626,13 @@ namespace ZennoZa.Views
         }
         #endregion
 
+        /// <summary>
+        /// The bid data is complete when JHGHQ and ZLBZ are filled and the joined amounts hold one
+        /// other than "0" or "0.00".
+        /// </summary>
+        private static bool IsBidDataComplete(ProjectInfo tbInfo, string sum) =>
+            !string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && Array.Exists(sum.Split(','), je => je != "" && je != "0" && je != "0.00");
+
         #region 事件
         /// <summary>
         /// Resets everything an upload set: the view, both stored entries, the list and signing
@@ -632,18 +640,8 @@ namespace ZennoZa.Views
         /// </summary>
         private void btn_Remove_Click(object sender, EventArgs e)
         {
-            // The preview is removed with CleanupBrowserResources, as in the replacement paths,
-            // and then disposed.
-            foreach (Control control in panel_FileBox.Controls)
-            {
-                if (control is PdfPreview oldPreview)
-                {
-                    panel_FileBox.Controls.Remove(oldPreview);
-                    oldPreview.CleanupBrowserResources();
-                    oldPreview.Dispose();
-                    break;
-                }
-            }
+            // The removed preview is disposed; leaving its panel runs its CleanupBrowserResources.
+            foreach (Control control in panel_FileBox.Controls.Cast<Control>().ToList()) control.Dispose();
             panel_FileBox.Controls.Clear();
 
             panel_FileUpBox.Visible = true;
@@ -821,7 +819,7 @@ namespace ZennoZa.Views
                                                     var sumResult = XmlFileDeal.EditTBFileXML(tbInfo.JHGHQ, tbInfo.ZLBZ, sum);
                                                     if (sumResult)
                                                     {
-                                                        GlobalSettings.isSave = !string.IsNullOrEmpty(tbInfo.JHGHQ) && !string.IsNullOrEmpty(tbInfo.ZLBZ) && !string.IsNullOrEmpty(sum) && Array.Exists(sum.Split(','), je => je != "" && je != "0" && je != "0.00");
+                                                        GlobalSettings.isSave = IsBidDataComplete(tbInfo, sum);
                                                         SettingsHelper.SaveGlobalSettings();
                                                         (window as MainWindow)?.LoadMenu("");
                                                         LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, "成功保存投标工程量清单信息，计划供货期：" + tbInfo.JHGHQ + ",质量标准：" + tbInfo.ZLBZ + ",清单报价：" + sum);

@@ -425,17 +425,9 @@ namespace ZennoZa.Views
         private void btn_Remove_Click(object sender, EventArgs e)
         {
             // The view switches back to the upload area before removal is attempted, so it changes
-            // even when removal fails. The preview is cleaned up and disposed first.
-            foreach (Control control in panel_FileBox.Controls)
-            {
-                if (control is PdfPreview pdfPreview)
-                {
-                    panel_FileBox.Controls.Remove(pdfPreview);
-                    pdfPreview.CleanupBrowserResources();
-                    pdfPreview.Dispose();
-                    break;
-                }
-            }
+            // even when removal fails. The removed preview is disposed; leaving its panel runs its
+            // CleanupBrowserResources.
+            foreach (Control control in panel_FileBox.Controls.Cast<Control>().ToList()) control.Dispose();
             panel_FileBox.Controls.Clear();
 
             panel_FileUpBox.Visible = true;
