@@ -32,17 +32,17 @@ namespace ZennoZa.Views
         private string qzFilePath = "";
         private string _filePath;
         private int _fileType;
-        private bool _isHidenBtn = true;
+        private bool _isHiddenBtn = true;
         private bool _isResourcesCleaned = false;
         private bool _isPdfLoaded = false;
         private int _retryCount = 0;
         private const int MaxRetryCount = 3;
-        public PdfPreview(AntdUI.Window _window, string FilePath, int FileType, bool IsHidenBtn)
+        public PdfPreview(AntdUI.Window _window, string FilePath, int FileType, bool IsHiddenBtn)
         {
             window = _window;
             _filePath = FilePath;
             _fileType = FileType;
-            _isHidenBtn = IsHidenBtn;
+            _isHiddenBtn = IsHiddenBtn;
             if (_window is MainWindow)
             {
                 mainWindow = (MainWindow)_window;
@@ -80,14 +80,14 @@ namespace ZennoZa.Views
             private EpQzDocShowAPI.EpQzDocShowAPI _qzApi;
             private string _filePath;
             private int _fileType;
-            private bool _isHidenBtn;
+            private bool _isHiddenBtn;
             private PdfPreview _parent;
-            public QzEvent(EpQzDocShowAPI.EpQzDocShowAPI qzApi, string filePath, int fileType, bool isHidenBtn, PdfPreview parent)
+            public QzEvent(EpQzDocShowAPI.EpQzDocShowAPI qzApi, string filePath, int fileType, bool isHiddenBtn, PdfPreview parent)
             {
                 this._qzApi = qzApi;
                 this._filePath = filePath;
                 this._fileType = fileType;
-                this._isHidenBtn = isHidenBtn;
+                this._isHiddenBtn = isHiddenBtn;
                 this._parent = parent;
             }
             public void init()
@@ -102,7 +102,7 @@ namespace ZennoZa.Views
             {
                 try
                 {
-                    if (_isHidenBtn)
+                    if (_isHiddenBtn)
                     {
                         _qzApi.showToolBarButton(0, false);
                         _qzApi.showToolBarButton(1, false);
@@ -436,7 +436,7 @@ namespace ZennoZa.Views
             qzApi = new EpQzDocShowAPI.EpQzDocShowAPI();
           
             // 初始化文档处理功能
-            EpQzDocShowAPI.IQzEvent qzEvent=new QzEvent(qzApi, _filePath, _fileType, _isHidenBtn, this);
+            EpQzDocShowAPI.IQzEvent qzEvent=new QzEvent(qzApi, _filePath, _fileType, _isHiddenBtn, this);
 
             string strKey=  "<SIGNATURE_LICENSE_KEY>";
 
