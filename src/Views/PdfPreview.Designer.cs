@@ -276,8 +276,8 @@ namespace ZennoZa.Views
                                 }
                                 flushMenu();
                                 SettingsHelper.SaveGlobalSettings();
-                                string fileTType = _fileType == 2 ? "投标文件" : "投标工程量清单";
-                                LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, $"{fileTType}签章成功，文件保存路径：{_filePath}");
+                                string fileTypeName = _fileType == 2 ? "投标文件" : "投标工程量清单";
+                                LogHelper.WriteProjectLog(GlobalSettings.ZBBH, GlobalSettings.GYSBH, $"{fileTypeName}签章成功，文件保存路径：{_filePath}");
                             }
                         }
                     }
