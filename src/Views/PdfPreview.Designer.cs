@@ -56,7 +56,7 @@ namespace ZennoZa.Views
             // 启用高DPI支持
             Cef.EnableHighDPISupport();
 
-            initBrowser($"http://localhost:1030/generic/web/viewer.html");
+            initBrowser(Program.H5_URL);
             this.Disposed += PdfPreview_Disposed;
         }
         private void PdfPreview_Disposed(object sender, EventArgs e)
