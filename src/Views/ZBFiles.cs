@@ -702,14 +702,14 @@ namespace ZennoZa.Views
                             Message.warn(window, "文件不存在");
                             return;
                         }
-                        using (var folderDialog = new SaveFileDialog())
+                        using (var saveFileDialog = new SaveFileDialog())
                         {
-                            folderDialog.FileName = record.NRMC;
-                            if (folderDialog.ShowDialog() == DialogResult.OK)
+                            saveFileDialog.FileName = record.NRMC;
+                            if (saveFileDialog.ShowDialog() == DialogResult.OK)
                             {
                                 // Overwriting is allowed because SaveFileDialog asks about
                                 // replacing an existing file by default.
-                                File.Copy(record.FilePath, folderDialog.FileName, true);
+                                File.Copy(record.FilePath, saveFileDialog.FileName, true);
                                 Message.success(window, "文件下载成功");
                             }
                         }
