@@ -681,10 +681,9 @@ namespace ZennoZa.Views
         }
         private void GCList_table_CellButtonClick(object sender, TableButtonEventArgs e)
         {
-            var fileBtnClick = e.Btn.Text;
             // Dispatches on the button text; any text other than the one initZBGCList assigns does
             // nothing.
-            switch (fileBtnClick)
+            switch (e.Btn.Text)
             {
                 case "下载":
                     var record = e.Record as FileListItem;
