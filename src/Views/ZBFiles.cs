@@ -332,10 +332,10 @@ namespace ZennoZa.Views
             try
             {
                 //获取评标办法数据
-                var zbfileFromXML = XmlFileDeal.getFileFromXML("60");
-                // The record above is a local that hides the field of the same name, so loading
-                // criteria never changes the record the document save button reads.
-                var xmlFilePath = zbfileFromXML.xmlFilePath;
+                var pbbfFileFromXML = XmlFileDeal.getFileFromXML("60");
+                // A record of its own: loading criteria never changes zbfileFromXML, the record the
+                // document save button reads.
+                var xmlFilePath = pbbfFileFromXML.xmlFilePath;
                 // A missing path or file reports an error and returns before PBBF_Tab is cleared,
                 // so any earlier pages stay.
                 if (string.IsNullOrEmpty(xmlFilePath) || !File.Exists(xmlFilePath))
