@@ -332,10 +332,10 @@ namespace ZennoZa.Views
             try
             {
                 //获取评标办法数据
-                var zbfileFromXML = XmlFileDeal.getFileFromXML("60");
-                // The record above is a local that hides the field of the same name, so loading
-                // criteria never changes the record the document save button reads.
-                var xmlFilePath = zbfileFromXML.xmlFilePath;
+                var pbbfFileFromXML = XmlFileDeal.getFileFromXML("60");
+                // A record of its own: loading criteria never changes zbfileFromXML, the record the
+                // document save button reads.
+                var xmlFilePath = pbbfFileFromXML.xmlFilePath;
                 // A missing path or file reports an error and returns before PBBF_Tab is cleared,
                 // so any earlier pages stay.
                 if (string.IsNullOrEmpty(xmlFilePath) || !File.Exists(xmlFilePath))
@@ -681,10 +681,9 @@ namespace ZennoZa.Views
         }
         private void GCList_table_CellButtonClick(object sender, TableButtonEventArgs e)
         {
-            var fileBtnClick = e.Btn.Text;
             // Dispatches on the button text; any text other than the one initZBGCList assigns does
             // nothing.
-            switch (fileBtnClick)
+            switch (e.Btn.Text)
             {
                 case "下载":
                     var record = e.Record as FileListItem;
@@ -702,14 +701,14 @@ namespace ZennoZa.Views
                             Message.warn(window, "文件不存在");
                             return;
                         }
-                        using (var folderDialog = new SaveFileDialog())
+                        using (var saveFileDialog = new SaveFileDialog())
                         {
-                            folderDialog.FileName = record.NRMC;
-                            if (folderDialog.ShowDialog() == DialogResult.OK)
+                            saveFileDialog.FileName = record.NRMC;
+                            if (saveFileDialog.ShowDialog() == DialogResult.OK)
                             {
                                 // Overwriting is allowed because SaveFileDialog asks about
                                 // replacing an existing file by default.
-                                File.Copy(record.FilePath, folderDialog.FileName, true);
+                                File.Copy(record.FilePath, saveFileDialog.FileName, true);
                                 Message.success(window, "文件下载成功");
                             }
                         }
