@@ -30,7 +30,7 @@ namespace ZennoZa.Views
             this.panel_FileUpBox = new AntdUI.Panel();
             this.panel_FileUp = new AntdUI.Panel();
             this.lb_tips = new AntdUI.Label();
-            this.btn_Uplooad = new AntdUI.Button();
+            this.btn_Upload = new AntdUI.Button();
             this.panel_contentBox = new AntdUI.Panel();
             this.panel_topBox = new AntdUI.Panel();
             this.panel_FileTitle = new System.Windows.Forms.TableLayoutPanel();
@@ -77,7 +77,7 @@ namespace ZennoZa.Views
             // 
             this.panel_FileUpBox.BackColor = System.Drawing.Color.Transparent;
             this.panel_FileUpBox.Controls.Add(this.panel_FileUp);
-            this.panel_FileUpBox.Controls.Add(this.btn_Uplooad);
+            this.panel_FileUpBox.Controls.Add(this.btn_Upload);
             this.panel_FileUpBox.Location = new System.Drawing.Point(387, 191);
             this.panel_FileUpBox.Name = "panel_FileUpBox";
             this.panel_FileUpBox.Size = new System.Drawing.Size(1450, 617);
@@ -115,17 +115,17 @@ namespace ZennoZa.Views
             this.lb_tips.Text = "请上传GWTB格式的投标清单";
             this.lb_tips.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // btn_Uplooad
+            // btn_Upload
             // 
-            this.btn_Uplooad.Font = new System.Drawing.Font("宋体", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.btn_Uplooad.Location = new System.Drawing.Point(647, 554);
-            this.btn_Uplooad.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_Uplooad.Name = "btn_Uplooad";
-            this.btn_Uplooad.Size = new System.Drawing.Size(156, 55);
-            this.btn_Uplooad.TabIndex = 1;
-            this.btn_Uplooad.Text = "文件上传";
-            this.btn_Uplooad.Type = AntdUI.TTypeMini.Primary;
-            this.btn_Uplooad.Click += new System.EventHandler(this.btn_Upload_Click);
+            this.btn_Upload.Font = new System.Drawing.Font("宋体", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.btn_Upload.Location = new System.Drawing.Point(647, 554);
+            this.btn_Upload.Margin = new System.Windows.Forms.Padding(0);
+            this.btn_Upload.Name = "btn_Upload";
+            this.btn_Upload.Size = new System.Drawing.Size(156, 55);
+            this.btn_Upload.TabIndex = 1;
+            this.btn_Upload.Text = "文件上传";
+            this.btn_Upload.Type = AntdUI.TTypeMini.Primary;
+            this.btn_Upload.Click += new System.EventHandler(this.btn_Upload_Click);
             // 
             // panel_contentBox
             // 
@@ -269,7 +269,7 @@ namespace ZennoZa.Views
         private AntdUI.Panel panel_FileUpBox;
         private AntdUI.Panel panel_FileUp;
         private AntdUI.Image3D image3D1;
-        private AntdUI.Button btn_Uplooad;
+        private AntdUI.Button btn_Upload;
         private AntdUI.Panel panel_contentBox;
         private AntdUI.Panel panel_topBox;
         private System.Windows.Forms.TableLayoutPanel panel_FileTitle;

@@ -129,14 +129,14 @@ namespace ZennoZa.Views
             panel_FileUpBox.Width = panel_GCListFile.Width - panel_GCListFile.Width / 3;
             panel_FileUpBox.Height = panel_GCListFile.Height - panel_GCListFile.Height / 3;
             panel_FileUp.Width = panel_FileUpBox.Width;
-            panel_FileUp.Height = panel_FileUpBox.Height - btn_Uplooad.Height - (int)(20 * AntdUI.Config.Dpi);
+            panel_FileUp.Height = panel_FileUpBox.Height - btn_Upload.Height - (int)(20 * AntdUI.Config.Dpi);
             // Centres the upload box, then nudges it left by 7 and up by 50 scaled pixels; for
             // 2475 by 1200 against 1650 by 800 at Dpi 1 this gives (412 - 7, 200 - 50) = (405,
             // 150).
             panel_FileUpBox.Location = new Point((panel_GCListFile.Width - panel_FileUpBox.Width) / 2 - (int)(7 * Config.Dpi), (panel_GCListFile.Height - panel_FileUpBox.Height) / 2 - (int)(50 * AntdUI.Config.Dpi));
             image3D1.Location = new Point((panel_FileUp.Width - image3D1.Width) / 2, (panel_FileUp.Height - image3D1.Height) / 2);
             lb_tips.Location = new Point((panel_FileUp.Width - lb_tips.Width) / 2, (panel_FileUp.Height - image3D1.Height) / 2 + image3D1.Height + (int)(10 * AntdUI.Config.Dpi));
-            btn_Uplooad.Location = new Point((panel_FileUp.Width - btn_Uplooad.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
+            btn_Upload.Location = new Point((panel_FileUp.Width - btn_Upload.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
 
         }
 

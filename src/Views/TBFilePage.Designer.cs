@@ -42,7 +42,7 @@ namespace ZennoZa.Views
             this.panel_FileUpBox = new AntdUI.Panel();
             this.panel_FileUp = new AntdUI.Panel();
             this.image3D1 = new AntdUI.Image3D();
-            this.btn_Uplooad = new AntdUI.Button();
+            this.btn_Upload = new AntdUI.Button();
             this.panel_contentBox.SuspendLayout();
             this.panel_topBox.SuspendLayout();
             this.panel_FileTitle.SuspendLayout();
@@ -183,7 +183,7 @@ namespace ZennoZa.Views
             // 
             this.panel_FileUpBox.BackColor = System.Drawing.Color.Transparent;
             this.panel_FileUpBox.Controls.Add(this.panel_FileUp);
-            this.panel_FileUpBox.Controls.Add(this.btn_Uplooad);
+            this.panel_FileUpBox.Controls.Add(this.btn_Upload);
             this.panel_FileUpBox.Location = new System.Drawing.Point(387, 191);
             this.panel_FileUpBox.Name = "panel_FileUpBox";
             this.panel_FileUpBox.Size = new System.Drawing.Size(1450, 617);
@@ -219,17 +219,17 @@ namespace ZennoZa.Views
             this.image3D1.TabIndex = 1;
             this.image3D1.Text = "image3D1";
             // 
-            // btn_Uplooad
+            // btn_Upload
             // 
-            this.btn_Uplooad.Font = new System.Drawing.Font("宋体", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.btn_Uplooad.Location = new System.Drawing.Point(647, 554);
-            this.btn_Uplooad.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_Uplooad.Name = "btn_Uplooad";
-            this.btn_Uplooad.Size = new System.Drawing.Size(156, 55);
-            this.btn_Uplooad.TabIndex = 1;
-            this.btn_Uplooad.Text = "文件上传";
-            this.btn_Uplooad.Type = AntdUI.TTypeMini.Primary;
-            this.btn_Uplooad.Click += new System.EventHandler(this.btn_Upload_Click);
+            this.btn_Upload.Font = new System.Drawing.Font("宋体", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.btn_Upload.Location = new System.Drawing.Point(647, 554);
+            this.btn_Upload.Margin = new System.Windows.Forms.Padding(0);
+            this.btn_Upload.Name = "btn_Upload";
+            this.btn_Upload.Size = new System.Drawing.Size(156, 55);
+            this.btn_Upload.TabIndex = 1;
+            this.btn_Upload.Text = "文件上传";
+            this.btn_Upload.Type = AntdUI.TTypeMini.Primary;
+            this.btn_Upload.Click += new System.EventHandler(this.btn_Upload_Click);
             // 
             // TBFilePage
             // 
@@ -260,7 +260,7 @@ namespace ZennoZa.Views
         private AntdUI.Panel panel_FileBox;
         private AntdUI.Panel panel_line;
         private AntdUI.Panel panel_topBox;
-        private AntdUI.Button btn_Uplooad;
+        private AntdUI.Button btn_Upload;
         private AntdUI.Panel panel_FileUpBox;
         private AntdUI.Panel panel_FileUp;
         private AntdUI.Image3D image3D1;

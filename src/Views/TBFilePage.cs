@@ -114,12 +114,12 @@ namespace ZennoZa.Views
             panel_FileUp.Width = panel_FileUpBox.Width;
             // The drop panel fills the box except for the button height and a DPI-scaled 20-pixel
             // gap, leaving room for the button placed below it.
-            panel_FileUp.Height = panel_FileUpBox.Height - btn_Uplooad.Height - (int)(20 * AntdUI.Config.Dpi);
+            panel_FileUp.Height = panel_FileUpBox.Height - btn_Upload.Height - (int)(20 * AntdUI.Config.Dpi);
             // Centres the upload box in the file area, then shifts it 7 DPI-scaled pixels left and
             // 50 up; at Dpi 1.5 that is 10 and 75 pixels.
             panel_FileUpBox.Location = new System.Drawing.Point((panel_TBFile.Width - panel_FileUpBox.Width) / 2 - (int)(7 * AntdUI.Config.Dpi), (panel_TBFile.Height - panel_FileUpBox.Height) / 2 - (int)(50 * AntdUI.Config.Dpi));
             image3D1.Location = new System.Drawing.Point((panel_FileUp.Width - image3D1.Width) / 2, (panel_FileUp.Height - image3D1.Height) / 2);
-            btn_Uplooad.Location = new System.Drawing.Point((panel_FileUp.Width - btn_Uplooad.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
+            btn_Upload.Location = new System.Drawing.Point((panel_FileUp.Width - btn_Upload.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
         }
 
         #region 窗体大小设置

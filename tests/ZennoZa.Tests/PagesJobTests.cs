@@ -257,7 +257,7 @@ namespace ZennoZa.Tests
                 Assert.Equal(("", false, false, false, true), (XmlFileDeal.getFileFromXML("4").NRMC, File.Exists(copy), GlobalSettings.haveTBFile, GlobalSettings.isQz, upload.Visible));
                 Assert.Equal("1", Badge(window, "TBFiles"));
 
-                On(Field<AntdUI.Button>(page, "btn_Uplooad"), "Click", EventArgs.Empty);
+                On(Field<AntdUI.Button>(page, "btn_Upload"), "Click", EventArgs.Empty);
                 copy = AssertBidFile(page, "投标文件二.pdf", picked);
                 ProjectStart.Menu<BaseInfo>(window, "BaseInfo");
                 page = ProjectStart.Menu<TBFilePage>(window, "TBFiles"); // shown again from the record
@@ -304,7 +304,7 @@ namespace ZennoZa.Tests
                 On(drop, "DragDrop", Drop(pdf, pdf));
                 On(drop, "DragDrop", Drop(doc));
                 On(drop, "DragDrop", text);
-                On(Field<AntdUI.Button>(page, "btn_Uplooad"), "Click", EventArgs.Empty);
+                On(Field<AntdUI.Button>(page, "btn_Upload"), "Click", EventArgs.Empty);
                 user.AssertDone();
                 Assert.Equal(new[] { "只能上传一份文件", "请选择有效的投标文件（.pdf）", "未检测到有效的文件", "请选择有效的投标文件（.pdf）" }, Toasts(window));
                 Assert.Equal(("", false), (XmlFileDeal.getFileFromXML("4").NRMC, GlobalSettings.haveTBFile));
