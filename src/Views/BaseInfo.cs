@@ -43,7 +43,7 @@ namespace ZennoZa.Views
         private AntdUI.Input txt_tbPhone;
         private AntdUI.Input txt_tbCompany;
         private AntdUI.Input txt_agency;
-        private AntdUI.Input txt_tbPersn;
+        private AntdUI.Input txt_tbPerson;
         private AntdUI.Input txt_kbDate;
         private AntdUI.Input txt_projectNum;
         private Label label23;
@@ -556,7 +556,7 @@ namespace ZennoZa.Views
                 txt_agency.Text = projectInfo.DLJGMC;
                 txt_kbDate.Text = projectInfo.KBSJ;
                 txt_tbCompany.Text = projectInfo.GYSMC;
-                txt_tbPersn.Text = projectInfo.ZB_BMGYS_GYSLXR;
+                txt_tbPerson.Text = projectInfo.ZB_BMGYS_GYSLXR;
                 txt_tbPhone.Text = projectInfo.ZB_BMGYS_GYSLXDH;
                 label_title.Text = projectInfo.XMMC;
                 txt_ghDate.Text = projectInfo.JHGHQ;
@@ -977,7 +977,7 @@ namespace ZennoZa.Views
             txt_tbPhone = new AntdUI.Input();
             txt_tbCompany = new AntdUI.Input();
             txt_agency = new AntdUI.Input();
-            txt_tbPersn = new AntdUI.Input();
+            txt_tbPerson = new AntdUI.Input();
             txt_kbDate = new AntdUI.Input();
             txt_projectNum = new AntdUI.Input();
             label23 = new Label();
@@ -1113,7 +1113,7 @@ namespace ZennoZa.Views
             panel6.Controls.Add(txt_tbPhone);
             panel6.Controls.Add(txt_tbCompany);
             panel6.Controls.Add(txt_agency);
-            panel6.Controls.Add(txt_tbPersn);
+            panel6.Controls.Add(txt_tbPerson);
             panel6.Controls.Add(txt_kbDate);
             panel6.Controls.Add(txt_projectNum);
             panel6.Controls.Add(label23);
@@ -1169,18 +1169,18 @@ namespace ZennoZa.Views
             txt_agency.Size = new Size(600, 60);
             txt_agency.TabIndex = 18;
             // 
-            // txt_tbPersn
+            // txt_tbPerson
             // 
-            txt_tbPersn.BackColor = Color.FromArgb(245, 247, 252);
-            txt_tbPersn.Enabled = false;
-            txt_tbPersn.Font = new Font("Microsoft YaHei UI", 12F);
-            txt_tbPersn.ForeColor = Color.FromArgb(51, 51, 51);
-            txt_tbPersn.Location = new Point(279, 166);
-            txt_tbPersn.Margin = new Padding(5, 2, 5, 2);
-            txt_tbPersn.Name = "txt_tbPersn";
-            txt_tbPersn.Radius = 2;
-            txt_tbPersn.Size = new Size(600, 60);
-            txt_tbPersn.TabIndex = 17;
+            txt_tbPerson.BackColor = Color.FromArgb(245, 247, 252);
+            txt_tbPerson.Enabled = false;
+            txt_tbPerson.Font = new Font("Microsoft YaHei UI", 12F);
+            txt_tbPerson.ForeColor = Color.FromArgb(51, 51, 51);
+            txt_tbPerson.Location = new Point(279, 166);
+            txt_tbPerson.Margin = new Padding(5, 2, 5, 2);
+            txt_tbPerson.Name = "txt_tbPerson";
+            txt_tbPerson.Radius = 2;
+            txt_tbPerson.Size = new Size(600, 60);
+            txt_tbPerson.TabIndex = 17;
             // 
             // txt_kbDate
             // 
