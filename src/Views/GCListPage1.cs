@@ -396,11 +396,11 @@ namespace ZennoZa.Views
             {
                 if (InvokeRequired)
                 {
-                    Invoke(new Action(() => ShowOpenFileDialog(1)));
+                    Invoke(new Action(() => ShowOpenFileDialog(DIALOG_TYPE_PDF)));
                 }
                 else
                 {
-                    ShowOpenFileDialog(1);
+                    ShowOpenFileDialog(DIALOG_TYPE_PDF);
                 }
             } catch(Exception exception)
             {
@@ -412,17 +412,17 @@ namespace ZennoZa.Views
         //文件上传
         private void btn_Upload1_Click(object sender, EventArgs e)
         {
-            // Same as btn_Upload_Click, but passes 2, so ShowOpenFileDialog takes its Excel
-            // branch.
+            // Same as btn_Upload_Click, but passes DIALOG_TYPE_EXCEL, so ShowOpenFileDialog takes
+            // its Excel branch.
             try
             {
                 if (InvokeRequired)
                 {
-                    Invoke(new Action(() => ShowOpenFileDialog(2)));
+                    Invoke(new Action(() => ShowOpenFileDialog(DIALOG_TYPE_EXCEL)));
                 }
                 else
                 {
-                    ShowOpenFileDialog(2);
+                    ShowOpenFileDialog(DIALOG_TYPE_EXCEL);
                 }
             }
             catch (Exception exception)
