@@ -471,20 +471,20 @@ namespace ZennoZa.Views
                     var panel_contents = window.Controls.Find("panel_content", true);
 
                     // 检查是否找到了符合条件的控件
-                    if (panel_contents.Length > 0 && panel_contents[0] is Panel firstWindow)
+                    if (panel_contents.Length > 0 && panel_contents[0] is Panel panelContent)
                     {
                         // 访问第一个找到的控件实例
                         // 清除此Panel中的所有子组件（记下它们，换页后释放）
-                        Control[] removed = new Control[firstWindow.Controls.Count];
-                        firstWindow.Controls.CopyTo(removed, 0);
-                        firstWindow.Controls.Clear();
+                        Control[] removed = new Control[panelContent.Controls.Count];
+                        panelContent.Controls.CopyTo(removed, 0);
+                        panelContent.Controls.Clear();
 
                         // 然后添加新的HomePage实例到此Panel中
                         HomePage homePage = new HomePage(window);
                         // The HomePage gets the same parent window, so its own navigation can act
                         // on the same panel_content.
                         homePage.Dock = DockStyle.Fill;
-                        firstWindow.Controls.Add(homePage);
+                        panelContent.Controls.Add(homePage);
 
                         // 确保Panel变化后触发重绘
                         Application.DoEvents();
