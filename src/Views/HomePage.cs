@@ -402,11 +402,11 @@ namespace ZennoZa.Views
                 GlobalSettings.isSave = false;
             }
 
-            FileFromXML tbTitleFile = XmlFileDeal.getFileFromXML("98");
-            if (!string.IsNullOrEmpty(tbTitleFile.xmlFilePath) && File.Exists(tbTitleFile.xmlFilePath))
+            FileFromXML tbGCListFile = XmlFileDeal.getFileFromXML("98");
+            if (!string.IsNullOrEmpty(tbGCListFile.xmlFilePath) && File.Exists(tbGCListFile.xmlFilePath))
             {
                 GlobalSettings.GCListFilePath = Path.Combine(workDir,
-                    $"{GlobalSettings.projectDir}/resources/tb/{Path.GetFileNameWithoutExtension(tbTitleFile.xmlFilePath)}");
+                    $"{GlobalSettings.projectDir}/resources/tb/{Path.GetFileNameWithoutExtension(tbGCListFile.xmlFilePath)}");
                 GlobalSettings.haveTBGCList = true;
             }
             else
@@ -415,10 +415,10 @@ namespace ZennoZa.Views
                 GlobalSettings.haveTBGCList = false;
             }
 
-            FileFromXML tbTitleFile2 = XmlFileDeal.getFileFromXML("99");
+            FileFromXML tbGCListPdfFile = XmlFileDeal.getFileFromXML("99");
             // File.Exists returns false for a null or empty path. Entry "99" can therefore set
             // haveTBGCList to true but never clears a true set by entry "98".
-            if (File.Exists(tbTitleFile2.xmlFilePath))
+            if (File.Exists(tbGCListPdfFile.xmlFilePath))
             {
                 GlobalSettings.haveTBGCList = true;
             }

@@ -373,10 +373,10 @@ namespace ZennoZa.Views
 
             // 检查是否有投标工程文件
             string TBFilePath = XmlFileDeal.getFileFromXML("98").xmlFilePath;
-            string DemandFilePath = XmlFileDeal.getFileFromXML("4").xmlFilePath;
+            string bidFilePath = XmlFileDeal.getFileFromXML("4").xmlFilePath;
             // haveTBFile depends only on the "4" entry, and needs a non-empty path that exists on
             // disk.
-            if (!String.IsNullOrEmpty(DemandFilePath) && File.Exists(DemandFilePath))
+            if (!String.IsNullOrEmpty(bidFilePath) && File.Exists(bidFilePath))
             {
                 // 投标文件存在
                 GlobalSettings.haveTBFile = true;
