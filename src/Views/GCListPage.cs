@@ -330,11 +330,11 @@ namespace ZennoZa.Views
                                 if (!string.IsNullOrEmpty(xmlPath))
                                 {
                                     // 获取工程量清单文件PDF地址
-                                    var getPdfPath = XmlFileDeal.GCListFileZip(xmlPath);
+                                    var unzipResult = XmlFileDeal.GCListFileZip(xmlPath);
 
                                     // An empty "98" path or a false result here ends the flow with
                                     // no message; the using block then closes the progress window.
-                                    if (getPdfPath.result)
+                                    if (unzipResult.result)
                                     {
                                         // The work runs on the UI thread, so BeginInvoke only
                                         // queues the update; Application.DoEvents lets the queued
@@ -349,8 +349,8 @@ namespace ZennoZa.Views
                                         // When this step fails, the else branch below rolls back
                                         // the upload; when it succeeds, the PDF path is read from
                                         // the "99" entry next.
-                                        var getExcelPath = XmlFileDeal.ExcelToPDF();
-                                        if (getExcelPath.result)
+                                        var convertResult = XmlFileDeal.ExcelToPDF();
+                                        if (convertResult.result)
                                         {
                                             progressForm.BeginInvoke(new Action(() =>
                                             {
@@ -743,15 +743,15 @@ namespace ZennoZa.Views
                         if (!string.IsNullOrEmpty(xmlPath))
                         {
                             // 获取工程量清单文件PDF地址
-                            var getPdfPath = XmlFileDeal.GCListFileZip(xmlPath);
+                            var unzipResult = XmlFileDeal.GCListFileZip(xmlPath);
 
-                            if (getPdfPath.result)
+                            if (unzipResult.result)
                             {
                                 // On failure the same rollback as the dialog path runs below: the
                                 // directory is deleted, both entries are removed, and haveTBGCList
                                 // is cleared, saved and shown in the menu.
-                                var getExcelPath = XmlFileDeal.ExcelToPDF();
-                                if (getExcelPath.result)
+                                var convertResult = XmlFileDeal.ExcelToPDF();
+                                if (convertResult.result)
                                 {
                                     // 判断PDF文件受否存在 
                                     var xmlFileInfoUp = XmlFileDeal.getFileFromXML("99");
