@@ -418,10 +418,10 @@ namespace ZennoZa.Views
                                                 progressForm.Close();
 
                                                 // 取出工程工程量清单．价格进行保存
-                                                var Result = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
+                                                var priceData = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
                                                 // An empty result skips price saving entirely, and
                                                 // the upload is still logged as successful below.
-                                                if (!string.IsNullOrEmpty(Result))
+                                                if (!string.IsNullOrEmpty(priceData))
                                                 {
                                                     try
                                                     {
@@ -438,7 +438,7 @@ namespace ZennoZa.Views
                                                         // System.Text.Json does not turn numbers into
                                                         // strings by default, so a numeric je throws and
                                                         // ends up in the catch below.
-                                                        var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Result, options);
+                                                        var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(priceData, options);
                                                         if (data != null && data.Count > 0)
                                                         {
                                                             // Joins every je value with a trailing comma in row
@@ -788,8 +788,8 @@ namespace ZennoZa.Views
                                         panel_FileBox.Controls.Add(pdfPreview);
 
                                         // 取出工程工程量清单．价格进行保存
-                                        var Result = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
-                                        if (!string.IsNullOrEmpty(Result))
+                                        var priceData = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
+                                        if (!string.IsNullOrEmpty(priceData))
                                         {
                                             try
                                             {
@@ -799,7 +799,7 @@ namespace ZennoZa.Views
                                                     ReadCommentHandling = JsonCommentHandling.Skip,
                                                     AllowTrailingCommas = true
                                                 };
-                                                var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Result, options);
+                                                var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(priceData, options);
                                                 if (data != null && data.Count > 0)
                                                 {
                                                     string sum = "";
