@@ -326,14 +326,14 @@ namespace ZennoZa.Views
 
                             // The preview opens the path read back from the record, not the picked
                             // source file.
-                            FileFromXML files = XmlFileDeal.getFileFromXML("4");
-                            var fileInfo = files.xmlFilePath;
+                            FileFromXML tbFile = XmlFileDeal.getFileFromXML("4");
+                            var pdfFilePath = tbFile.xmlFilePath;
                             int width_pdf = 0, height_pdf = 0;
                             // The preview fills the file box less 5 and 30 DPI-scaled pixels; at
                             // Dpi 1.5 a 2460 by 1113 box gives 7 and 45 off, so 2453 by 1068.
                             width_pdf = panel_FileBox.Width - (int)(5 * AntdUI.Config.Dpi);
                             height_pdf = panel_FileBox.Height - (int)(30 * AntdUI.Config.Dpi);
-                            PdfPreview pdfPreview1 = new PdfPreview(window, fileInfo, 2, true)
+                            PdfPreview pdfPreview1 = new PdfPreview(window, pdfFilePath, 2, true)
                             {
                                 Width = width_pdf,
                                 Height = height_pdf,
@@ -367,8 +367,8 @@ namespace ZennoZa.Views
             // one; a null or empty path switches back to the upload area.
             try
             {
-                FileFromXML files = XmlFileDeal.getFileFromXML("4");
-                var pdfFilePath = files.xmlFilePath;
+                FileFromXML tbFile = XmlFileDeal.getFileFromXML("4");
+                var pdfFilePath = tbFile.xmlFilePath;
 
                 // 检查文件路径是否为空
                 if (!string.IsNullOrEmpty(pdfFilePath))
@@ -378,7 +378,7 @@ namespace ZennoZa.Views
                     panel_FileTitle.Visible = true;
                     panel_FileBox.Visible = true;
 
-                    lb_FileName.Text = files.NRMC;
+                    lb_FileName.Text = tbFile.NRMC;
 
                     // 清理现有的PDF预览控件和资源
                     if (panel_FileBox.Controls.Count > 0)
@@ -530,12 +530,12 @@ namespace ZennoZa.Views
 
                             SettingsHelper.SaveGlobalSettings();
 
-                            FileFromXML files1 = XmlFileDeal.getFileFromXML("4");
-                            var fileInfo = files1.xmlFilePath;
+                            FileFromXML tbFile = XmlFileDeal.getFileFromXML("4");
+                            var pdfFilePath = tbFile.xmlFilePath;
                             int width_pdf = 0, height_pdf = 0;
                             width_pdf = panel_FileBox.Width - (int)(5 * AntdUI.Config.Dpi);
                             height_pdf = panel_FileBox.Height - (int)(30 * AntdUI.Config.Dpi);
-                            PdfPreview pdfPreview1 = new PdfPreview(window, fileInfo, 2, true)
+                            PdfPreview pdfPreview1 = new PdfPreview(window, pdfFilePath, 2, true)
                             {
                                 Width = width_pdf,
                                 Height = height_pdf,
