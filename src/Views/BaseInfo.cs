@@ -603,7 +603,7 @@ namespace ZennoZa.Views
                     // in its box's position; boxes "100", "", "300" give "100,,300".
                     if (!string.IsNullOrEmpty(value) && value != "0" && value != "0.00")
                     {
-                        priceValues.Append(value.ToString());
+                        priceValues.Append(value);
                     }
                     priceValues.Append(",");
 
@@ -771,7 +771,7 @@ namespace ZennoZa.Views
                             System.Threading.Thread.Sleep(150);
 
                             // 通过 Invoke 到 UI 线程执行菜单加载
-                            ((Control)mainWindow).Invoke(new System.Windows.Forms.MethodInvoker(() =>
+                            mainWindow.Invoke(new System.Windows.Forms.MethodInvoker(() =>
                             {
                                 mainWindow.LoadMenu(""); // 刷新菜单状态
                             }));

@@ -93,8 +93,7 @@ namespace ZennoZa.Views
                         // The chosen path is kept as it is, e.g. "bid%20doc.zs" stays
                         // "bid%20doc.zs"; this text is the path that confirm later opens and
                         // copies.
-                        string fileName = openFileDialog.FileName;
-                        input_zbFile.Text = fileName;
+                        input_zbFile.Text = openFileDialog.FileName;
                     }
                     else
                     {
