@@ -860,8 +860,8 @@ namespace ZennoZa.Views
             // Limits price boxes to non-negative amounts with at most two decimals, using the
             // current culture's decimal separator. It accepts digits, one separator after at least
             // one digit, backspace, and the full-width stop, which is turned into '.'.
-            System.Globalization.NumberFormatInfo numberDecimalSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat;
-            string NumberDecimalSeparator = numberDecimalSeparator.NumberDecimalSeparator;
+            System.Globalization.NumberFormatInfo numberFormat = System.Globalization.CultureInfo.CurrentCulture.NumberFormat;
+            string NumberDecimalSeparator = numberFormat.NumberDecimalSeparator;
             string s1 = e.Char.ToString();
             if (!(sender is AntdUI.Input tb)) { e.Result = false; return; }
 
