@@ -224,12 +224,12 @@ namespace ZennoZa.Views
             }
 
             // 解压文件
-            ResultInfo rest = XmlFileDeal.ZBFileZip(input_zbFile.Text);
+            ResultInfo result = XmlFileDeal.ZBFileZip(input_zbFile.Text);
 
             // 解压的结果
-            if (!rest.result)
+            if (!result.result)
             {
-                ShowWarningModal(rest.message);
+                ShowWarningModal(result.message);
                 btn_sure.Enabled = true;
                 btn_Cancel.Enabled = true;
                 return;
