@@ -110,7 +110,7 @@ namespace ZennoZa.Views
             UpdateContentBoxSize();
 
             // 添加HandleCreated事件以确保在控件显示前设置正确的属性
-            this.HandleCreated += GCListPage_HandleCreated;
+            this.HandleCreated += GCListPage1_HandleCreated;
         }
         /// <summary>
         /// DoubleBuffered is a protected property of Control, so it is set through reflection with
@@ -176,11 +176,11 @@ namespace ZennoZa.Views
         /// preview. The PDF load happens here, rather than in the constructor, because the PDF tab
         /// is selected by default.
         /// </summary>
-        private void GCListPage_HandleCreated(object sender, EventArgs e)
+        private void GCListPage1_HandleCreated(object sender, EventArgs e)
         {
             // 控件已创建句柄，此时属性已正确设置
             // 重新计算布局
-            this.HandleCreated -= GCListPage_HandleCreated; // 解除事件处理，避免重复触发
+            this.HandleCreated -= GCListPage1_HandleCreated; // 解除事件处理，避免重复触发
             UpdateContentBoxSize();
             loadGCListFilePdf();
         }
