@@ -121,7 +121,7 @@ namespace ZennoZa.Views
             panel_FileTitle.Width = panel_GCListFile.Width - (int)(20 * Config.Dpi);
 
             panel_FileBox.Width = panel_GCListFile.Width - (int)(5 * Config.Dpi);
-            panel_FileBox.Height = panel_GCListFile.Height - (int)(10 * Config.Dpi); ;
+            panel_FileBox.Height = panel_GCListFile.Height - (int)(10 * Config.Dpi);
 
 
             // The upload box takes two thirds of the list panel in each direction, e.g. 2475 by
