@@ -121,7 +121,7 @@ namespace ZennoZa.Views
             panel_FileTitle.Width = panel_GCListFile.Width - (int)(20 * Config.Dpi);
 
             panel_FileBox.Width = panel_GCListFile.Width - (int)(5 * Config.Dpi);
-            panel_FileBox.Height = panel_GCListFile.Height - (int)(10 * Config.Dpi); ;
+            panel_FileBox.Height = panel_GCListFile.Height - (int)(10 * Config.Dpi);
 
 
             // The upload box takes two thirds of the list panel in each direction, e.g. 2475 by
@@ -129,14 +129,14 @@ namespace ZennoZa.Views
             panel_FileUpBox.Width = panel_GCListFile.Width - panel_GCListFile.Width / 3;
             panel_FileUpBox.Height = panel_GCListFile.Height - panel_GCListFile.Height / 3;
             panel_FileUp.Width = panel_FileUpBox.Width;
-            panel_FileUp.Height = panel_FileUpBox.Height - btn_Uplooad.Height - (int)(20 * AntdUI.Config.Dpi);
+            panel_FileUp.Height = panel_FileUpBox.Height - btn_Upload.Height - (int)(20 * AntdUI.Config.Dpi);
             // Centres the upload box, then nudges it left by 7 and up by 50 scaled pixels; for
             // 2475 by 1200 against 1650 by 800 at Dpi 1 this gives (412 - 7, 200 - 50) = (405,
             // 150).
             panel_FileUpBox.Location = new Point((panel_GCListFile.Width - panel_FileUpBox.Width) / 2 - (int)(7 * Config.Dpi), (panel_GCListFile.Height - panel_FileUpBox.Height) / 2 - (int)(50 * AntdUI.Config.Dpi));
             image3D1.Location = new Point((panel_FileUp.Width - image3D1.Width) / 2, (panel_FileUp.Height - image3D1.Height) / 2);
             lb_tips.Location = new Point((panel_FileUp.Width - lb_tips.Width) / 2, (panel_FileUp.Height - image3D1.Height) / 2 + image3D1.Height + (int)(10 * AntdUI.Config.Dpi));
-            btn_Uplooad.Location = new Point((panel_FileUp.Width - btn_Uplooad.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
+            btn_Upload.Location = new Point((panel_FileUp.Width - btn_Upload.Width) / 2, panel_FileUp.Location.Y + panel_FileUp.Height + (int)(20 * AntdUI.Config.Dpi));
 
         }
 
@@ -330,11 +330,11 @@ namespace ZennoZa.Views
                                 if (!string.IsNullOrEmpty(xmlPath))
                                 {
                                     // 获取工程量清单文件PDF地址
-                                    var getPdfPath = XmlFileDeal.GCListFileZip(xmlPath);
+                                    var unzipResult = XmlFileDeal.GCListFileZip(xmlPath);
 
                                     // An empty "98" path or a false result here ends the flow with
                                     // no message; the using block then closes the progress window.
-                                    if (getPdfPath.result)
+                                    if (unzipResult.result)
                                     {
                                         // The work runs on the UI thread, so BeginInvoke only
                                         // queues the update; Application.DoEvents lets the queued
@@ -349,8 +349,8 @@ namespace ZennoZa.Views
                                         // When this step fails, the else branch below rolls back
                                         // the upload; when it succeeds, the PDF path is read from
                                         // the "99" entry next.
-                                        var getExcelPath = XmlFileDeal.ExcelToPDF();
-                                        if (getExcelPath.result)
+                                        var convertResult = XmlFileDeal.ExcelToPDF();
+                                        if (convertResult.result)
                                         {
                                             progressForm.BeginInvoke(new Action(() =>
                                             {
@@ -418,10 +418,10 @@ namespace ZennoZa.Views
                                                 progressForm.Close();
 
                                                 // 取出工程工程量清单．价格进行保存
-                                                var Result = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
+                                                var priceData = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
                                                 // An empty result skips price saving entirely, and
                                                 // the upload is still logged as successful below.
-                                                if (!string.IsNullOrEmpty(Result))
+                                                if (!string.IsNullOrEmpty(priceData))
                                                 {
                                                     try
                                                     {
@@ -438,7 +438,7 @@ namespace ZennoZa.Views
                                                         // System.Text.Json does not turn numbers into
                                                         // strings by default, so a numeric je throws and
                                                         // ends up in the catch below.
-                                                        var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Result, options);
+                                                        var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(priceData, options);
                                                         if (data != null && data.Count > 0)
                                                         {
                                                             // Joins every je value with a trailing comma in row
@@ -743,15 +743,15 @@ namespace ZennoZa.Views
                         if (!string.IsNullOrEmpty(xmlPath))
                         {
                             // 获取工程量清单文件PDF地址
-                            var getPdfPath = XmlFileDeal.GCListFileZip(xmlPath);
+                            var unzipResult = XmlFileDeal.GCListFileZip(xmlPath);
 
-                            if (getPdfPath.result)
+                            if (unzipResult.result)
                             {
                                 // On failure the same rollback as the dialog path runs below: the
                                 // directory is deleted, both entries are removed, and haveTBGCList
                                 // is cleared, saved and shown in the menu.
-                                var getExcelPath = XmlFileDeal.ExcelToPDF();
-                                if (getExcelPath.result)
+                                var convertResult = XmlFileDeal.ExcelToPDF();
+                                if (convertResult.result)
                                 {
                                     // 判断PDF文件受否存在 
                                     var xmlFileInfoUp = XmlFileDeal.getFileFromXML("99");
@@ -788,8 +788,8 @@ namespace ZennoZa.Views
                                         panel_FileBox.Controls.Add(pdfPreview);
 
                                         // 取出工程工程量清单．价格进行保存
-                                        var Result = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
-                                        if (!string.IsNullOrEmpty(Result))
+                                        var priceData = XmlFileDeal.GetDataFromXML(GlobalSettings.GCListFilePath, "工程信息及汇总", "HZB");
+                                        if (!string.IsNullOrEmpty(priceData))
                                         {
                                             try
                                             {
@@ -799,7 +799,7 @@ namespace ZennoZa.Views
                                                     ReadCommentHandling = JsonCommentHandling.Skip,
                                                     AllowTrailingCommas = true
                                                 };
-                                                var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Result, options);
+                                                var data = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(priceData, options);
                                                 if (data != null && data.Count > 0)
                                                 {
                                                     string sum = "";

@@ -93,8 +93,7 @@ namespace ZennoZa.Views
                         // The chosen path is kept as it is, e.g. "bid%20doc.zs" stays
                         // "bid%20doc.zs"; this text is the path that confirm later opens and
                         // copies.
-                        string fileName = openFileDialog.FileName;
-                        input_zbFile.Text = fileName;
+                        input_zbFile.Text = openFileDialog.FileName;
                     }
                     else
                     {
@@ -225,12 +224,12 @@ namespace ZennoZa.Views
             }
 
             // 解压文件
-            ResultInfo rest = XmlFileDeal.ZBFileZip(input_zbFile.Text);
+            ResultInfo result = XmlFileDeal.ZBFileZip(input_zbFile.Text);
 
             // 解压的结果
-            if (!rest.result)
+            if (!result.result)
             {
-                ShowWarningModal(rest.message);
+                ShowWarningModal(result.message);
                 btn_sure.Enabled = true;
                 btn_Cancel.Enabled = true;
                 return;
@@ -373,10 +372,10 @@ namespace ZennoZa.Views
 
             // 检查是否有投标工程文件
             string TBFilePath = XmlFileDeal.getFileFromXML("98").xmlFilePath;
-            string DemandFilePath = XmlFileDeal.getFileFromXML("4").xmlFilePath;
+            string bidFilePath = XmlFileDeal.getFileFromXML("4").xmlFilePath;
             // haveTBFile depends only on the "4" entry, and needs a non-empty path that exists on
             // disk.
-            if (!String.IsNullOrEmpty(DemandFilePath) && File.Exists(DemandFilePath))
+            if (!String.IsNullOrEmpty(bidFilePath) && File.Exists(bidFilePath))
             {
                 // 投标文件存在
                 GlobalSettings.haveTBFile = true;
@@ -471,20 +470,20 @@ namespace ZennoZa.Views
                     var panel_contents = window.Controls.Find("panel_content", true);
 
                     // 检查是否找到了符合条件的控件
-                    if (panel_contents.Length > 0 && panel_contents[0] is Panel firstWindow)
+                    if (panel_contents.Length > 0 && panel_contents[0] is Panel panelContent)
                     {
                         // 访问第一个找到的控件实例
                         // 清除此Panel中的所有子组件（记下它们，换页后释放）
-                        Control[] removed = new Control[firstWindow.Controls.Count];
-                        firstWindow.Controls.CopyTo(removed, 0);
-                        firstWindow.Controls.Clear();
+                        Control[] removed = new Control[panelContent.Controls.Count];
+                        panelContent.Controls.CopyTo(removed, 0);
+                        panelContent.Controls.Clear();
 
                         // 然后添加新的HomePage实例到此Panel中
                         HomePage homePage = new HomePage(window);
                         // The HomePage gets the same parent window, so its own navigation can act
                         // on the same panel_content.
                         homePage.Dock = DockStyle.Fill;
-                        firstWindow.Controls.Add(homePage);
+                        panelContent.Controls.Add(homePage);
 
                         // 确保Panel变化后触发重绘
                         Application.DoEvents();
