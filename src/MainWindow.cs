@@ -458,62 +458,62 @@ namespace ZennoZa
         public void LoadMenu(string filter = "")
         {
             menu_inline.Items.Clear();
-            var _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems();
-            int btnBuckgeVailue = 0;
-            int tbSection = 0;
-            int btnDataBuckgeVailue = 0;
+            var menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems();
+            int baseInfoBadge = 0;
+            int tbFilesBadge = 0;
+            int gcListBadge = 0;
 
             ProjectInfo projectInfo = ZennoZa.Utils.XmlFileDeal.getProjectInfo();
             string gcListXmlPath = ZennoZa.Utils.XmlFileDeal.getFileFromXML(GC_LIST_XML_ID).xmlFilePath;
-            string tbFilePath = ZennoZa.Utils.XmlFileDeal.getFileFromXML("99").xmlFilePath;
+            string gcListPdfPath = ZennoZa.Utils.XmlFileDeal.getFileFromXML("99").xmlFilePath;
             // 直接使用 JHGHQ 和 ZLBZ 属性判断数据是否已导入
             bool jhghqHasData = !string.IsNullOrEmpty(projectInfo.JHGHQ);
             bool zlbzHasData = !string.IsNullOrEmpty(projectInfo.ZLBZ);
             bool tbbjHasData = !string.IsNullOrEmpty(projectInfo.TBBJ) && projectInfo.TBBJ != "0";
-            bool haveTBFile = !string.IsNullOrEmpty(tbFilePath);
-            bool GChaveTBFile = !string.IsNullOrEmpty(gcListXmlPath);
+            bool haveGCListPdf = !string.IsNullOrEmpty(gcListPdfPath);
+            bool haveGCListXmlFile = !string.IsNullOrEmpty(gcListXmlPath);
 
             if (GlobalSettings.isPhaseOne)
             {
-                _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList" && item.ID != "GCList1").ToList();
+                menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList" && item.ID != "GCList1").ToList();
             }
             else
             {
                 if (GlobalSettings.haveZBGCList)
                 {
-                    _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList1").ToList();
-                    btnBuckgeVailue = (jhghqHasData && zlbzHasData) ? 0 : ((!jhghqHasData && !zlbzHasData) ? 2 : 1);
+                    menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList1").ToList();
+                    baseInfoBadge = (jhghqHasData && zlbzHasData) ? 0 : ((!jhghqHasData && !zlbzHasData) ? 2 : 1);
                 }
                 else
                 {
                     // 否则移除集采清单菜单项
-                    _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList").ToList();
-                    btnBuckgeVailue = (jhghqHasData ? 0 : 1) + (zlbzHasData ? 0 : 1) + (tbbjHasData ? 0 : 1);
+                    menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList").ToList();
+                    baseInfoBadge = (jhghqHasData ? 0 : 1) + (zlbzHasData ? 0 : 1) + (tbbjHasData ? 0 : 1);
                 }
             }
 
             if (!GlobalSettings.haveTBFile)
             {
-                tbSection = 1;
+                tbFilesBadge = 1;
             }
 
             if (GlobalSettings.haveZBGCList)
             {
                 if (!GlobalSettings.haveTBGCList)
                 {
-                    btnDataBuckgeVailue = 1;
+                    gcListBadge = 1;
                 }
             }
             else
             {
-                btnDataBuckgeVailue = (haveTBFile && GChaveTBFile) ? 0 : ((!haveTBFile && !GChaveTBFile) ? 2 : 1);
+                gcListBadge = (haveGCListPdf && haveGCListXmlFile) ? 0 : ((!haveGCListPdf && !haveGCListXmlFile) ? 2 : 1);
             }
 
-            foreach (var item in _menuItems)
+            foreach (var item in menuItems)
             {
                 AntdUI.MenuItem menuItem = new AntdUI.MenuItem()
                 {
-                    Badge = item.ID == "BaseInfo" && btnBuckgeVailue > 0 ? btnBuckgeVailue.ToString() : (item.ID == "TBFiles" && tbSection > 0 ? tbSection.ToString() : (item.ID == "GCList" && btnDataBuckgeVailue > 0 ? btnDataBuckgeVailue.ToString() : (item.ID == "GCList1" && btnDataBuckgeVailue > 0 ? btnDataBuckgeVailue.ToString() : null))), // 设置角标数量
+                    Badge = item.ID == "BaseInfo" && baseInfoBadge > 0 ? baseInfoBadge.ToString() : (item.ID == "TBFiles" && tbFilesBadge > 0 ? tbFilesBadge.ToString() : (item.ID == "GCList" && gcListBadge > 0 ? gcListBadge.ToString() : (item.ID == "GCList1" && gcListBadge > 0 ? gcListBadge.ToString() : null))), // 设置角标数量
                     BadgeSize = 0.8f, // 设置角标大小比例
                     Text = item.Text,
                     IconSvg = item.IconSvg, // SVG路径数据
