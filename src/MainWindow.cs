@@ -58,8 +58,8 @@ namespace ZennoZa
 
         #region 验证
 
-        public bool IsSuccess = false; // 是否成功
-        public string ErrorMessage = string.Empty; // 错误信息
+        public bool CertificatesLoaded = false; // CA证书是否已读取
+        public string CertificateError = string.Empty; // CA证书错误信息
         private CertificateXClass _signCertificate = null; // 签名证书
         private CertificateXClass _encryptCertificate = null; // 加密证书
         private static FirstWindow firstWindow;
@@ -336,13 +336,13 @@ namespace ZennoZa
             Certificate certificate = new Certificate();
             if (!certificate.CAInit() || !certificate.InitEncCer())
             {
-                ErrorMessage = "CA组件初始化失败，请插入CA证书";
-                LogHelper.WriteLog(ErrorMessage);
+                CertificateError = "CA组件初始化失败，请插入CA证书";
+                LogHelper.WriteLog(CertificateError);
             }
             else if (!certificate.InitSignCer())
             {
-                ErrorMessage = "签名证书初始化失败，请插入CA证书";
-                LogHelper.WriteLog(ErrorMessage);
+                CertificateError = "签名证书初始化失败，请插入CA证书";
+                LogHelper.WriteLog(CertificateError);
             }
             else
             {
@@ -351,15 +351,15 @@ namespace ZennoZa
                 {
                     _signCertificate = certificate.GetSignCer;
                     _encryptCertificate = certificate.GetEncCer;
-                    ErrorMessage = "";
+                    CertificateError = "";
                     LogHelper.WriteLog($"签名证书：{_signCertificate}, 加密证书：{_encryptCertificate}");
-                    IsSuccess = true;
+                    CertificatesLoaded = true;
                 }
                 catch (Exception ex)
                 {
-                    ErrorMessage = "读取证书信息失败: " + ex.Message;
-                    LogHelper.WriteLog(ErrorMessage);
-                    IsSuccess = false;
+                    CertificateError = "读取证书信息失败: " + ex.Message;
+                    LogHelper.WriteLog(CertificateError);
+                    CertificatesLoaded = false;
                 }
             }
 
@@ -1100,9 +1100,9 @@ namespace ZennoZa
             // 确保保存项目配置
             SettingsHelper.SaveGlobalSettings();
 
-            if (!string.IsNullOrEmpty(this.ErrorMessage))
+            if (!string.IsNullOrEmpty(this.CertificateError))
             {
-                AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", this.ErrorMessage)
+                AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", this.CertificateError)
                 {
                     Icon = AntdUI.TType.Error,
                     Padding = new System.Drawing.Size(24, 20)
@@ -1121,7 +1121,7 @@ namespace ZennoZa
                     });
                     return;
                 }
-                if (this.IsSuccess)
+                if (this.CertificatesLoaded)
                 {
                     using (System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog())
                     {
@@ -1244,13 +1244,13 @@ namespace ZennoZa
                 }
                 else
                 {
-                    this.IsSuccess = false;
+                    this.CertificatesLoaded = false;
                     AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出失败！请检查CA锁是否正常！")
                     {
                         Icon = AntdUI.TType.Error,
                         Padding = new System.Drawing.Size(24, 20)
                     });
-                    LogHelper.WriteLog("加密导出失败: " + this.ErrorMessage);
+                    LogHelper.WriteLog("加密导出失败: " + this.CertificateError);
                 }
             }
             catch (Exception ex)
