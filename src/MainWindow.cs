@@ -97,7 +97,7 @@ namespace ZennoZa
             LoadMenu();
             LoadSegmentedItems(); // 加载Segmented控件的项
             BtnEnable(); // 设置按钮状态
-            Update(true); // 版本更新检查
+            CheckForUpdate(true); // 版本更新检查
         }
         private void MainWindow_Load(object sender, EventArgs e)
         {
@@ -657,7 +657,7 @@ namespace ZennoZa
                     DownLoadFile(2);// 下载操作手册
                     break;
                 case "se_update":
-                    Update(false);// 版本更新
+                    CheckForUpdate(false);// 版本更新
                     break;
                 case "se_versionRecord":
                     GetVersionRecord();// 版本更新记录
@@ -1447,7 +1447,7 @@ namespace ZennoZa
         /// <summary>
         /// 检查是否有新版本并执行更新
         /// </summary>
-        public async void Update(bool IsAuto)
+        public async void CheckForUpdate(bool IsAuto)
         {
             try
             {
