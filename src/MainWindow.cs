@@ -207,10 +207,10 @@ namespace ZennoZa
 
             // 设置分段控件字体
             float dpiScale = DpiHelper.GetDpiScale();
-            float MaxWidth = 12 / dpiScale;
-            if (segmented1.Font.Size > MaxWidth)
+            float maxFontSize = 12 / dpiScale;
+            if (segmented1.Font.Size > maxFontSize)
             {
-                segmented1.Font = new Font(segmented1.Font.FontFamily, MaxWidth);
+                segmented1.Font = new Font(segmented1.Font.FontFamily, maxFontSize);
             }
             else
             {
@@ -246,8 +246,8 @@ namespace ZennoZa
                 int sidebarWidth = panel_menu.Width;
 
                 // 计算最大高度和宽度（确保不会超出范围）
-                int Aheight = ClientSize.Height - headerHeight - titleHeight;
-                int Bwidth = ClientSize.Width - sidebarWidth - (int)(18 * Config.Dpi); // 从25减少到18，为右边留一点空间
+                int contentHeight = ClientSize.Height - headerHeight - titleHeight;
+                int contentWidth = ClientSize.Width - sidebarWidth - (int)(18 * Config.Dpi); // 从25减少到18，为右边留一点空间
 
                 // 更新布局
                 panel_body.Size = new Size(panel_main.ClientSize.Width, panel_main.ClientSize.Height - 115);
@@ -255,7 +255,7 @@ namespace ZennoZa
 
                 // panel_content更新布局，Anchor=Top | Bottom | Left | Right
                 panel_content.Location = new Point(sidebarWidth + (int)(25 * Config.Dpi), (int)(25 * Config.Dpi));
-                panel_content.Size = new Size(Bwidth, Aheight);
+                panel_content.Size = new Size(contentWidth, contentHeight);
 
                 // 手动触发子控件更新
                 panel_content.PerformLayout();
@@ -268,7 +268,7 @@ namespace ZennoZa
                 {
                     if (control is BaseInfo bi)
                     {
-                        bi.Size = new Size(Bwidth, Aheight);
+                        bi.Size = new Size(contentWidth, contentHeight);
                         break;
                     }
                 }
