@@ -82,12 +82,12 @@ namespace ZennoZa
             this.Load += MainWindow_Load; // 初始化控件
 
             // 加载默认项目信息
-            UserControl projectInfo = new BaseInfo(this)
+            BaseInfo projectInfo = new BaseInfo(this)
             {
                 Height = panel_content.Height,
                 Width = panel_content.Width
             };
-            _projectInfo = projectInfo as BaseInfo;
+            _projectInfo = projectInfo;
             GlobalSettings.nowMenu = "BaseInfo";
             //把用户控件和panel绑定
             panel_content.Controls.Add(projectInfo);
@@ -718,7 +718,7 @@ namespace ZennoZa
             var item = segmented1.Items.FirstOrDefault(i => i.ID == itemId);
             if (item != null)
             {
-                ((SegmentedItem)item).Enabled = enabled;
+                item.Enabled = enabled;
             }
         }
 
@@ -896,8 +896,7 @@ namespace ZennoZa
                 BtnEnable();
 
                 // 加载基本信息视图
-                UserControl view = null;
-                view = new BaseInfo(this)
+                BaseInfo view = new BaseInfo(this)
                 {
                     Dock = DockStyle.Fill
                 };
@@ -909,7 +908,7 @@ namespace ZennoZa
                     view.Visible = false;
 
                     panel_content.Controls.Add(view);
-                    _projectInfo = view as BaseInfo;
+                    _projectInfo = view;
                     _projectInfo.LoadData();
                     view.Visible = true;
                     panel_content.ResumeLayout(true);
@@ -1883,8 +1882,7 @@ namespace ZennoZa
 
             panel_content.Controls.Clear();
 
-            UserControl view = null;
-            view = new SignPage(this)
+            UserControl view = new SignPage(this)
             {
                 Dock = DockStyle.Fill
             };
