@@ -756,25 +756,25 @@ namespace ZennoZa
                         ShowModalError(resultInfo.message);
                         return false;
                     }
-                    string WorKPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user", GlobalSettings.projectDir); // work/user目录路径work/user/PackageDir
-                    string WorKSpace = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "workspace"); // work/user目录路径work/workspace/uuid
+                    string workPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user", GlobalSettings.projectDir); // work/user目录路径work/user/PackageDir
+                    string workspacePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "workspace"); // work/user目录路径work/workspace/uuid
                                                                                                          // 添加日志，记录使用的工作路径
-                    LogHelper.WriteLog("工作路径: " + WorKPath);
+                    LogHelper.WriteLog("工作路径: " + workPath);
                     // 在尝试删除前解除所有文件锁定
                     ZennoZa.Utils.XmlFileDeal.UnlockFile();
                     // 解除工作目录及其所有子目录中的文件锁定状态
-                    UnlockDirectory(WorKPath);
-                    UnlockDirectory(WorKSpace);
+                    UnlockDirectory(workPath);
+                    UnlockDirectory(workspacePath);
                     // 等待一段时间确保文件被释放
                     System.Threading.Thread.Sleep(100);
                     // 删除整个目录（包括所有子目录和文件）
-                    if (Directory.Exists(WorKPath))
+                    if (Directory.Exists(workPath))
                     {
-                        Directory.Delete(WorKPath, true);
+                        Directory.Delete(workPath, true);
                     }
-                    if (Directory.Exists(WorKSpace))
+                    if (Directory.Exists(workspacePath))
                     {
-                        Directory.Delete(WorKSpace, true);
+                        Directory.Delete(workspacePath, true);
                     }
 
                     GlobalSettings.ClearAllSettings();
