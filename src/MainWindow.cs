@@ -1150,7 +1150,7 @@ namespace ZennoZa
                                 statusLabel.Text = $"准备开始加密导出，当前企业名称：{_signCertificate.FriendlyName}...";
                                 progressForm.Controls.Add(statusLabel);
 
-                                ZennoZa.Utils.ResultInfo parseResult = null;
+                                ZennoZa.Utils.ResultInfo exportResult = null;
                                 Exception exception = null;
 
                                 Task exportTask = Task.Run(() =>
@@ -1160,7 +1160,7 @@ namespace ZennoZa
                                         // 确保导出目录是可写入的
                                         File.SetAttributes(folderDialog.SelectedPath, FileAttributes.Normal);
 
-                                        parseResult = ZennoZa.Utils.EncryptExportLib.EncryptFile(folderDialog.SelectedPath, _signCertificate, _encryptCertificate, (progress) =>
+                                        exportResult = ZennoZa.Utils.EncryptExportLib.EncryptFile(folderDialog.SelectedPath, _signCertificate, _encryptCertificate, (progress) =>
                                         {
                                             if (progressForm.InvokeRequired)
                                             {
@@ -1220,7 +1220,7 @@ namespace ZennoZa
                                     return;
                                 }
 
-                                if (parseResult != null && parseResult.result)
+                                if (exportResult != null && exportResult.result)
                                 {
                                     AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出成功!")
                                     {
@@ -1230,12 +1230,12 @@ namespace ZennoZa
                                 }
                                 else
                                 {
-                                    AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", parseResult.message ?? "")
+                                    AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", exportResult.message ?? "")
                                     {
                                         Icon = AntdUI.TType.Error,
                                         Padding = new System.Drawing.Size(24, 20)
                                     });
-                                    LogHelper.WriteLog("加密导出失败: " + parseResult.message);
+                                    LogHelper.WriteLog("加密导出失败: " + exportResult.message);
                                 }
                             }
                         }
