@@ -1271,11 +1271,11 @@ namespace ZennoZa
             try
             {
                 // 获取清单和电子标文件
-                var _fqggFiles = GetMostFilesFromXML(2);
-                var _dzbfjFiles = GetMostFilesFromXML(3);
+                var gcListFiles = GetMostFilesFromXML(2);
+                var dzbfjFiles = GetMostFilesFromXML(3);
 
                 // 检查是否有可导出的文件
-                if (_fqggFiles.Count < 1 && _dzbfjFiles.Count < 1)
+                if (gcListFiles.Count < 1 && dzbfjFiles.Count < 1)
                 {
                     ShowModalError("没有可导出的文件");
                     return;
@@ -1283,8 +1283,8 @@ namespace ZennoZa
 
                 // 合并所有文件
                 var allFiles = new List<FileFromXML>();
-                allFiles.AddRange(_fqggFiles);
-                allFiles.AddRange(_dzbfjFiles);
+                allFiles.AddRange(gcListFiles);
+                allFiles.AddRange(dzbfjFiles);
 
                 // 默认导出文件名
                 string defaultFileName = "集采清单文件";
