@@ -1351,30 +1351,30 @@ namespace ZennoZa
         {
             try
             {
-                string FilePath = "";
+                string gwzbFilePath = "";
                 //清单文件补遗
-                var Filelist = ZennoZa.Utils.XmlFileDeal.GetMostFilesFromXML(2);
-                if (Filelist.Count > 0)
+                var gcListFiles = ZennoZa.Utils.XmlFileDeal.GetMostFilesFromXML(2);
+                if (gcListFiles.Count > 0)
                 {
-                    foreach (FileFromXML file in Filelist)
+                    foreach (FileFromXML file in gcListFiles)
                     {
                         string fileExtension = Path.GetExtension(file.xmlFilePath).ToLower();
                         // 判断文件类型
                         if (fileExtension == ".gwzb")
                         {
-                            FilePath = file.xmlFilePath;
+                            gwzbFilePath = file.xmlFilePath;
                         }
                     }
                 }
-                if (String.IsNullOrEmpty(FilePath))
+                if (String.IsNullOrEmpty(gwzbFilePath))
                 {
                     ShowModalError("投标工程量清单文件不存在");
                     return;
                 }
 
-                string FileExtern = Path.ChangeExtension(FilePath, ".GWZB");
+                string toolFilePath = Path.ChangeExtension(gwzbFilePath, ".GWZB");
 
-                bool boolStart = false;
+                bool isToolInstalled = false;
                 // 使用注册表的方式进行（旧版本），
                 try
                 {
@@ -1382,22 +1382,22 @@ namespace ZennoZa
                     {
                         if (key != null)
                         {
-                            boolStart = true;
+                            isToolInstalled = true;
                         }
                     }
                 }
                 catch (Exception)
                 {
                     // 忽略错误
-                    boolStart = false;
+                    isToolInstalled = false;
                 }
 
-                if (boolStart)
+                if (isToolInstalled)
                 {
                     // 如果有文件关联，就使用系统默认程序打开
                     Process.Start(new ProcessStartInfo
                     {
-                        FileName = FileExtern,
+                        FileName = toolFilePath,
                         UseShellExecute = true
                     });
                     return;
