@@ -1723,8 +1723,8 @@ namespace ZennoZa
                     {
                         ZennoZa.Models.ProjectInfo projectInfo = ZennoZa.Utils.XmlFileDeal.getProjectInfo();
 
-                        string operationManualUrl = ConfigurationManager.AppSettings["omitFileListApi"];
-                        if (string.IsNullOrEmpty(operationManualUrl))
+                        string omitFileListApi = ConfigurationManager.AppSettings["omitFileListApi"];
+                        if (string.IsNullOrEmpty(omitFileListApi))
                         {
                             ShowModalError("配置文件中未找到补遗或答疑文件API地址!");
                             return;
@@ -1732,7 +1732,7 @@ namespace ZennoZa
 
                         // 当version为阶段一时，sfzs=0，否则为1
                         int jdCode = GlobalSettings.isPhaseOne ? 0 : 1;
-                        fileUrl = $"{operationManualUrl}?xmxh={projectInfo.ID}&sfzs={jdCode}";
+                        fileUrl = $"{omitFileListApi}?xmxh={projectInfo.ID}&sfzs={jdCode}";
                         title = "保存补遗或答疑文件";
                         LogHelper.WriteLog($"获取补遗或答疑文件地址: {fileUrl}");
 
