@@ -1003,8 +1003,8 @@ namespace ZennoZa
                 }
 
                 // 判断项目版本：仅比对当前客户端的主版本号和次版本号，不比较修订号build
-                Version projectMinorVersion = new Version(currentVersion.Major, currentVersion.Minor);
-                if (projectExeVersion < projectMinorVersion)
+                Version clientComparableVersion = new Version(currentVersion.Major, currentVersion.Minor);
+                if (projectExeVersion < clientComparableVersion)
                 {
                     ShowModalError("当前招标文件版本太低，请联系招标代理机构或重新下载!");
                     return false;
