@@ -670,8 +670,7 @@ namespace ZennoZa
         /// </summary>
         public void BtnEnable()
         {
-            bool IsSave = GlobalSettings.isSave;
-            SetSegmentedItemEnabled("se_saveAs", IsSave);
+            SetSegmentedItemEnabled("se_saveAs", GlobalSettings.isSave);
 
             bool signEnabled = false;
             bool encryEnabled = false;
@@ -976,8 +975,7 @@ namespace ZennoZa
             if (!string.IsNullOrEmpty(gcListPath) && File.Exists(gcListPath))
             {
                 // 拼接清单文件路径
-                string cleanedPath = Path.Combine(_workDirectory, GlobalSettings.projectDir + "/resources/tb/" + Path.GetFileNameWithoutExtension(gcListPath));
-                GlobalSettings.GCListFilePath = cleanedPath;
+                GlobalSettings.GCListFilePath = Path.Combine(_workDirectory, GlobalSettings.projectDir + "/resources/tb/" + Path.GetFileNameWithoutExtension(gcListPath));
                 GlobalSettings.haveTBGCList = true;
             }
             else
