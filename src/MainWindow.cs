@@ -133,7 +133,6 @@ namespace ZennoZa
             try
             {
                 segmented1.Items.Clear();
-                System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainWindow));
                 // 获取Segmented控件菜单
                 var segmentedItems = ZennoZa.Models.SegmentedItemConfig.GetAllSegmentedItems();
 
@@ -194,8 +193,6 @@ namespace ZennoZa
                 this.Invalidate(true);
                 this.Refresh();
             }
-
-            int titlePanelHeight = panel_title.Height;
 
             // 调整标题栏
             titlebar.MaximumSize = new Size(int.MaxValue, 40);
@@ -530,8 +527,6 @@ namespace ZennoZa
 
         private void MainWindow_FormClosing(object sender, FormClosingEventArgs e)
         {
-            string userPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user");
-            string PackageDir = GlobalSettings.projectDir;
             SaveDeleteWorkDir();
             // 关闭本程序目录下的iWebNet2进程
             try
@@ -1453,7 +1448,6 @@ namespace ZennoZa
                 if (!versionResult.result)
                 {
                     // 发现新版本
-                    Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
                     string apiUrl = ConfigurationManager.AppSettings["updateApiUrl"];
 
                     using (var httpClient = new HttpClient())
