@@ -631,18 +631,16 @@ namespace ZennoZa.Utils
 
         /// <summary>
         /// Runs the whole export in order: clean the temp folder, create the output folder, copy
-        /// the PDFs, write the work list, zip, encrypt, copy, verify, then clean up. filePath is
+        /// the PDFs, write the work list, zip, encrypt, copy, verify, then clean up. exportDir is
         /// the parent of the new output folder, and SignCer, EncCer and progressCallback pass
         /// straight to EncPack.EncryptFile. Any exception is caught and returned as result false.
         /// </summary>
-        public static ResultInfo EncryptFile(string filePath, CertificateLib.CertificateXClass SignCer, CertificateLib.CertificateXClass EncCer, Action<float> progressCallback = null)
+        public static ResultInfo EncryptFile(string exportDir, CertificateLib.CertificateXClass SignCer, CertificateLib.CertificateXClass EncCer, Action<float> progressCallback = null)
 		{
 			bool result = false;
 			string message = "";
-			string projectPath = filePath;
 			string kzsFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"work\user");
-			string GYSBH = GlobalSettings.projectDir;
-			string kzsProjectPath = Path.Combine(kzsFilePath, GYSBH);
+			string kzsProjectPath = Path.Combine(kzsFilePath, GlobalSettings.projectDir);
 			string[]? tempFiles = null;
 			try
 			{
@@ -673,7 +671,7 @@ namespace ZennoZa.Utils
 				// new, so copies into it never meet files from a previous export.
 				var gcName = projectInfo.XMMC + Guid.NewGuid().ToString("N").ToLower();
 				string backupFolderPath;
-				string projectPath1 = Path.Combine(projectPath, gcName);
+				string projectPath1 = Path.Combine(exportDir, gcName);
 				if (!Directory.Exists(projectPath1))
 				{
 					Directory.CreateDirectory(projectPath1);
