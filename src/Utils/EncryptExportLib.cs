@@ -669,33 +669,33 @@ namespace ZennoZa.Utils
 				ProjectInfo projectInfo = XmlFileDeal.getProjectInfo();
 				// Appending a lowercase 32-digit GUID to the project name makes each export folder
 				// new, so copies into it never meet files from a previous export.
-				var gcName = projectInfo.XMMC + Guid.NewGuid().ToString("N").ToLower();
+				var exportFolderName = projectInfo.XMMC + Guid.NewGuid().ToString("N").ToLower();
 				string backupFolderPath;
-				string projectPath1 = Path.Combine(exportDir, gcName);
-				if (!Directory.Exists(projectPath1))
+				string exportFolderPath = Path.Combine(exportDir, exportFolderName);
+				if (!Directory.Exists(exportFolderPath))
 				{
-					Directory.CreateDirectory(projectPath1);
+					Directory.CreateDirectory(exportFolderPath);
 				}
 				// Looks up the two printable PDFs by type code; each is copied, overwriting, into
 				// both the output folder and its backup subfolder, and only when its path is set
 				// and the file exists.
 				FileFromXML projectPdf = XmlFileDeal.getFileFromXML("4");
 				FileFromXML gcLqxPdf = XmlFileDeal.getFileFromXML("99");
-				backupFolderPath = Path.Combine(projectPath1, $"备份");
+				backupFolderPath = Path.Combine(exportFolderPath, $"备份");
 				if (!Directory.Exists(backupFolderPath))
 				{
 					Directory.CreateDirectory(backupFolderPath);
 				}
 				if (!string.IsNullOrEmpty(projectPdf.xmlFilePath) && File.Exists(projectPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(projectPath1, "投标文件（供打印）.pdf");
+					var xmlFilePath1 = Path.Combine(exportFolderPath, "投标文件（供打印）.pdf");
 					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标文件（供打印）.pdf");
 					File.Copy(projectPdf.xmlFilePath, xmlFilePath1, true);
 					File.Copy(projectPdf.xmlFilePath, xmlFilePath2, true);
 				}
 				if (!string.IsNullOrEmpty(gcLqxPdf.xmlFilePath) && File.Exists(gcLqxPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(projectPath1, "投标工程量清单（供打印）.pdf");
+					var xmlFilePath1 = Path.Combine(exportFolderPath, "投标工程量清单（供打印）.pdf");
 					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标工程量清单（供打印）.pdf");
 					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath1, true);
 					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath2, true);
@@ -776,15 +776,15 @@ namespace ZennoZa.Utils
 					if (encPack.EncryptFile(binFilePath, encFilePath, SignCer, EncCer, progressCallback))
 					{
 						// 投标文件加密验证
-						var encFilePath1 = Path.Combine(projectPath1, Path.GetFileName(encFilePath));
-						// A copy without overwrite is enough because projectPath1 was created
+						var exportedEncFilePath = Path.Combine(exportFolderPath, Path.GetFileName(encFilePath));
+						// A copy without overwrite is enough because exportFolderPath was created
 						// fresh for this export; verification then runs on this copy, not on the
 						// temp original.
-						File.Copy(encFilePath, encFilePath1);
-						File.SetAttributes(encFilePath1, FileAttributes.Normal);
+						File.Copy(encFilePath, exportedEncFilePath);
+						File.SetAttributes(exportedEncFilePath, FileAttributes.Normal);
 						
-						LogHelper.WriteLog($"开始验证加密导出文件: {encFilePath1}");
-						if (encPack.VerifyEncryptedFile(encFilePath1))
+						LogHelper.WriteLog($"开始验证加密导出文件: {exportedEncFilePath}");
+						if (encPack.VerifyEncryptedFile(exportedEncFilePath))
 						{
 							LogHelper.WriteLog("加密导出文件验证成功");
 							message = "加密导出文件验证成功。 ";
