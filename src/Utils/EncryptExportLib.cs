@@ -680,7 +680,7 @@ namespace ZennoZa.Utils
 				// both the output folder and its backup subfolder, and only when its path is set
 				// and the file exists.
 				FileFromXML projectPdf = XmlFileDeal.getFileFromXML("4");
-				FileFromXML gcLqxPdf = XmlFileDeal.getFileFromXML("99");
+				FileFromXML gcListPdf = XmlFileDeal.getFileFromXML("99");
 				backupFolderPath = Path.Combine(exportFolderPath, $"备份");
 				if (!Directory.Exists(backupFolderPath))
 				{
@@ -688,17 +688,17 @@ namespace ZennoZa.Utils
 				}
 				if (!string.IsNullOrEmpty(projectPdf.xmlFilePath) && File.Exists(projectPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(exportFolderPath, "投标文件（供打印）.pdf");
-					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标文件（供打印）.pdf");
-					File.Copy(projectPdf.xmlFilePath, xmlFilePath1, true);
-					File.Copy(projectPdf.xmlFilePath, xmlFilePath2, true);
+					var printCopyPath = Path.Combine(exportFolderPath, "投标文件（供打印）.pdf");
+					var backupCopyPath = Path.Combine(backupFolderPath, "投标文件（供打印）.pdf");
+					File.Copy(projectPdf.xmlFilePath, printCopyPath, true);
+					File.Copy(projectPdf.xmlFilePath, backupCopyPath, true);
 				}
-				if (!string.IsNullOrEmpty(gcLqxPdf.xmlFilePath) && File.Exists(gcLqxPdf.xmlFilePath))
+				if (!string.IsNullOrEmpty(gcListPdf.xmlFilePath) && File.Exists(gcListPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(exportFolderPath, "投标工程量清单（供打印）.pdf");
-					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标工程量清单（供打印）.pdf");
-					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath1, true);
-					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath2, true);
+					var printCopyPath = Path.Combine(exportFolderPath, "投标工程量清单（供打印）.pdf");
+					var backupCopyPath = Path.Combine(backupFolderPath, "投标工程量清单（供打印）.pdf");
+					File.Copy(gcListPdf.xmlFilePath, printCopyPath, true);
+					File.Copy(gcListPdf.xmlFilePath, backupCopyPath, true);
 				}
 				// Outside phase one, the folder at GCListFilePath is removed before zipping; a
 				// failure is logged and the export carries on.
