@@ -743,8 +743,7 @@ namespace ZennoZa.Utils
 
 				// CreateBinFile throws instead of returning false on failure, and that exception
 				// lands in this method's catch.
-				var binFile = FileHelper.CreateBinFile(kzsProjectPath, binFilePath);
-				if (binFile)
+				if (FileHelper.CreateBinFile(kzsProjectPath, binFilePath))
 				{
 					File.SetAttributes(binFilePath, FileAttributes.Normal);
 					//生成备份目录的bin文件
@@ -759,7 +758,7 @@ namespace ZennoZa.Utils
 					var encFilePath = Path.Combine(gProjectTempPath, projectInfo.GYSMC + "_" + projectInfo.ZBBH + ".etnd");
 					//解锁xml文件
 					XmlFileDeal.UnlockFile();
-					var packageProject = XmlFileDeal.PackageProject(GlobalSettings.zbFilePath);
+					XmlFileDeal.PackageProject(GlobalSettings.zbFilePath);
 					// settings.json is removed only after zipping, so a copy present at that point
 					// is inside the bin.
 					if (File.Exists(settingsFilePath))
