@@ -200,7 +200,7 @@ namespace ZennoZa.Utils
                     // Joins the registry machine GUID and the SMBIOS UUID with a semicolon, e.g.
                     // "A;B", then Base64-encodes the ANSI-code-page bytes of that text. The same
                     // encoded value fills both PCMachineGuid fields.
-                    string pcMachineGuid = GetComputerGUID_Zcb()+";"+ GetsmBIOSGuid_Wmic();
+                    string pcMachineGuid = GetComputerGUID_Zcb()+";"+ GetSMBIOSGuid_Wmic();
                     byte[] bytes = Encoding.Default.GetBytes(pcMachineGuid);
                 string base64Str = Convert.ToBase64String(bytes);
                 base64Str = base64Str.Replace("\n", "").Replace("\r", "");
@@ -565,7 +565,7 @@ namespace ZennoZa.Utils
         /// 获取SMBIOS UUID（使用bat脚本执行wmic命令）
         /// </summary>
         /// <returns>SMBIOS UUID值，失败返回默认值</returns>
-        public static string GetsmBIOSGuid_Wmic()
+        public static string GetSMBIOSGuid_Wmic()
         {
             // Runs wmic through a generated batch file that redirects its output to a temp text
             // file, then parses the UUID= line; the all-zero GUID is returned when no such line is
