@@ -273,8 +273,7 @@ namespace ZennoZa
         private static void SetupProjectListFile()
         {
             string workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user");
-            // "98" is the identifier UploadForm calls GC_LIST_XML_ID.
-            string gcListFilePath = XmlFileDeal.getFileFromXML("98").xmlFilePath;
+            string gcListFilePath = XmlFileDeal.getFileFromXML(UploadForm.GC_LIST_XML_ID).xmlFilePath;
 
             if (!string.IsNullOrEmpty(gcListFilePath) && File.Exists(gcListFilePath))
             {

@@ -78,7 +78,7 @@ namespace ZennoZa
         /// <summary>
         /// 获取工程清单的XML标识
         /// </summary>
-        private const string GC_LIST_XML_ID = "98";
+        internal const string GC_LIST_XML_ID = "98";
 
         private readonly ThemeHelper _themeHelper;
         private AntList<FileListItem> _fileList;
