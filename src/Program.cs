@@ -250,7 +250,7 @@ namespace ZennoZa
             // Clears read-only and other attributes so the package can be unpacked; throws if the
             // path does not exist.
             File.SetAttributes(filePath, FileAttributes.Normal);
-            ResultInfo resultInfo = XmlFileDeal.ZBFileZip(filePath);
+            XmlFileDeal.ZBFileZip(filePath);
 
             // Loaded after unpacking and before the assignments below, so these values override
             // whatever the load set.

@@ -59,7 +59,7 @@ namespace ZennoZa.Utils
             if (sender is Form form)
             {
                 // 注册消息处理以限制最大化尺寸
-                var handler = new FormMessageHandler(form);
+                new FormMessageHandler(form);
             }
         }
 
