@@ -323,8 +323,7 @@ namespace ZennoZa
 
                 // Always true for tender documents; for bidding documents it is false when the
                 // user cancels the save dialog.
-                bool saveSuccess = HandleFileSave(sourceFilePath);
-                if (!saveSuccess)
+                if (!HandleFileSave(sourceFilePath))
                     return;
 
                 // Settings are saved only after the version check and the save step have both
