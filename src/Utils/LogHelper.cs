@@ -77,15 +77,15 @@ namespace ZennoZa.Utils
                     Directory.CreateDirectory(projectDirPath);
                 }
 
-                // 构建项目树文件路径：work/user/{projectDir}/{zbbh}_{gysbh}_{yyyyMMdd}.log
-                string projectTreeFileName = $"{zbbh}_{gysbh}_{DateTime.Now:yyyyMMdd}.log";
-                string projectTreeFilePath = Path.Combine(projectDirPath, projectTreeFileName);
+                // 构建项目日志文件路径：work/user/{projectDir}/{zbbh}_{gysbh}_{yyyyMMdd}.log
+                string projectLogFileName = $"{zbbh}_{gysbh}_{DateTime.Now:yyyyMMdd}.log";
+                string projectLogFilePath = Path.Combine(projectDirPath, projectLogFileName);
 
                 // 构建日志内容，添加时间戳
                 string logContent = $"[{DateTime.Now:yyyy-MM-dd HH:mm:ss}] {message}{Environment.NewLine}";
 
                 // 写入日志文件
-                File.AppendAllText(projectTreeFilePath, logContent);
+                File.AppendAllText(projectLogFilePath, logContent);
             }
             catch (Exception ex)
             {
@@ -115,15 +115,15 @@ namespace ZennoZa.Utils
                     Directory.CreateDirectory(projectDirPath);
                 }
 
-                // 构建项目树文件路径：work/user/{projectDir}/{yyyyMMdd}.log
-                string projectTreeFileName = $"{DateTime.Now:yyyyMMdd}.log";
-                string projectTreeFilePath = Path.Combine(projectDirPath, projectTreeFileName);
+                // 构建项目日志文件路径：work/user/{projectDir}/{yyyyMMdd}.log
+                string projectLogFileName = $"{DateTime.Now:yyyyMMdd}.log";
+                string projectLogFilePath = Path.Combine(projectDirPath, projectLogFileName);
 
                 // 构建日志内容，添加时间戳
                 string logContent = $"[{DateTime.Now:yyyy-MM-dd HH:mm:ss}] {message}{Environment.NewLine}";
 
                 // 写入日志文件
-                File.AppendAllText(projectTreeFilePath, logContent);
+                File.AppendAllText(projectLogFilePath, logContent);
             }
             catch (Exception ex)
             {
