@@ -7,9 +7,9 @@ namespace ZennoZa.Utils
 {
 	public static class GlobalSettings
 	{
-		public static string zbFilePath;//招标过去xml
+		public static string zbFilePath;//投标工程文件（.egpp/.zsp）路径
 		public static string projectDir;//项目编号
-		public static bool isPhaseOne;//是否第一次打开项目
+		public static bool isPhaseOne;//是否资格预审阶段（.zs/.zsp）
 		public static string XMMC;//项目名称
 		public static string nowMenu;//当前页面
 		public static bool isSave;//是否本次已经保存过
@@ -18,7 +18,7 @@ namespace ZennoZa.Utils
 		public static bool tbIsQz;//是否签章投标文件
 		public static bool tbListIsQz;//是否签章工程量清单
 		public static bool isQz;//是否同时签章
-		public static string GCListFilePath;//是否工程量清单的位置
+		public static string GCListFilePath;//工程量清单解压目录
 		public static string ZBBH;//const招标编号
 		public static string GYSBH;//供应商编号
 		/// <summary>
