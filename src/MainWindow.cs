@@ -58,8 +58,8 @@ namespace ZennoZa
 
         #region 验证
 
-        public bool IsSuccess = false; // 是否成功
-        public string ErrorMessage = string.Empty; // 错误信息
+        public bool CertificatesLoaded = false; // CA证书是否已读取
+        public string CertificateError = string.Empty; // CA证书错误信息
         private CertificateXClass _signCertificate = null; // 签名证书
         private CertificateXClass _encryptCertificate = null; // 加密证书
         private static FirstWindow firstWindow;
@@ -82,12 +82,12 @@ namespace ZennoZa
             this.Load += MainWindow_Load; // 初始化控件
 
             // 加载默认项目信息
-            UserControl projectInfo = new BaseInfo(this)
+            BaseInfo projectInfo = new BaseInfo(this)
             {
                 Height = panel_content.Height,
                 Width = panel_content.Width
             };
-            _projectInfo = projectInfo as BaseInfo;
+            _projectInfo = projectInfo;
             GlobalSettings.nowMenu = "BaseInfo";
             //把用户控件和panel绑定
             panel_content.Controls.Add(projectInfo);
@@ -97,7 +97,7 @@ namespace ZennoZa
             LoadMenu();
             LoadSegmentedItems(); // 加载Segmented控件的项
             BtnEnable(); // 设置按钮状态
-            Update(true); // 版本更新检查
+            CheckForUpdate(true); // 版本更新检查
         }
         private void MainWindow_Load(object sender, EventArgs e)
         {
@@ -133,7 +133,6 @@ namespace ZennoZa
             try
             {
                 segmented1.Items.Clear();
-                System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainWindow));
                 // 获取Segmented控件菜单
                 var segmentedItems = ZennoZa.Models.SegmentedItemConfig.GetAllSegmentedItems();
 
@@ -195,8 +194,6 @@ namespace ZennoZa
                 this.Refresh();
             }
 
-            int titlePanelHeight = panel_title.Height;
-
             // 调整标题栏
             titlebar.MaximumSize = new Size(int.MaxValue, 40);
             panel_menu.MaximumSize = new Size(340, panel_menu.Height);
@@ -207,10 +204,10 @@ namespace ZennoZa
 
             // 设置分段控件字体
             float dpiScale = DpiHelper.GetDpiScale();
-            float MaxWidth = 12 / dpiScale;
-            if (segmented1.Font.Size > MaxWidth)
+            float maxFontSize = 12 / dpiScale;
+            if (segmented1.Font.Size > maxFontSize)
             {
-                segmented1.Font = new Font(segmented1.Font.FontFamily, MaxWidth);
+                segmented1.Font = new Font(segmented1.Font.FontFamily, maxFontSize);
             }
             else
             {
@@ -246,8 +243,8 @@ namespace ZennoZa
                 int sidebarWidth = panel_menu.Width;
 
                 // 计算最大高度和宽度（确保不会超出范围）
-                int Aheight = ClientSize.Height - headerHeight - titleHeight;
-                int Bwidth = ClientSize.Width - sidebarWidth - (int)(18 * Config.Dpi); // 从25减少到18，为右边留一点空间
+                int contentHeight = ClientSize.Height - headerHeight - titleHeight;
+                int contentWidth = ClientSize.Width - sidebarWidth - (int)(18 * Config.Dpi); // 从25减少到18，为右边留一点空间
 
                 // 更新布局
                 panel_body.Size = new Size(panel_main.ClientSize.Width, panel_main.ClientSize.Height - 115);
@@ -255,7 +252,7 @@ namespace ZennoZa
 
                 // panel_content更新布局，Anchor=Top | Bottom | Left | Right
                 panel_content.Location = new Point(sidebarWidth + (int)(25 * Config.Dpi), (int)(25 * Config.Dpi));
-                panel_content.Size = new Size(Bwidth, Aheight);
+                panel_content.Size = new Size(contentWidth, contentHeight);
 
                 // 手动触发子控件更新
                 panel_content.PerformLayout();
@@ -268,7 +265,7 @@ namespace ZennoZa
                 {
                     if (control is BaseInfo bi)
                     {
-                        bi.Size = new Size(Bwidth, Aheight);
+                        bi.Size = new Size(contentWidth, contentHeight);
                         break;
                     }
                 }
@@ -336,13 +333,13 @@ namespace ZennoZa
             Certificate certificate = new Certificate();
             if (!certificate.CAInit() || !certificate.InitEncCer())
             {
-                ErrorMessage = "CA组件初始化失败，请插入CA证书";
-                LogHelper.WriteLog(ErrorMessage);
+                CertificateError = "CA组件初始化失败，请插入CA证书";
+                LogHelper.WriteLog(CertificateError);
             }
             else if (!certificate.InitSignCer())
             {
-                ErrorMessage = "签名证书初始化失败，请插入CA证书";
-                LogHelper.WriteLog(ErrorMessage);
+                CertificateError = "签名证书初始化失败，请插入CA证书";
+                LogHelper.WriteLog(CertificateError);
             }
             else
             {
@@ -351,15 +348,15 @@ namespace ZennoZa
                 {
                     _signCertificate = certificate.GetSignCer;
                     _encryptCertificate = certificate.GetEncCer;
-                    ErrorMessage = "";
+                    CertificateError = "";
                     LogHelper.WriteLog($"签名证书：{_signCertificate}, 加密证书：{_encryptCertificate}");
-                    IsSuccess = true;
+                    CertificatesLoaded = true;
                 }
                 catch (Exception ex)
                 {
-                    ErrorMessage = "读取证书信息失败: " + ex.Message;
-                    LogHelper.WriteLog(ErrorMessage);
-                    IsSuccess = false;
+                    CertificateError = "读取证书信息失败: " + ex.Message;
+                    LogHelper.WriteLog(CertificateError);
+                    CertificatesLoaded = false;
                 }
             }
 
@@ -458,62 +455,62 @@ namespace ZennoZa
         public void LoadMenu(string filter = "")
         {
             menu_inline.Items.Clear();
-            var _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems();
-            int btnBuckgeVailue = 0;
-            int tbSection = 0;
-            int btnDataBuckgeVailue = 0;
+            var menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems();
+            int baseInfoBadge = 0;
+            int tbFilesBadge = 0;
+            int gcListBadge = 0;
 
             ProjectInfo projectInfo = ZennoZa.Utils.XmlFileDeal.getProjectInfo();
             string gcListXmlPath = ZennoZa.Utils.XmlFileDeal.getFileFromXML(GC_LIST_XML_ID).xmlFilePath;
-            string tbFilePath = ZennoZa.Utils.XmlFileDeal.getFileFromXML("99").xmlFilePath;
+            string gcListPdfPath = ZennoZa.Utils.XmlFileDeal.getFileFromXML("99").xmlFilePath;
             // 直接使用 JHGHQ 和 ZLBZ 属性判断数据是否已导入
             bool jhghqHasData = !string.IsNullOrEmpty(projectInfo.JHGHQ);
             bool zlbzHasData = !string.IsNullOrEmpty(projectInfo.ZLBZ);
             bool tbbjHasData = !string.IsNullOrEmpty(projectInfo.TBBJ) && projectInfo.TBBJ != "0";
-            bool haveTBFile = !string.IsNullOrEmpty(tbFilePath);
-            bool GChaveTBFile = !string.IsNullOrEmpty(gcListXmlPath);
+            bool haveGCListPdf = !string.IsNullOrEmpty(gcListPdfPath);
+            bool haveGCListXmlFile = !string.IsNullOrEmpty(gcListXmlPath);
 
             if (GlobalSettings.isPhaseOne)
             {
-                _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList" && item.ID != "GCList1").ToList();
+                menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList" && item.ID != "GCList1").ToList();
             }
             else
             {
                 if (GlobalSettings.haveZBGCList)
                 {
-                    _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList1").ToList();
-                    btnBuckgeVailue = (jhghqHasData && zlbzHasData) ? 0 : ((!jhghqHasData && !zlbzHasData) ? 2 : 1);
+                    menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList1").ToList();
+                    baseInfoBadge = (jhghqHasData && zlbzHasData) ? 0 : ((!jhghqHasData && !zlbzHasData) ? 2 : 1);
                 }
                 else
                 {
                     // 否则移除集采清单菜单项
-                    _menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList").ToList();
-                    btnBuckgeVailue = (jhghqHasData ? 0 : 1) + (zlbzHasData ? 0 : 1) + (tbbjHasData ? 0 : 1);
+                    menuItems = ZennoZa.Models.MenuManager.GetAllMenuItems().Where(item => item.ID != "GCList").ToList();
+                    baseInfoBadge = (jhghqHasData ? 0 : 1) + (zlbzHasData ? 0 : 1) + (tbbjHasData ? 0 : 1);
                 }
             }
 
             if (!GlobalSettings.haveTBFile)
             {
-                tbSection = 1;
+                tbFilesBadge = 1;
             }
 
             if (GlobalSettings.haveZBGCList)
             {
                 if (!GlobalSettings.haveTBGCList)
                 {
-                    btnDataBuckgeVailue = 1;
+                    gcListBadge = 1;
                 }
             }
             else
             {
-                btnDataBuckgeVailue = (haveTBFile && GChaveTBFile) ? 0 : ((!haveTBFile && !GChaveTBFile) ? 2 : 1);
+                gcListBadge = (haveGCListPdf && haveGCListXmlFile) ? 0 : ((!haveGCListPdf && !haveGCListXmlFile) ? 2 : 1);
             }
 
-            foreach (var item in _menuItems)
+            foreach (var item in menuItems)
             {
                 AntdUI.MenuItem menuItem = new AntdUI.MenuItem()
                 {
-                    Badge = item.ID == "BaseInfo" && btnBuckgeVailue > 0 ? btnBuckgeVailue.ToString() : (item.ID == "TBFiles" && tbSection > 0 ? tbSection.ToString() : (item.ID == "GCList" && btnDataBuckgeVailue > 0 ? btnDataBuckgeVailue.ToString() : (item.ID == "GCList1" && btnDataBuckgeVailue > 0 ? btnDataBuckgeVailue.ToString() : null))), // 设置角标数量
+                    Badge = item.ID == "BaseInfo" && baseInfoBadge > 0 ? baseInfoBadge.ToString() : (item.ID == "TBFiles" && tbFilesBadge > 0 ? tbFilesBadge.ToString() : (item.ID == "GCList" && gcListBadge > 0 ? gcListBadge.ToString() : (item.ID == "GCList1" && gcListBadge > 0 ? gcListBadge.ToString() : null))), // 设置角标数量
                     BadgeSize = 0.8f, // 设置角标大小比例
                     Text = item.Text,
                     IconSvg = item.IconSvg, // SVG路径数据
@@ -530,8 +527,6 @@ namespace ZennoZa
 
         private void MainWindow_FormClosing(object sender, FormClosingEventArgs e)
         {
-            string userPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user");
-            string PackageDir = GlobalSettings.projectDir;
             SaveDeleteWorkDir();
             // 关闭本程序目录下的iWebNet2进程
             try
@@ -657,7 +652,7 @@ namespace ZennoZa
                     DownLoadFile(2);// 下载操作手册
                     break;
                 case "se_update":
-                    Update(false);// 版本更新
+                    CheckForUpdate(false);// 版本更新
                     break;
                 case "se_versionRecord":
                     GetVersionRecord();// 版本更新记录
@@ -670,8 +665,7 @@ namespace ZennoZa
         /// </summary>
         public void BtnEnable()
         {
-            bool IsSave = GlobalSettings.isSave;
-            SetSegmentedItemEnabled("se_saveAs", IsSave);
+            SetSegmentedItemEnabled("se_saveAs", GlobalSettings.isSave);
 
             bool signEnabled = false;
             bool encryEnabled = false;
@@ -718,7 +712,7 @@ namespace ZennoZa
             var item = segmented1.Items.FirstOrDefault(i => i.ID == itemId);
             if (item != null)
             {
-                ((SegmentedItem)item).Enabled = enabled;
+                item.Enabled = enabled;
             }
         }
 
@@ -756,25 +750,25 @@ namespace ZennoZa
                         ShowModalError(resultInfo.message);
                         return false;
                     }
-                    string WorKPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user", GlobalSettings.projectDir); // work/user目录路径work/user/PackageDir
-                    string WorKSpace = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "workspace"); // work/user目录路径work/workspace/uuid
+                    string workPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work", "user", GlobalSettings.projectDir); // work/user目录路径work/user/PackageDir
+                    string workspacePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "workspace"); // work/user目录路径work/workspace/uuid
                                                                                                          // 添加日志，记录使用的工作路径
-                    LogHelper.WriteLog("工作路径: " + WorKPath);
+                    LogHelper.WriteLog("工作路径: " + workPath);
                     // 在尝试删除前解除所有文件锁定
                     ZennoZa.Utils.XmlFileDeal.UnlockFile();
                     // 解除工作目录及其所有子目录中的文件锁定状态
-                    UnlockDirectory(WorKPath);
-                    UnlockDirectory(WorKSpace);
+                    UnlockDirectory(workPath);
+                    UnlockDirectory(workspacePath);
                     // 等待一段时间确保文件被释放
                     System.Threading.Thread.Sleep(100);
                     // 删除整个目录（包括所有子目录和文件）
-                    if (Directory.Exists(WorKPath))
+                    if (Directory.Exists(workPath))
                     {
-                        Directory.Delete(WorKPath, true);
+                        Directory.Delete(workPath, true);
                     }
-                    if (Directory.Exists(WorKSpace))
+                    if (Directory.Exists(workspacePath))
                     {
-                        Directory.Delete(WorKSpace, true);
+                        Directory.Delete(workspacePath, true);
                     }
 
                     GlobalSettings.ClearAllSettings();
@@ -896,8 +890,7 @@ namespace ZennoZa
                 BtnEnable();
 
                 // 加载基本信息视图
-                UserControl view = null;
-                view = new BaseInfo(this)
+                BaseInfo view = new BaseInfo(this)
                 {
                     Dock = DockStyle.Fill
                 };
@@ -909,7 +902,7 @@ namespace ZennoZa
                     view.Visible = false;
 
                     panel_content.Controls.Add(view);
-                    _projectInfo = view as BaseInfo;
+                    _projectInfo = view;
                     _projectInfo.LoadData();
                     view.Visible = true;
                     panel_content.ResumeLayout(true);
@@ -977,8 +970,7 @@ namespace ZennoZa
             if (!string.IsNullOrEmpty(gcListPath) && File.Exists(gcListPath))
             {
                 // 拼接清单文件路径
-                string cleanedPath = Path.Combine(_workDirectory, GlobalSettings.projectDir + "/resources/tb/" + Path.GetFileNameWithoutExtension(gcListPath));
-                GlobalSettings.GCListFilePath = cleanedPath;
+                GlobalSettings.GCListFilePath = Path.Combine(_workDirectory, GlobalSettings.projectDir + "/resources/tb/" + Path.GetFileNameWithoutExtension(gcListPath));
                 GlobalSettings.haveTBGCList = true;
             }
             else
@@ -1004,8 +996,8 @@ namespace ZennoZa
                 }
 
                 // 判断项目版本：仅比对当前客户端的主版本号和次版本号，不比较修订号build
-                Version projectMinorVersion = new Version(currentVersion.Major, currentVersion.Minor);
-                if (projectExeVersion < projectMinorVersion)
+                Version clientComparableVersion = new Version(currentVersion.Major, currentVersion.Minor);
+                if (projectExeVersion < clientComparableVersion)
                 {
                     ShowModalError("当前招标文件版本太低，请联系招标代理机构或重新下载!");
                     return false;
@@ -1100,9 +1092,9 @@ namespace ZennoZa
             // 确保保存项目配置
             SettingsHelper.SaveGlobalSettings();
 
-            if (!string.IsNullOrEmpty(this.ErrorMessage))
+            if (!string.IsNullOrEmpty(this.CertificateError))
             {
-                AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", this.ErrorMessage)
+                AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", this.CertificateError)
                 {
                     Icon = AntdUI.TType.Error,
                     Padding = new System.Drawing.Size(24, 20)
@@ -1121,7 +1113,7 @@ namespace ZennoZa
                     });
                     return;
                 }
-                if (this.IsSuccess)
+                if (this.CertificatesLoaded)
                 {
                     using (System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog())
                     {
@@ -1151,7 +1143,7 @@ namespace ZennoZa
                                 statusLabel.Text = $"准备开始加密导出，当前企业名称：{_signCertificate.FriendlyName}...";
                                 progressForm.Controls.Add(statusLabel);
 
-                                ZennoZa.Utils.ResultInfo parseResult = null;
+                                ZennoZa.Utils.ResultInfo exportResult = null;
                                 Exception exception = null;
 
                                 Task exportTask = Task.Run(() =>
@@ -1161,7 +1153,7 @@ namespace ZennoZa
                                         // 确保导出目录是可写入的
                                         File.SetAttributes(folderDialog.SelectedPath, FileAttributes.Normal);
 
-                                        parseResult = ZennoZa.Utils.EncryptExportLib.EncryptFile(folderDialog.SelectedPath, _signCertificate, _encryptCertificate, (progress) =>
+                                        exportResult = ZennoZa.Utils.EncryptExportLib.EncryptFile(folderDialog.SelectedPath, _signCertificate, _encryptCertificate, (progress) =>
                                         {
                                             if (progressForm.InvokeRequired)
                                             {
@@ -1221,7 +1213,7 @@ namespace ZennoZa
                                     return;
                                 }
 
-                                if (parseResult != null && parseResult.result)
+                                if (exportResult != null && exportResult.result)
                                 {
                                     AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出成功!")
                                     {
@@ -1231,12 +1223,12 @@ namespace ZennoZa
                                 }
                                 else
                                 {
-                                    AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", parseResult.message ?? "")
+                                    AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", exportResult.message ?? "")
                                     {
                                         Icon = AntdUI.TType.Error,
                                         Padding = new System.Drawing.Size(24, 20)
                                     });
-                                    LogHelper.WriteLog("加密导出失败: " + parseResult.message);
+                                    LogHelper.WriteLog("加密导出失败: " + exportResult.message);
                                 }
                             }
                         }
@@ -1244,13 +1236,13 @@ namespace ZennoZa
                 }
                 else
                 {
-                    this.IsSuccess = false;
+                    this.CertificatesLoaded = false;
                     AntdUI.Modal.open(new AntdUI.Modal.Config(this, "加密导出提示", "加密导出失败！请检查CA锁是否正常！")
                     {
                         Icon = AntdUI.TType.Error,
                         Padding = new System.Drawing.Size(24, 20)
                     });
-                    LogHelper.WriteLog("加密导出失败: " + this.ErrorMessage);
+                    LogHelper.WriteLog("加密导出失败: " + this.CertificateError);
                 }
             }
             catch (Exception ex)
@@ -1272,11 +1264,11 @@ namespace ZennoZa
             try
             {
                 // 获取清单和电子标文件
-                var _fqggFiles = GetMostFilesFromXML(2);
-                var _dzbfjFiles = GetMostFilesFromXML(3);
+                var gcListFiles = GetMostFilesFromXML(2);
+                var dzbfjFiles = GetMostFilesFromXML(3);
 
                 // 检查是否有可导出的文件
-                if (_fqggFiles.Count < 1 && _dzbfjFiles.Count < 1)
+                if (gcListFiles.Count < 1 && dzbfjFiles.Count < 1)
                 {
                     ShowModalError("没有可导出的文件");
                     return;
@@ -1284,8 +1276,8 @@ namespace ZennoZa
 
                 // 合并所有文件
                 var allFiles = new List<FileFromXML>();
-                allFiles.AddRange(_fqggFiles);
-                allFiles.AddRange(_dzbfjFiles);
+                allFiles.AddRange(gcListFiles);
+                allFiles.AddRange(dzbfjFiles);
 
                 // 默认导出文件名
                 string defaultFileName = "集采清单文件";
@@ -1352,30 +1344,30 @@ namespace ZennoZa
         {
             try
             {
-                string FilePath = "";
+                string gwzbFilePath = "";
                 //清单文件补遗
-                var Filelist = ZennoZa.Utils.XmlFileDeal.GetMostFilesFromXML(2);
-                if (Filelist.Count > 0)
+                var gcListFiles = ZennoZa.Utils.XmlFileDeal.GetMostFilesFromXML(2);
+                if (gcListFiles.Count > 0)
                 {
-                    foreach (FileFromXML file in Filelist)
+                    foreach (FileFromXML file in gcListFiles)
                     {
                         string fileExtension = Path.GetExtension(file.xmlFilePath).ToLower();
                         // 判断文件类型
                         if (fileExtension == ".gwzb")
                         {
-                            FilePath = file.xmlFilePath;
+                            gwzbFilePath = file.xmlFilePath;
                         }
                     }
                 }
-                if (String.IsNullOrEmpty(FilePath))
+                if (String.IsNullOrEmpty(gwzbFilePath))
                 {
                     ShowModalError("投标工程量清单文件不存在");
                     return;
                 }
 
-                string FileExtern = Path.ChangeExtension(FilePath, ".GWZB");
+                string toolFilePath = Path.ChangeExtension(gwzbFilePath, ".GWZB");
 
-                bool boolStart = false;
+                bool isToolInstalled = false;
                 // 使用注册表的方式进行（旧版本），
                 try
                 {
@@ -1383,22 +1375,22 @@ namespace ZennoZa
                     {
                         if (key != null)
                         {
-                            boolStart = true;
+                            isToolInstalled = true;
                         }
                     }
                 }
                 catch (Exception)
                 {
                     // 忽略错误
-                    boolStart = false;
+                    isToolInstalled = false;
                 }
 
-                if (boolStart)
+                if (isToolInstalled)
                 {
                     // 如果有文件关联，就使用系统默认程序打开
                     Process.Start(new ProcessStartInfo
                     {
-                        FileName = FileExtern,
+                        FileName = toolFilePath,
                         UseShellExecute = true
                     });
                     return;
@@ -1447,7 +1439,7 @@ namespace ZennoZa
         /// <summary>
         /// 检查是否有新版本并执行更新
         /// </summary>
-        public async void Update(bool IsAuto)
+        public async void CheckForUpdate(bool IsAuto)
         {
             try
             {
@@ -1456,7 +1448,6 @@ namespace ZennoZa
                 if (!versionResult.result)
                 {
                     // 发现新版本
-                    Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
                     string apiUrl = ConfigurationManager.AppSettings["updateApiUrl"];
 
                     using (var httpClient = new HttpClient())
@@ -1724,8 +1715,8 @@ namespace ZennoZa
                     {
                         ZennoZa.Models.ProjectInfo projectInfo = ZennoZa.Utils.XmlFileDeal.getProjectInfo();
 
-                        string operationManualUrl = ConfigurationManager.AppSettings["omitFileListApi"];
-                        if (string.IsNullOrEmpty(operationManualUrl))
+                        string omitFileListApi = ConfigurationManager.AppSettings["omitFileListApi"];
+                        if (string.IsNullOrEmpty(omitFileListApi))
                         {
                             ShowModalError("配置文件中未找到补遗或答疑文件API地址!");
                             return;
@@ -1733,7 +1724,7 @@ namespace ZennoZa
 
                         // 当version为阶段一时，sfzs=0，否则为1
                         int jdCode = GlobalSettings.isPhaseOne ? 0 : 1;
-                        fileUrl = $"{operationManualUrl}?xmxh={projectInfo.ID}&sfzs={jdCode}";
+                        fileUrl = $"{omitFileListApi}?xmxh={projectInfo.ID}&sfzs={jdCode}";
                         title = "保存补遗或答疑文件";
                         LogHelper.WriteLog($"获取补遗或答疑文件地址: {fileUrl}");
 
@@ -1883,8 +1874,7 @@ namespace ZennoZa
 
             panel_content.Controls.Clear();
 
-            UserControl view = null;
-            view = new SignPage(this)
+            UserControl view = new SignPage(this)
             {
                 Dock = DockStyle.Fill
             };

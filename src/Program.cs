@@ -250,7 +250,7 @@ namespace ZennoZa
             // Clears read-only and other attributes so the package can be unpacked; throws if the
             // path does not exist.
             File.SetAttributes(filePath, FileAttributes.Normal);
-            ResultInfo resultInfo = XmlFileDeal.ZBFileZip(filePath);
+            XmlFileDeal.ZBFileZip(filePath);
 
             // Loaded after unpacking and before the assignments below, so these values override
             // whatever the load set.
@@ -273,8 +273,7 @@ namespace ZennoZa
         private static void SetupProjectListFile()
         {
             string workDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user");
-            // "98" is the identifier UploadForm calls GC_LIST_XML_ID.
-            string gcListFilePath = XmlFileDeal.getFileFromXML("98").xmlFilePath;
+            string gcListFilePath = XmlFileDeal.getFileFromXML(UploadForm.GC_LIST_XML_ID).xmlFilePath;
 
             if (!string.IsNullOrEmpty(gcListFilePath) && File.Exists(gcListFilePath))
             {

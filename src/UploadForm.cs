@@ -78,7 +78,7 @@ namespace ZennoZa
         /// <summary>
         /// 获取工程清单的XML标识
         /// </summary>
-        private const string GC_LIST_XML_ID = "98";
+        internal const string GC_LIST_XML_ID = "98";
 
         private readonly ThemeHelper _themeHelper;
         private AntList<FileListItem> _fileList;
@@ -323,8 +323,7 @@ namespace ZennoZa
 
                 // Always true for tender documents; for bidding documents it is false when the
                 // user cancels the save dialog.
-                bool saveSuccess = HandleFileSave(sourceFilePath);
-                if (!saveSuccess)
+                if (!HandleFileSave(sourceFilePath))
                     return;
 
                 // Settings are saved only after the version check and the save step have both

@@ -200,7 +200,7 @@ namespace ZennoZa.Utils
                     // Joins the registry machine GUID and the SMBIOS UUID with a semicolon, e.g.
                     // "A;B", then Base64-encodes the ANSI-code-page bytes of that text. The same
                     // encoded value fills both PCMachineGuid fields.
-                    string pcMachineGuid = GetComputerGUID_Zcb()+";"+ GetsmBIOSGuid_Wmic();
+                    string pcMachineGuid = GetComputerGUID_Zcb()+";"+ GetSMBIOSGuid_Wmic();
                     byte[] bytes = Encoding.Default.GetBytes(pcMachineGuid);
                 string base64Str = Convert.ToBase64String(bytes);
                 base64Str = base64Str.Replace("\n", "").Replace("\r", "");
@@ -565,7 +565,7 @@ namespace ZennoZa.Utils
         /// 获取SMBIOS UUID（使用bat脚本执行wmic命令）
         /// </summary>
         /// <returns>SMBIOS UUID值，失败返回默认值</returns>
-        public static string GetsmBIOSGuid_Wmic()
+        public static string GetSMBIOSGuid_Wmic()
         {
             // Runs wmic through a generated batch file that redirects its output to a temp text
             // file, then parses the UUID= line; the all-zero GUID is returned when no such line is
@@ -631,18 +631,16 @@ namespace ZennoZa.Utils
 
         /// <summary>
         /// Runs the whole export in order: clean the temp folder, create the output folder, copy
-        /// the PDFs, write the work list, zip, encrypt, copy, verify, then clean up. filePath is
+        /// the PDFs, write the work list, zip, encrypt, copy, verify, then clean up. exportDir is
         /// the parent of the new output folder, and SignCer, EncCer and progressCallback pass
         /// straight to EncPack.EncryptFile. Any exception is caught and returned as result false.
         /// </summary>
-        public static ResultInfo EncryptFile(string filePath, CertificateLib.CertificateXClass SignCer, CertificateLib.CertificateXClass EncCer, Action<float> progressCallback = null)
+        public static ResultInfo EncryptFile(string exportDir, CertificateLib.CertificateXClass SignCer, CertificateLib.CertificateXClass EncCer, Action<float> progressCallback = null)
 		{
 			bool result = false;
 			string message = "";
-			string projectPath = filePath;
 			string kzsFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"work\user");
-			string GYSBH = GlobalSettings.projectDir;
-			string kzsProjectPath = Path.Combine(kzsFilePath, GYSBH);
+			string kzsProjectPath = Path.Combine(kzsFilePath, GlobalSettings.projectDir);
 			string[]? tempFiles = null;
 			try
 			{
@@ -671,36 +669,36 @@ namespace ZennoZa.Utils
 				ProjectInfo projectInfo = XmlFileDeal.getProjectInfo();
 				// Appending a lowercase 32-digit GUID to the project name makes each export folder
 				// new, so copies into it never meet files from a previous export.
-				var gcName = projectInfo.XMMC + Guid.NewGuid().ToString("N").ToLower();
+				var exportFolderName = projectInfo.XMMC + Guid.NewGuid().ToString("N").ToLower();
 				string backupFolderPath;
-				string projectPath1 = Path.Combine(projectPath, gcName);
-				if (!Directory.Exists(projectPath1))
+				string exportFolderPath = Path.Combine(exportDir, exportFolderName);
+				if (!Directory.Exists(exportFolderPath))
 				{
-					Directory.CreateDirectory(projectPath1);
+					Directory.CreateDirectory(exportFolderPath);
 				}
 				// Looks up the two printable PDFs by type code; each is copied, overwriting, into
 				// both the output folder and its backup subfolder, and only when its path is set
 				// and the file exists.
 				FileFromXML projectPdf = XmlFileDeal.getFileFromXML("4");
-				FileFromXML gcLqxPdf = XmlFileDeal.getFileFromXML("99");
-				backupFolderPath = Path.Combine(projectPath1, $"备份");
+				FileFromXML gcListPdf = XmlFileDeal.getFileFromXML("99");
+				backupFolderPath = Path.Combine(exportFolderPath, $"备份");
 				if (!Directory.Exists(backupFolderPath))
 				{
 					Directory.CreateDirectory(backupFolderPath);
 				}
 				if (!string.IsNullOrEmpty(projectPdf.xmlFilePath) && File.Exists(projectPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(projectPath1, "投标文件（供打印）.pdf");
-					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标文件（供打印）.pdf");
-					File.Copy(projectPdf.xmlFilePath, xmlFilePath1, true);
-					File.Copy(projectPdf.xmlFilePath, xmlFilePath2, true);
+					var printCopyPath = Path.Combine(exportFolderPath, "投标文件（供打印）.pdf");
+					var backupCopyPath = Path.Combine(backupFolderPath, "投标文件（供打印）.pdf");
+					File.Copy(projectPdf.xmlFilePath, printCopyPath, true);
+					File.Copy(projectPdf.xmlFilePath, backupCopyPath, true);
 				}
-				if (!string.IsNullOrEmpty(gcLqxPdf.xmlFilePath) && File.Exists(gcLqxPdf.xmlFilePath))
+				if (!string.IsNullOrEmpty(gcListPdf.xmlFilePath) && File.Exists(gcListPdf.xmlFilePath))
 				{
-					var xmlFilePath1 = Path.Combine(projectPath1, "投标工程量清单（供打印）.pdf");
-					var xmlFilePath2 = Path.Combine(backupFolderPath, "投标工程量清单（供打印）.pdf");
-					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath1, true);
-					File.Copy(gcLqxPdf.xmlFilePath, xmlFilePath2, true);
+					var printCopyPath = Path.Combine(exportFolderPath, "投标工程量清单（供打印）.pdf");
+					var backupCopyPath = Path.Combine(backupFolderPath, "投标工程量清单（供打印）.pdf");
+					File.Copy(gcListPdf.xmlFilePath, printCopyPath, true);
+					File.Copy(gcListPdf.xmlFilePath, backupCopyPath, true);
 				}
 				// Outside phase one, the folder at GCListFilePath is removed before zipping; a
 				// failure is logged and the export carries on.
@@ -745,8 +743,7 @@ namespace ZennoZa.Utils
 
 				// CreateBinFile throws instead of returning false on failure, and that exception
 				// lands in this method's catch.
-				var binFile = FileHelper.CreateBinFile(kzsProjectPath, binFilePath);
-				if (binFile)
+				if (FileHelper.CreateBinFile(kzsProjectPath, binFilePath))
 				{
 					File.SetAttributes(binFilePath, FileAttributes.Normal);
 					//生成备份目录的bin文件
@@ -761,7 +758,7 @@ namespace ZennoZa.Utils
 					var encFilePath = Path.Combine(gProjectTempPath, projectInfo.GYSMC + "_" + projectInfo.ZBBH + ".etnd");
 					//解锁xml文件
 					XmlFileDeal.UnlockFile();
-					var packageProject = XmlFileDeal.PackageProject(GlobalSettings.zbFilePath);
+					XmlFileDeal.PackageProject(GlobalSettings.zbFilePath);
 					// settings.json is removed only after zipping, so a copy present at that point
 					// is inside the bin.
 					if (File.Exists(settingsFilePath))
@@ -778,15 +775,15 @@ namespace ZennoZa.Utils
 					if (encPack.EncryptFile(binFilePath, encFilePath, SignCer, EncCer, progressCallback))
 					{
 						// 投标文件加密验证
-						var encFilePath1 = Path.Combine(projectPath1, Path.GetFileName(encFilePath));
-						// A copy without overwrite is enough because projectPath1 was created
+						var exportedEncFilePath = Path.Combine(exportFolderPath, Path.GetFileName(encFilePath));
+						// A copy without overwrite is enough because exportFolderPath was created
 						// fresh for this export; verification then runs on this copy, not on the
 						// temp original.
-						File.Copy(encFilePath, encFilePath1);
-						File.SetAttributes(encFilePath1, FileAttributes.Normal);
+						File.Copy(encFilePath, exportedEncFilePath);
+						File.SetAttributes(exportedEncFilePath, FileAttributes.Normal);
 						
-						LogHelper.WriteLog($"开始验证加密导出文件: {encFilePath1}");
-						if (encPack.VerifyEncryptedFile(encFilePath1))
+						LogHelper.WriteLog($"开始验证加密导出文件: {exportedEncFilePath}");
+						if (encPack.VerifyEncryptedFile(exportedEncFilePath))
 						{
 							LogHelper.WriteLog("加密导出文件验证成功");
 							message = "加密导出文件验证成功。 ";
