@@ -282,7 +282,6 @@ namespace ZennoZa.Views
             // 暂停布局以防止闪烁
             this.SuspendLayout();
 
-            // 优化文件读取操作
             string filePath = XmlFileDeal.getFileFromXML("1").xmlFilePath;
 
             // 预读取文件以确保文件状态刷新
@@ -351,7 +350,6 @@ namespace ZennoZa.Views
 
                     if (totalPrices > 0)
                     {
-                        // 优化的布局计算
                         int controlWidth = 800;
                         int verticalSpacing = 75;
                         int yStartPosition = 11;

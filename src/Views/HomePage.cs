@@ -40,7 +40,6 @@ namespace ZennoZa.Views
         /// </summary>
         private static MainWindow _mainWindow;
 
-        // UI组件引用优化
         private AntdUI.AntList<FileListItem> _fileList;
         private FileListItem _currentFileList;
 

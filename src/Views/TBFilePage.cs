@@ -23,7 +23,6 @@ namespace ZennoZa.Views
 {
     public partial class TBFilePage : UserControl
     {
-        // 实例变量（替代静态变量）
         private AntdUI.Window window;  // 实例化窗口引用
         private static MainWindow mainWindow;
         public static string workDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "work\\user"); // 项目工作目录
