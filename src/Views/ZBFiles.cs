@@ -537,7 +537,7 @@ namespace ZennoZa.Views
         }
 
         /// <summary>
-        /// 加载pdf预览 - 优化内存管理
+        /// 加载pdf预览
         /// </summary>
         public void loadPdfPreview()
         {
