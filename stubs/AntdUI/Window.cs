@@ -1,6 +1,9 @@
 // Stands in for the AntdUI UI library: the borderless Window and its PageHeader title bar.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace AntdUI
@@ -23,20 +26,55 @@ namespace AntdUI
             if (dpi != 1F) control.Scale(new SizeF(dpi, dpi));
         }
 
+        static readonly List<Form> dialogs = new List<Form>();
+        static int nextSweep;
+
+        /// <summary>
+        /// Mono never disposes the form of a file dialog or a message box (a message box also stays among its
+        /// owner's OwnedForms). Its finalizer needs the lock on Application.OpenForms, which mono's
+        /// Application.Exit holds while it closes and disposes the forms, and a PdfPreview disposed there waits
+        /// for finalizers. So such forms are held from when they show (mono's internal Application.FormAdded),
+        /// and are finalized at idle, where that lock is free, once closed.
+        /// </summary>
+        static Window()
+        {
+            typeof(Application).GetEvent("FormAdded", BindingFlags.Static | BindingFlags.NonPublic)?.GetAddMethod(true).Invoke(null,
+                new object[] { new EventHandler((sender, e) => { if (sender is Form f && f.Modal && !dialogs.Contains(f)) dialogs.Add(f); }) });
+            Application.Idle += FinalizeDialogs;
+        }
+
+        /// <summary>A closed dialog that is still reachable (its caller, a stale stack slot) is held again and tried five seconds later.</summary>
+        static void FinalizeDialogs(object sender, EventArgs e)
+        {
+            var closed = ReleaseClosedDialogs();
+            if (closed == null) return;
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            foreach (var form in closed)
+                if (form.Target is Form f) dialogs.Add(f);
+            nextSweep = Environment.TickCount + 5000;
+        }
+
+        /// <summary>Lets go of the closed dialogs when a sweep is due and the lock is free; returns them weakly held.</summary>
+        static List<WeakReference> ReleaseClosedDialogs()
+        {
+            dialogs.RemoveAll(f => f.IsDisposed);
+            if (!dialogs.Exists(f => !f.Modal) || Environment.TickCount - nextSweep < 0 || Monitor.IsEntered(Application.OpenForms)) return null;
+            var closed = dialogs.FindAll(f => !f.Modal).ConvertAll(f => { f.Owner = null; return new WeakReference(f); });
+            dialogs.RemoveAll(f => !f.Modal);
+            return closed;
+        }
+
         bool closing;
 
         /// <summary>
         /// FormClosing is not raised again while its handlers run: mono's Application.Exit, called from
         /// a FormClosing handler, raises it anew on the same form (on Windows that nested Exit does nothing).
-        /// Mono never disposes the form of a file dialog (CommonDialog.DialogForm); such forms are finalized
-        /// first, as their finalizer needs the lock that Application.Exit holds while it disposes the forms.
         /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             if (closing) return;
             closing = true;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             try { base.OnFormClosing(e); }
             finally { closing = false; }
         }
