@@ -94,23 +94,31 @@ namespace ZennoZa.Tests
         [Fact]
         public void UpdateFromToolbarSaysLatestElseDownloadsAndStartsThePackage() => UserAnswers.RunSta(() =>
         {
-            using (var user = new UserAnswers().Button("确定"))
+            // A file dialog earlier in the run (the addenda's): mono leaves its form to the finalizer.
+            Data("omit/SVC-2/1/答疑一.pdf", new byte[] { 1 });
+            using (var user = new UserAnswers().File(Path.Combine(Samples.Dir, "SVC-2", "补遗.zip")).Button("确定").Button("确定"))
             {
                 MainWindow window = Window("SVC-2");
+                Toolbar(window, "se_hqby");
+                UserAnswers.PumpUntil(() => user.Seen.Count == 2);
                 Data("updates/ZennoZa_1.0.0.0.exe", new byte[16]);
                 Toolbar(window, "se_update");
-                UserAnswers.PumpUntil(() => user.Seen.Count == 1);
-                Assert.Contains("当前已是最新版本", user.Seen[0]);
+                UserAnswers.PumpUntil(() => user.Seen.Count == 3);
+                Assert.Contains("当前已是最新版本", user.Seen[2]);
 
                 string marker = Path.Combine(Samples.Dir, "installed-2"), temp = Path.Combine(Path.GetTempPath(), "ZennoZa_9.0.0.0.exe");
                 byte[] package = Installer(marker);
                 Data("updates/ZennoZa_9.0.0.0.exe", package);
-                Toolbar(window, "se_update");
-                UserAnswers.PumpUntil(() => File.Exists(marker), 30);
+                // An exit that deadlocks with the finalizer holds the whole process: it is ended, failing the run.
+                using (new System.Threading.Timer(_ => Environment.FailFast("ServiceJobTests: the update did not end the program in 60 s"), null, 60000, -1))
+                {
+                    Toolbar(window, "se_update");
+                    UserAnswers.PumpUntil(() => File.Exists(marker), 30);
+                    UserAnswers.PumpUntil(() => !window.Visible);
+                }
                 Assert.Equal(package, File.ReadAllBytes(temp));
                 // Before the installer starts the project is packaged back and its work folder removed; the program ends.
                 Assert.False(Directory.Exists(Path.Combine(SettingsHelper.workDir, "SVC-2")));
-                UserAnswers.PumpUntil(() => !window.Visible);
                 user.AssertDone();
                 File.Delete(temp);
             }

@@ -90,14 +90,25 @@ namespace ZennoZa.Tests
         [Fact]
         public void ClosingTheWindowPackagesTheProjectAndRemovesTheWorkFolder() => UserAnswers.RunSta(() =>
         {
-            // Opened with the file dialog (mono leaves its form to the finalizer), then the bid document's preview.
-            string package = Project("TB-CLOSE", ext: ".zsp");
-            var window = Open(Project("TB-CLOSE0"));
-            using (var user = new UserAnswers().File(package))
+            // A message box (the list tool's install question) owned by the first window, a second window from
+            // toolbar 新建 and the file dialog of its open (mono leaves the forms of both dialogs to the finalizer),
+            // then the bid document's preview in the window that opens.
+            string package = Project("TB-CLOSE", ext: ".zsp"), installer = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "材料清单投标版.exe");
+            var first = Open(Project("TB-CLOSE0"));
+            // Program runs it by Application.Run(mainWindow): its thread's context has it as the main form, which
+            // mono's MessageBox takes as its owner.
+            var thread = typeof(Application).GetNestedType("MWFThread", BindingFlags.NonPublic);
+            ((ApplicationContext)thread.GetProperty("Context", Any).GetValue(thread.GetProperty("Current", BindingFlags.Static | BindingFlags.Public).GetValue(null))).MainForm = first;
+            using (var user = new UserAnswers().Button("No").File(package))
             {
-                ProjectStart.Toolbar(window, "se_open");
+                Samples.Save(installer, new byte[1]);
+                try { ProjectStart.Toolbar(first, "se_openListTool"); }
+                finally { File.Delete(installer); }
+                ProjectStart.Toolbar(first, "se_new");
+                Assert.True(UserAnswers.Click(Application.OpenForms.OfType<FirstWindow>().Single(), "打开..."));
                 user.AssertDone();
             }
+            var window = Application.OpenForms.OfType<MainWindow>().Single(w => w.Visible);
             var page = ProjectStart.Menu<TBFilePage>(window, "TBFiles");
             UserAnswers.PumpUntil(() => UserAnswers.All(page).OfType<PdfPreview>().SingleOrDefault()?.qzApi?.Calls.Any(c => c.StartsWith("openFile(")) == true);
             Assert.True(XmlFileDeal.EditTBFileXML("60天", "合格", "1,2"));
